@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with no behaviour.
+/// </summary>
+public class EnemyF14 : MonoBehaviour
+{
+	// Use this for initialization
+	void Start ()
+    {
+		
+	}
+	
+	// Update is called once per frame
+	void Update ()
+    {
+		
+	}
+}

@@ -1,0 +1,98 @@
+using UnityEngine;
+using DG.Tweening;
+using System.Collections;
+using System.Collections.Generic;
+
+public class EnemyF16 : EnemyParameter 
+{
+	float rollStart;
+	float rollTime = 1.3f;
+	float rollRotation;
+
+	/// <summary>
+	/// 開始時処理
+	/// </summary>
+	protected override void OnPlay()
+	{
+		base.OnPlay ();
+		// The roll is set only from exactly three parameters: start, duration and total degrees.
+		// float.Parse throws on an entry that is not a number.
+		if (param.animationParameter.Count == 3) {
+			this.rollStart = float.Parse (param.animationParameter [0]);
+			this.rollTime = float.Parse (param.animationParameter [1]);
+			this.rollRotation = float.Parse (param.animationParameter [2]);
+		}
+	}
+
+	/// <summary>
+	/// 移動時処理
+	/// </summary>
+	/// <param name="seekTime">カーブ上のシーク位置.</param>
+	/// <param name="elapsedTime">開始からの経過時間</param>
+	protected override void OnMove(float seekTime, float elapsedTime)
+	{
+		//シーク位置から座標を取得し、移動処理
+		float dist	= animationPattern.speedCurve.Evaluate(seekTime);
+		Vector3 point	= moveCurve.GetPointAtDistance(dist);
+		transform.position	= point;
+
+		float angle;
+		//進行方向に向いた状態を維持
+		if (param.lookAtFront)
+		{
+			//バレルロール中または飛行機出しアニメーション中でこの処理を通るとめっちゃ回転するためStart時の角度で固定するように変更。
+			if (GetLookAtFrontAngle(out angle))
+			{
+				angle = angle;
+			}
+			else
+			{
+				angle = transform.localRotation.z;
+			}
+		}
+		//回転方向をアニメーションカーブから取得
+		else
+		{
+			angle	= animationPattern.rotationCurve.Evaluate(dist);
+		}
+
+		//回転処理
+		transform.localRotation	= Quaternion.Euler(0, 0, angle);
+
+		//バレルロール演出
+		if (elapsedTime > rollStart && elapsedTime < rollStart + rollTime) {
+			float t			= (elapsedTime - rollStart) / rollTime;
+			// Cosine easing: with rollRotation 360, t 0.5 gives 180 degrees of roll.
+			float rot		= Mathf.Lerp (0.0f, rollRotation, 1.0f - (Mathf.Cos (3.1415927f * t) / 2.0f + 0.5f));
+			transform.Rotate (transform.forward, rot);
+		}
+		else if (elapsedTime >= rollStart + rollTime) {
+			// The full roll is added again each frame after the roll ends, because the heading
+			// above is reset every frame.
+			transform.Rotate (transform.forward, rollRotation);
+		}
+	}
+
+	/// <summary>
+	/// 射撃時処理
+	/// </summary>
+	public override void Shot()
+	{
+		StartCoroutine(IEShot());
+	}
+
+	/// <summary>
+	/// 射撃処理
+	/// </summary>
+	/// <returns>The shot.</returns>
+	IEnumerator IEShot()
+	{
+		// Each shot waits shotParam2 / shotParam1 seconds, so 3 shots over 1.5 seconds fire every
+		// 0.5 seconds.
+		for (int i = 0; i < param.shotParam1; i++)
+		{
+			ShotToPlayer();
+			yield return new WaitForSeconds(param.shotParam2 / param.shotParam1);
+		}
+	}
+}

@@ -1,0 +1,83 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Same flight and roll as EnemyHawkeye.
+/// </summary>
+public class EnemySU35 : EnemyParameter
+{
+    private float rollTime = 1.3f;
+
+    private float rollStart;
+    private float rollRotation;
+
+    protected override void OnPlay()
+    {
+        base.OnPlay();
+        if (param.animationParameter.Count == 3)
+        {
+            rollStart = float.Parse(param.animationParameter[0]);
+            rollTime = float.Parse(param.animationParameter[1]);
+            rollRotation = float.Parse(param.animationParameter[2]);
+        }
+    }
+
+    protected override void OnMove(float seekTime, float elapsedTime)
+    {
+        float d = animationPattern.speedCurve.Evaluate(seekTime);
+
+        Vector3 pos = moveCurve.GetPointAtDistance(d);
+        transform.position = pos;
+
+        float angle;
+
+        if (param.lookAtFront)
+        {
+            float tmpAngle;
+            bool flag = GetLookAtFrontAngle(out tmpAngle);
+            if (flag)
+            {
+                angle = tmpAngle;
+            }
+            else
+            {
+                angle = transform.localRotation.z;
+            }
+        }
+        else
+        {
+            angle = animationPattern.rotationCurve.Evaluate(d);
+        }
+        transform.localRotation = Quaternion.Euler(0, 0, angle);
+
+        if (elapsedTime > rollStart && elapsedTime < rollStart + rollTime)
+        {
+            float tRoll = (elapsedTime - rollStart) / rollTime;
+
+            float rot = Mathf.Lerp(0, rollRotation, 1 - (Mathf.Cos(Mathf.PI * tRoll) / 2 + 0.5f));
+
+            transform.Rotate(transform.forward, rot);
+        }
+        else if (elapsedTime >= rollStart + rollTime)
+        {
+            transform.Rotate(transform.forward, rollRotation);
+        }
+    }
+
+    public override void Shot()
+    {
+        StartCoroutine(IEShot());
+    }
+
+    IEnumerator IEShot()
+    {
+        // Unlike EnemyHawkeye, this loop does not check isEnd, so it keeps firing after the enemy
+        // has ended.
+        for (int i = 0; i < param.shotParam1; i++)
+        {
+            ShotToPlayer();
+            yield return new WaitForSeconds(param.shotParam2 / param.shotParam1);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses EnemyParameter as it is.
+/// </summary>
+public class EnemySpider : EnemyParameter
+{
+}

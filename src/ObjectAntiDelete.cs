@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker: DeleteEx only deactivates objects that carry it, instead of destroying them.
+/// </summary>
+public class ObjectAntiDelete : MonoBehaviour {
+}

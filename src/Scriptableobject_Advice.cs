@@ -1,0 +1,9 @@
+using UnityEngine;
+using shooting;
+
+/// <summary>
+/// Asset holding the ADVICE entries.
+/// </summary>
+public class Scriptableobject_Advice : ScriptableObject {
+	public ADVICE[] setData;
+}

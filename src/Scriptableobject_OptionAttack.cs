@@ -1,0 +1,6 @@
+using UnityEngine;
+using shooting;
+
+public class Scriptableobject_OptionAttack : ScriptableObject {
+	public OPTION	setData;
+}

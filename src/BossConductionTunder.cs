@@ -47,7 +47,7 @@ public class BossConductionTunder : MonoBehaviour
         // The sequence starts only if at least one sub-weapon is still live; once all have
         // exploded, are inactive or are locked it does nothing.
         bool isPlay = true;
-        for (int i = 0; i < boss.subWeapon.Length; i++)
+        for (int i = 0; i < boss.get_subWeapon.Length; i++)
         {
             if (IsExplosion(i) == false)
             {
@@ -87,7 +87,7 @@ public class BossConductionTunder : MonoBehaviour
             // Dead entries are skipped; isEnd stays false when no live part remains after idFrom,
             // which ends the loop.
             idTo = idFrom + 1;
-            while (idTo < boss.subWeapon.Length)
+            while (idTo < boss.get_subWeapon.Length)
             {
                 if (IsExplosion(idTo)==false)
                 {
@@ -103,7 +103,7 @@ public class BossConductionTunder : MonoBehaviour
                 break;
             }
 
-            effectA.transform.position = boss.subWeapon[idTo].transform.position;
+            effectA.transform.position = boss.get_subWeapon[idTo].transform.position;
             effectA.Emit(1);
             yield return new WaitForSeconds(wait);
 
@@ -113,12 +113,12 @@ public class BossConductionTunder : MonoBehaviour
             {
                 if (idFrom >= 0 && IsExplosion(idFrom) == false)
                 {
-                    laserConduction.localPosition = boss.subWeapon[idFrom].transform.localPosition;
+                    laserConduction.localPosition = boss.get_subWeapon[idFrom].transform.localPosition;
                     Vector3 lTmp = laserConduction.localEulerAngles;
-                    lTmp.z = ObjectBase.GetTargetAngle(boss.subWeapon[idFrom].transform.localPosition, boss.subWeapon[idTo].transform.localPosition);
+                    lTmp.z = ObjectBase.GetTargetAngle(boss.get_subWeapon[idFrom].transform.localPosition, boss.get_subWeapon[idTo].transform.localPosition);
                     laserConduction.localEulerAngles = lTmp;
                     Vector3 lTmp2 = laserConduction.localScale;
-                    lTmp2.y = Vector3.Distance(boss.subWeapon[idFrom].transform.localPosition, boss.subWeapon[idTo].transform.localPosition);
+                    lTmp2.y = Vector3.Distance(boss.get_subWeapon[idFrom].transform.localPosition, boss.get_subWeapon[idTo].transform.localPosition);
                     laserConduction.localScale = lTmp2;
                     if (ray != null)
                     {
@@ -140,14 +140,14 @@ public class BossConductionTunder : MonoBehaviour
             yield break;
         }
 
-        effectB.transform.position = boss.subWeapon[idFrom].transform.position;
+        effectB.transform.position = boss.get_subWeapon[idFrom].transform.position;
         effectB.Play(true);
 
-        laserMain.transform.localPosition = boss.subWeapon[idFrom].transform.localPosition;
+        laserMain.transform.localPosition = boss.get_subWeapon[idFrom].transform.localPosition;
         Vector3 lTmp3 = laserMain.localEulerAngles;
         if (EnemyParameter.GetTargetPlayerTransform() != null)
         {
-            lTmp3.z = ObjectBase.GetTargetAngle(boss.subWeapon[idFrom].transform.localPosition, EnemyParameter.GetTargetPlayerTransform().localPosition);
+            lTmp3.z = ObjectBase.GetTargetAngle(boss.get_subWeapon[idFrom].transform.localPosition, EnemyParameter.GetTargetPlayerTransform().localPosition);
         }
         laserMain.localEulerAngles = lTmp3;
 
@@ -179,6 +179,6 @@ public class BossConductionTunder : MonoBehaviour
     private bool IsExplosion(int id)
     { 
         // A part counts as gone when it has exploded, is inactive, or is attack-locked.
-        return boss.subWeapon[id].isExplosion||(boss.subWeapon[id].gameObject.activeSelf==false)||(boss.subWeapon[id].isLockAttack==true);
+        return boss.get_subWeapon[id].isExplosion||(boss.get_subWeapon[id].gameObject.activeSelf==false)||(boss.get_subWeapon[id].isLockAttack==true);
     }
 }

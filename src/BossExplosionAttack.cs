@@ -61,7 +61,7 @@ public class BossExplosionAttack:MonoBehaviour
 
     IEnumerator IEPlayExplosionAttack()
     {
-        EffectManager.Call(effectID, targetObject.transform, isGlobal: false, parent:ObjectShot.Parent.Enemy);
+        EffectManager.Call(effectID, targetObject.transform, isBullet: false, shotParent:ObjectShot.Parent.Enemy);
         SoundManager.CallSE("BOSS_DEAD");
         yield return new WaitForSeconds(1.5f);
 

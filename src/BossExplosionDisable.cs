@@ -16,7 +16,7 @@ public class BossExplosionDisable : MonoBehaviour {
             return;
         }
 
-        if (boss.isExplosion == true)
+        if (boss.get_isExplosion == true)
         {
             this.gameObject.SetActive(false);
         }

@@ -179,7 +179,7 @@ public class BossIndependentWeapon : ObjectCharacter
     {
         if (onAnimatorFunc != null && 0 <= id && id < onAnimatorFunc.Length && onAnimatorFunc[id] != null)
         {
-            onAnimatorFunc[id]();
+            onAnimatorFunc[id].Invoke();
         }
     }
 
@@ -533,7 +533,7 @@ public class BossIndependentWeapon : ObjectCharacter
     {
         if (onExplosion != null)
         {
-            onExplosion();
+            onExplosion.Invoke();
         }
     }
     #endregion

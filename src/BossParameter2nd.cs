@@ -259,14 +259,14 @@ public class BossParameter2nd : BossParameterBase {
 			if(shiftWidth != null) {
 				// The offset is the world-space gap from the effect parent to the shiftWidth
 				// object, so moving that object in the scene moves where the effect appears.
-				EffectManager.CallWithBoss(effID, parent, shiftWidth.transform.position - parent.transform.position, isDependTimeScale: true);
+				EffectManager.CallWithBoss(effID, parent, shiftWidth.transform.position - parent.transform.position);
 			} else {
-				EffectManager.CallWithBoss(effID, parent, upHeight, isDependTimeScale: true);
+				EffectManager.CallWithBoss(effID, parent, upHeight);
 			}
 
 			//画面リフレッシュ処理を呼び出すか
 			if(isRefreshInTransformer){
-				s_manager.ClearBullet(isPlaySound: false, isOnlyBuriet: false);
+				s_manager.ClearBullet(false, false);
 			}
 
 			//画面シェイク処理を呼び出すか
@@ -588,7 +588,7 @@ public class BossParameter2nd : BossParameterBase {
 		}
 
 		//残ってる弾幕すべて消して終了させる
-		s_manager.ClearBullet (isPlaySound: false, isOnlyBuriet: true);
+		s_manager.ClearBullet (false, true);
 
 		PlayMeshEffectDefault ();
 
@@ -606,9 +606,9 @@ public class BossParameter2nd : BossParameterBase {
 		Transform parent = explosionEffParent == null ? trans : explosionEffParent;
 
 		if(shiftWidth != null) {
-			EffectManager.CallWithBoss(explosionEffId, parent, shiftWidth.transform.position - parent.transform.position, isDependTimeScale: true);
+			EffectManager.CallWithBoss(explosionEffId, parent, shiftWidth.transform.position - parent.transform.position);
 		} else {
-			EffectManager.CallWithBoss(explosionEffId, parent, upHeight, isDependTimeScale: true);
+			EffectManager.CallWithBoss(explosionEffId, parent, upHeight);
 		}
 
 		//チョー降悪
@@ -749,9 +749,9 @@ public class BossParameter2nd : BossParameterBase {
 		Transform parent = explosionEffParent == null ? trans : explosionEffParent;
 
 		if(shiftWidth != null) {
-			EffectManager.CallWithBoss(explosionEffId, parent, shiftWidth.transform.position - parent.transform.position, isDependTimeScale: true);
+			EffectManager.CallWithBoss(explosionEffId, parent, shiftWidth.transform.position - parent.transform.position);
 		} else {
-			EffectManager.CallWithBoss(explosionEffId, parent, upHeight, isDependTimeScale: true);
+			EffectManager.CallWithBoss(explosionEffId, parent, upHeight);
 		}
 
 		//チョー降悪

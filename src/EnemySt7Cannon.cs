@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Rensaren;
-using Rensaren.Extension;
 using Stage;
 
 /// <summary>

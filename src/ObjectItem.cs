@@ -1,6 +1,5 @@
 using shooting;
 using UnityEngine;
-using DG.Tweening;
 using Rensaren;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
 using shooting;
 using Rensaren;
 
@@ -45,7 +44,7 @@ public class ObjectOption : ObjectBase {
         // drives motion and colour.
         switch (data.setData.limitType)
         {
-            case OPTION_LIMIT.ShotLimit:
+            case OPTION_LIMIT.ShotCount:
                 limitCounter = data.setData.limit;
                 break;
             case OPTION_LIMIT.TimeLimit:
@@ -71,7 +70,7 @@ public class ObjectOption : ObjectBase {
         shot = ObjectPlayer<Player1>.ShotInfo.initalize;
         switch (data.setData.limitType)
         {
-            case OPTION_LIMIT.ShotLimit:
+            case OPTION_LIMIT.ShotCount:
                 limitCounter = data.setData.limit;
                 break;
             case OPTION_LIMIT.TimeLimit:
@@ -101,7 +100,7 @@ public class ObjectOption : ObjectBase {
             {
                 switch (data.setData.limitType)
                 {
-                    case OPTION_LIMIT.ShotLimit:
+                    case OPTION_LIMIT.ShotCount:
                         // The child list is cached so the same objects can be reactivated when the
                         // flag clears.
                         childList = trans.GetComponentsInChildren<Transform>();
@@ -129,8 +128,8 @@ public class ObjectOption : ObjectBase {
             {
                 switch (data.setData.limitType)
                 {
-                    case OPTION_LIMIT.ShotLimit:
-                        // Null when the flag turned on for a non-ShotLimit type or never turned on
+                    case OPTION_LIMIT.ShotCount:
+                        // Null when the flag turned on for a non-ShotCount type or never turned on
                         // at all.
                         if(childList != null)
                         {
@@ -299,7 +298,7 @@ public class ObjectOption : ObjectBase {
     /// </summary>
     private void OnUpdateLimit()
     {
-        if(data.setData.type == OPTION_OBJECT.Child && data.setData.limitType == OPTION_LIMIT.ShotLimit)
+        if(data.setData.type == OPTION_OBJECT.Child && data.setData.limitType == OPTION_LIMIT.ShotCount)
         {
             if (player is Player1)
             {
@@ -315,7 +314,7 @@ public class ObjectOption : ObjectBase {
 		// out.
 		switch (data.setData.limitType)
 		{
-            case OPTION_LIMIT.ShotLimit:
+            case OPTION_LIMIT.ShotCount:
                 if (limitCounter <= 0)
                 {
                     Delete();
@@ -341,7 +340,7 @@ public class ObjectOption : ObjectBase {
         if (player != null)
         {
             // Clears the player's shown shot count, only for the type whose count was shown.
-            if (data.setData.type == OPTION_OBJECT.Child && data.setData.limitType == OPTION_LIMIT.ShotLimit)
+            if (data.setData.type == OPTION_OBJECT.Child && data.setData.limitType == OPTION_LIMIT.ShotCount)
             {
                 if (player is Player1)
                 {

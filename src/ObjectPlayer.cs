@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DG.Tweening;
 
 #region 弾情報構造体
 public class ObjectPlayer<T> : ObjectCharacter where T : ObjectCharacter, IObjectPlayer
@@ -737,11 +736,11 @@ public class ObjectPlayer<T> : ObjectCharacter where T : ObjectCharacter, IObjec
 
             switch (optionData.setData.type)
             {
-                case shooting.OPTION_OBJECT.One:
+                case shooting.OPTION_OBJECT.Shot:
                     CreateShot(ref shotInfoOption, optionData.setData.shot, false);
                     break;
                 case shooting.OPTION_OBJECT.Child:
-                case shooting.OPTION_OBJECT.Summon:
+                case shooting.OPTION_OBJECT.Stand:
                     CreateOptionObject();
                     break;
             }

@@ -57,7 +57,7 @@ public class ObjectShot : ObjectBase
 	static protected int shotLayerP = -1;
 	static protected int shotLayerE = -1;
 
-	public void Init( shooting.SHOT data, bool isReverse, Parent parent, float swingScale )
+	public void Init( shooting.SHOT data, bool isReverse, Parent parent, float swingScale = 1f )
 	{
 		// While shots are being cleared, a new shot removes itself at once without an effect.
 		if( Rensaren.Singleton<PlayField>.Instance != null && Rensaren.Singleton<PlayField>.Instance.isShotSeared )

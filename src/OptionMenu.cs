@@ -893,12 +893,12 @@ public class OptionMenu : MonoBehaviour
 		buttonR.Index = 0; // 未設定
 		vibration.Index = 1; // 振動するの選択肢にする様に調整
 		// Both players get the same defaults, with vibration on.
-		bufferKey1PA = bufferKey2PA = OptionSetting.KeyConfig.GAME_DORIVE_A;
-		bufferKey1PB = bufferKey2PB = OptionSetting.KeyConfig.GAME_DORIVE_B;
-		bufferKey1PX = bufferKey2PX = OptionSetting.KeyConfig.GAME_DORIVE_S5;
-		bufferKey1PY = bufferKey2PY = OptionSetting.KeyConfig.GAME_DORIVE_A;
-		bufferKey1PL = bufferKey2PL = OptionSetting.KeyConfig.UNSET;
-		bufferKey1PR = bufferKey2PR = OptionSetting.KeyConfig.UNSET;
+		bufferKey1PA = bufferKey2PA = OptionSetting.KeyConfig.Marker;
+		bufferKey1PB = bufferKey2PB = OptionSetting.KeyConfig.Shot;
+		bufferKey1PX = bufferKey2PX = OptionSetting.KeyConfig.OptionAttack;
+		bufferKey1PY = bufferKey2PY = OptionSetting.KeyConfig.Marker;
+		bufferKey1PL = bufferKey2PL = OptionSetting.KeyConfig.None;
+		bufferKey1PR = bufferKey2PR = OptionSetting.KeyConfig.None;
 		bufferVibration1P = bufferVibration2P = true;
 	}
 }

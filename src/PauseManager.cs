@@ -91,7 +91,7 @@ public class PauseManager : MonoBehaviour
         originSpeed = 1;
         Time.timeScale = 1;
         gameObject.SetActive(false);
-        ScreenManager.ChangeScreen(ScreenPatern.SongSelect);
+        ScreenManager.ChangeScreen(ScreenData.Screen.Main);
     }
 
     public void Update()

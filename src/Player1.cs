@@ -26,9 +26,9 @@ public class Player1 : ObjectPlayer<Player1> , IObjectPlayer
 		protected set
 		{
 			PlayerInfo.p1_bomb = value;
-			if( PlayerInfo.p1_bomb > PlayerInfo.bomb_max() )
+			if( PlayerInfo.p1_bomb > PlayerInfo.bomb_max( false ) )
 			{
-				PlayerInfo.p1_bomb = PlayerInfo.bomb_max();
+				PlayerInfo.p1_bomb = PlayerInfo.bomb_max( false );
 			}
 			if( PlayerInfo.p1_bomb < 0 )
 			{
@@ -101,14 +101,14 @@ public class Player1 : ObjectPlayer<Player1> , IObjectPlayer
 		{
 			// After a respawn, energy refills toward bomb_start at about bomb_start per second;
 			// CeilToInt adds at least 1 a frame, e.g. 100 * 0.016 gives 2.
-			if( optionEnergy < PlayerInfo.bomb_start() )
+			if( optionEnergy < PlayerInfo.bomb_start( false ) )
 			{
-				optionEnergy += Mathf.CeilToInt( PlayerInfo.bomb_start() * Time.deltaTime );
+				optionEnergy += Mathf.CeilToInt( PlayerInfo.bomb_start( false ) * Time.deltaTime );
 				// The overshoot from rounding is cut back to exactly bomb_start, and the refill
 				// then stops.
-				if( optionEnergy >= PlayerInfo.bomb_start() )
+				if( optionEnergy >= PlayerInfo.bomb_start( false ) )
 				{
-					optionEnergy = PlayerInfo.bomb_start();
+					optionEnergy = PlayerInfo.bomb_start( false );
 					isAutoChargeOption = false;
 				}
 			}
@@ -175,7 +175,7 @@ public class Player1 : ObjectPlayer<Player1> , IObjectPlayer
 		isAutoChargeOption = isAutoCharge;
 		// Invincibility starts before the comeback animation plays, so the ship cannot be hit
 		// while it reappears.
-		Invincible( animData.invincibleTime.comeback );
+		Invincible( animData.invincibleTime.comeback, true );
 		enableOutline = true;
 		animator.Play( animData.animatorName.comeback, 0, 0.0f );
 		isItemGet = true;

@@ -170,7 +170,7 @@ public class Player2 : ObjectPlayer<Player2> , IObjectPlayer
 		}
 
 		isAutoChargeOption = isAutoCharge;
-		Invincible( animData.invincibleTime.comeback );
+		Invincible( animData.invincibleTime.comeback, true );
 		enableOutline = true;
 		animator.Play( animData.animatorName.comeback, 0, 0.0f );
 		isItemGet = true;

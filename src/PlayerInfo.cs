@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using shooting;
-using DG.Tweening;
 using UnityEngine;
 using System;
 

@@ -487,7 +487,7 @@ public class RankingManager : ScreenBase
             yield return null;
         }
 
-        ScreenManager.ChangeScreen(ScreenManager.SCREEN.TITLE);
+        ScreenManager.ChangeScreen(ScreenData.Screen.Main);
     }
 
     public override void Close() {

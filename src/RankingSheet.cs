@@ -22,9 +22,9 @@ public class RankingSheet : MonoBehaviour {
         jiki[1].SetActive(false);
         jiki[2].SetActive(false);
         switch((PlayerInfo.selectIDs)data.jiki){
-            case PlayerInfo.selectIDs.VORFE:
-            case PlayerInfo.selectIDs.CHOE:
-            case PlayerInfo.selectIDs.HEELAY:
+            case PlayerInfo.selectIDs.apache:
+            case PlayerInfo.selectIDs.comanche:
+            case PlayerInfo.selectIDs.hokum:
                 // The stored value minus one is the icon index, so the first listed case maps to
                 // jiki[0].
                 jiki[(data.jiki - 1)].SetActive(true);

@@ -382,12 +382,12 @@ public class SceneEndingManager : ScreenBase
         if (RankingManager.isRanking)
         {
             // ランキング演出へ
-            ScreenManager.ChangeScreen((int)SCENE_ID.SCENE_RANKING);
+            ScreenManager.ChangeScreen((int)ScreenData.Screen.Ranking);
         }
         else
         {
             // タイトルシーンへ
-            ScreenManager.ChangeScreen((int)SCENE_ID.SCENE_TITLE);
+            ScreenManager.ChangeScreen((int)ScreenData.Screen.Main);
         }
     }
 
@@ -403,7 +403,7 @@ public class SceneEndingManager : ScreenBase
             p1_ranking.Init();
             isRankingWait_p1 = true;
             float waitTimer = 10f; // 10秒放置でエントリー
-            while (!p1_ranking._Update(waitTimer))
+            while (!p1_ranking._Update(waitTimer, false))
             {
                 if (p1_ranking.isInput)
                 {
@@ -423,7 +423,7 @@ public class SceneEndingManager : ScreenBase
                     // frame so the entry is applied before the flag clears.
                     p1_ranking.Commit(false);
                     yield return null;
-                    p1_ranking._Update(waitTimer);
+                    p1_ranking._Update(waitTimer, false);
                     yield return null;
                     break;
                 }

@@ -1,11 +1,8 @@
-using NXTW;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-using SavingContract;
-using SWnS.Decorate;
 using UnityEngine.UI;
 using System;
 using System.Linq;

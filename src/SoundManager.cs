@@ -1,5 +1,4 @@
 using CustomAssetBundle;
-using DG.Tweening;
 using Rensaren;
 using System;
 using System.Collections;

@@ -53,7 +53,7 @@ public class StageLoopBG : MonoBehaviour
 	{
 		// Once the boss explodes, speed drops by brake every frame, not per second, until it is
 		// clamped at zero.
-		if (baseParameter != null && baseParameter.isExplosion && speed > 0f)
+		if (baseParameter != null && baseParameter.get_isExplosion && speed > 0f)
 		{
 			// 終了時にスピードを減らす
 			speed -= brake;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using shooting;
 using Stage;
-using SpriteAnimation;
 
 public class StageManager : ScreenBase
 {
@@ -433,10 +432,10 @@ public class StageManager : ScreenBase
         get
         {
             if(stageSeek == StageSeek.StageB)
-                return MBoss.isExplosion && !MBoss.NoneStopExplosion;
+                return MBoss.get_isExplosion && !MBoss.NoneStopExplosion;
             if(stageSeek == StageSeek.Boss_effect_Animation_A)
-                return Boss1st.isExplosion && !MBoss.NoneStopExplosion;
-            return stageSeek == StageSeek.Boss_effect_Animation_B && Boss2st.isExplosion && !MBoss.NoneStopExplosion;
+                return Boss1st.get_isExplosion && !MBoss.NoneStopExplosion;
+            return stageSeek == StageSeek.Boss_effect_Animation_B && Boss2st.get_isExplosion && !MBoss.NoneStopExplosion;
         }
     }
 
@@ -651,7 +650,7 @@ public class StageManager : ScreenBase
 
     IEnumerator IEComebackPlayer()
     {
-        if(PlayerInfo.playChara_p1 != PlayerInfo.selectIDs.none && Rensaren.Singleton<PlayerUI>.Instance.isCreatePlayer(false) == true)
+        if(PlayerInfo.playChara_p1 != PlayerInfo.selectIDs.NONE && Rensaren.Singleton<PlayerUI>.Instance.isCreatePlayer(false) == true)
         {
             // Waits until the player object exists, since IEInitPlayer may still be creating it
             // when section A begins.
@@ -661,7 +660,7 @@ public class StageManager : ScreenBase
             }
         }
 
-        if(PlayerInfo.playChara_p2 != PlayerInfo.selectIDs.none && Rensaren.Singleton<PlayerUI>.Instance.isCreatePlayer(true) == true)
+        if(PlayerInfo.playChara_p2 != PlayerInfo.selectIDs.NONE && Rensaren.Singleton<PlayerUI>.Instance.isCreatePlayer(true) == true)
         {
             while (_initPlayer2 == null)
             {
@@ -712,12 +711,12 @@ public class StageManager : ScreenBase
             yield return 0;
         }
 
-        if(PlayerInfo.playChara_p1 != PlayerInfo.selectIDs.none && Rensaren.Singleton<PlayerUI>.Instance.isCreatePlayer(false) == true)
+        if(PlayerInfo.playChara_p1 != PlayerInfo.selectIDs.NONE && Rensaren.Singleton<PlayerUI>.Instance.isCreatePlayer(false) == true)
         {
             PlayerCreate(false);
         }
         
-        if(PlayerInfo.playChara_p2 != PlayerInfo.selectIDs.none && Rensaren.Singleton<PlayerUI>.Instance.isCreatePlayer(true) == true)
+        if(PlayerInfo.playChara_p2 != PlayerInfo.selectIDs.NONE && Rensaren.Singleton<PlayerUI>.Instance.isCreatePlayer(true) == true)
         {
             PlayerCreate(true);
         }

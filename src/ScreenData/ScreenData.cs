@@ -32,6 +32,7 @@ namespace ScreenData
     [Serializable]
     public enum ScreenType
     {
+        NULL = 0,
         LOGO = 1,
         TITLE = 2,
         JIKI_SELECT = 3,

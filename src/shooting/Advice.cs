@@ -1,7 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 
 namespace shooting {
 	[System.Serializable]

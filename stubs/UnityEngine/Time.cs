@@ -1,0 +1,39 @@
+// Stand-in for Unity's Time: the frame loop advances it by a fixed 1/60 s per frame, scaled by timeScale.
+namespace UnityEngine
+{
+	public static class Time
+	{
+		internal static bool inFixedStep;
+		static float scaledDelta, unscaledDelta;
+
+		public static float timeScale = 1f;
+		public static float fixedDeltaTime = 1f / 60f;
+		public static float maximumDeltaTime = 1f / 3f;
+		public static int frameCount { get; internal set; }
+		public static float time { get; internal set; }
+		public static float fixedTime { get; internal set; }
+		public static float unscaledTime { get; internal set; }
+		public static float realtimeSinceStartup { get { return unscaledTime; } }
+		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
+		internal static float levelLoadTime;
+
+		public static float deltaTime
+		{
+			get { return inFixedStep ? fixedDeltaTime : scaledDelta; }
+			internal set { scaledDelta = value; }
+		}
+
+		public static float unscaledDeltaTime
+		{
+			get { return unscaledDelta; }
+			internal set { unscaledDelta = value; }
+		}
+
+		internal static void Reset()
+		{
+			timeScale = 1f;
+			frameCount = 0;
+			time = fixedTime = unscaledTime = levelLoadTime = scaledDelta = unscaledDelta = 0f;
+		}
+	}
+}

@@ -32,6 +32,31 @@ public class DataTests
 	}
 
 	[Fact]
+	public void SaveUserKeepsTheRankingAndTheOptionsAcrossASaveAndALoad()
+	{
+		// The options and the screen filter, as the first scene holds them.
+		GameObject setting = new GameObject("OptionSetting");
+		OptionSetting options = setting.AddComponent<OptionSetting>();
+		ScreenFilter filter = setting.AddComponent<ScreenFilter>();
+		typeof(ScreenFilter).GetField("filterObj", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+			.SetValue(filter, new GameObject("Filter"));
+		options.bgmVolume = 3;
+		options.key1PA = OptionSetting.KeyConfig.OptionAttack;
+		SaveUser.RankingData = "ranking-string";
+		options.Save();
+
+		options.bgmVolume = 9;
+		options.key1PA = OptionSetting.KeyConfig.None;
+		SaveUser.RankingData = "";
+		SaveUser.loadLocalUserSaveData();
+
+		Assert.Equal("ranking-string", SaveUser.RankingData);
+		Assert.Equal(3, options.bgmVolume);
+		Assert.Equal(OptionSetting.KeyConfig.OptionAttack, options.key1PA);
+		Assert.True(options.IsLoaded);
+	}
+
+	[Fact]
 	public void ScreenListFindsAScreenByIdAndBySceneName()
 	{
 		Scriptableobject_Screen screens = ScriptableObject.CreateInstance<Scriptableobject_Screen>();

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The start: what the Unity player does for this game. It registers the scene builders, loads the
+/// first scene and runs frames of 1/60 s, pressing keys from a key script, until the given game
+/// time has passed or the game quits; then it prints one line of the game's state.
+/// Usage: Host [--keys FILE] [--seconds N] [--trace] [--data DIR]
+/// </summary>
+public static class Program
+{
+	class KeyEvent
+	{
+		public float at, until;
+		public KeyCode key;
+		public int pressedFrame = -1;
+		public bool released;
+	}
+
+	public static int Main(string[] args)
+	{
+		float seconds = 10f;
+		string keyFile = null, dataDir = null;
+		for (int i = 0; i < args.Length; i++)
+		{
+			switch (args[i])
+			{
+				case "--keys": keyFile = args[++i]; break;
+				case "--seconds": seconds = float.Parse(args[++i], CultureInfo.InvariantCulture); break;
+				case "--trace": EngineTrace.Enabled = true; break;
+				case "--data": dataDir = args[++i]; break;
+				default:
+					Console.Error.WriteLine("usage: Host [--keys FILE] [--seconds N] [--trace] [--data DIR]");
+					return 2;
+			}
+		}
+		List<KeyEvent> keys = keyFile == null ? new List<KeyEvent>() : ReadKeys(keyFile);
+		dataDir = Path.GetFullPath(dataDir ?? Application.persistentDataPath);
+		Directory.CreateDirectory(dataDir);
+		Application.dataPath = dataDir;
+		Application.persistentDataPath = dataDir;
+
+		Scenes.Register();
+		SceneManager.LoadScene(Scenes.First);
+		int frames = (int)Math.Round(seconds / EngineLoop.FrameSeconds);
+		for (int frame = 0; frame < frames && !Application.isQuitting; frame++)
+		{
+			float now = frame * EngineLoop.FrameSeconds;
+			foreach (KeyEvent k in keys)
+			{
+				if (k.pressedFrame < 0 && now >= k.at - 1e-4f)
+				{
+					k.pressedFrame = frame;
+					Input.SetKey(k.key, true);
+				}
+				else if (k.pressedFrame >= 0 && k.pressedFrame < frame && !k.released && now >= k.until - 1e-4f)
+				{
+					k.released = true;
+					Input.SetKey(k.key, false);
+				}
+			}
+			EngineLoop.Frame();
+		}
+		Console.WriteLine(State());
+		return 0;
+	}
+
+	/// <summary>
+	/// One line per key event: SECONDS KEYCODE [HELD_SECONDS]; held one frame without the third
+	/// field; '#' starts a comment.
+	/// </summary>
+	static List<KeyEvent> ReadKeys(string file)
+	{
+		List<KeyEvent> keys = new List<KeyEvent>();
+		foreach (string raw in File.ReadAllLines(file))
+		{
+			string line = raw.Split('#')[0].Trim();
+			if (line.Length == 0) continue;
+			string[] f = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+			float at = float.Parse(f[0], CultureInfo.InvariantCulture);
+			float held = f.Length > 2 ? float.Parse(f[2], CultureInfo.InvariantCulture) : EngineLoop.FrameSeconds;
+			keys.Add(new KeyEvent { at = at, until = at + held, key = (KeyCode)Enum.Parse(typeof(KeyCode), f[1], true) });
+		}
+		return keys;
+	}
+
+	/// <summary>
+	/// The game's state read from its own statics: current screen id, active scene, scores, lives,
+	/// credits and stage.
+	/// </summary>
+	public static string State()
+	{
+		ScreenManager screens = ScreenManager.Instance;
+		object screen = screens == null ? -1 : typeof(ScreenManager).GetField("s_name", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screens);
+		return string.Format(CultureInfo.InvariantCulture,
+			"state: screen={0} scene={1} p1_score={2} p2_score={3} p1_lives={4} p2_lives={5} credits={6} stage={7} stage_name={8}",
+			screen, SceneManager.GetActiveScene().name, PlayerInfo.p1_score, PlayerInfo.p2_score,
+			PlayerInfo.p1_stamina, PlayerInfo.p2_stamina, PlayerInfo.credit, PlayerInfo.stageUnderWay, PlayerInfo.SelectStageName());
+	}
+}

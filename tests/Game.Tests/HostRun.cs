@@ -1,0 +1,35 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+/// <summary>
+/// Runs the start as a player would (the host program, in its own process) with a key script and
+/// a fresh data folder, and returns what it printed.
+/// </summary>
+static class HostRun
+{
+	public static string Run(float seconds, params string[] keys)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		string keyFile = Path.Combine(dir, "keys.txt");
+		File.WriteAllLines(keyFile, keys);
+		ProcessStartInfo start = new ProcessStartInfo("dotnet")
+		{
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+			UseShellExecute = false,
+		};
+		foreach (string arg in new[] { "exec", Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--trace", "--seconds",
+			seconds.ToString(System.Globalization.CultureInfo.InvariantCulture), "--keys", keyFile, "--data", dir })
+			start.ArgumentList.Add(arg);
+		using (Process process = Process.Start(start))
+		{
+			string output = process.StandardOutput.ReadToEnd();
+			string errors = process.StandardError.ReadToEnd();
+			process.WaitForExit();
+			if (process.ExitCode != 0) throw new Exception("host failed: " + errors + output);
+			return output;
+		}
+	}
+}

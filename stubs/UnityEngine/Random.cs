@@ -3,13 +3,8 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		// Fixed seed so that a run of the host repeats itself; InitState reseeds as Unity's does.
-		private static System.Random rng = new System.Random(0);
-
-		public static void InitState(int seed)
-		{
-			rng = new System.Random(seed);
-		}
+		// Fixed seed, so that a run of the host repeats itself.
+		private static readonly System.Random rng = new System.Random(0);
 
 		public static float Range(float minInclusive, float maxInclusive)
 		{

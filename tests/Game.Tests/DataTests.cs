@@ -34,12 +34,11 @@ public class DataTests
 	[Fact]
 	public void SaveUserKeepsTheRankingAndTheOptionsAcrossASaveAndALoad()
 	{
-		// The options and the screen filter, as the first scene holds them.
-		GameObject setting = new GameObject("OptionSetting");
-		OptionSetting options = setting.AddComponent<OptionSetting>();
-		ScreenFilter filter = setting.AddComponent<ScreenFilter>();
-		typeof(ScreenFilter).GetField("filterObj", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-			.SetValue(filter, new GameObject("Filter"));
+		// The options and the screen filter, as the host's first scene holds them.
+		Scenes.Register();
+		UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.First);
+		EngineLoop.Frame();
+		OptionSetting options = OptionSetting.Instance;
 		options.bgmVolume = 3;
 		options.key1PA = OptionSetting.KeyConfig.OptionAttack;
 		SaveUser.RankingData = "ranking-string";

@@ -23,7 +23,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<Invocation> invokes = new List<Invocation>();
 		static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
-		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
 		// Real seconds that one frame stands for.
 		public static float FrameSeconds = 1f / 60f;
@@ -82,15 +82,14 @@ namespace UnityEngine
 
 		internal static MethodInfo FindMethod(Type type, string name)
 		{
-			string key = type.FullName + ":" + name;
-			if (methods.TryGetValue(key, out MethodInfo found)) return found;
+			if (methods.TryGetValue((type, name), out MethodInfo found)) return found;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			{
 				foreach (MethodInfo m in t.GetMethods(Members))
 					if (m.Name == name && m.GetParameters().Length == 0 && !m.IsGenericMethod) { found = m; break; }
 				if (found != null) break;
 			}
-			methods[key] = found;
+			methods[(type, name)] = found;
 			return found;
 		}
 

@@ -50,8 +50,6 @@ namespace UnityEngine
 
 		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
 
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return owner.GetComponentsInParent<T>(includeInactive); }
-
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			owner.SendMessage(methodName, value, options);
@@ -89,8 +87,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public static void print(object message) { Debug.Log(message); }
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (routine == null) return null;
@@ -125,14 +121,10 @@ namespace UnityEngine
 
 		public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, c => true); }
 
-		public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time, -1f); }
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.AddInvoke(this, methodName, time, repeatRate); }
+		public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time); }
 
 		public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
 
 		public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
-
-		public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
 	}
 }

@@ -51,8 +51,6 @@ namespace UnityEngine
 
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public int priority { get; set; }
-		public event Action<AsyncOperation> completed;
 
 		public bool allowSceneActivation
 		{
@@ -64,7 +62,6 @@ namespace UnityEngine
 		{
 			progress = 1f;
 			isDone = true;
-			completed?.Invoke(this);
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace UnityEngine
 		{
 			public MonoBehaviour target;
 			public string method;
-			public float time, repeat;
+			public float time;
 		}
 
 		const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -197,19 +197,14 @@ namespace UnityEngine
 				if (!co.Done && ready(co)) Step(co);
 		}
 
-		internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat)
+		internal static void AddInvoke(MonoBehaviour target, string method, float delay)
 		{
-			invokes.Add(new Invocation { target = target, method = method, time = Time.time + delay, repeat = repeat });
+			invokes.Add(new Invocation { target = target, method = method, time = Time.time + delay });
 		}
 
 		internal static void CancelInvoke(MonoBehaviour target, string method)
 		{
 			invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return invokes.Exists(i => i.target == target && i.method == method);
 		}
 
 		static void RunInvokes()
@@ -222,8 +217,7 @@ namespace UnityEngine
 					continue;
 				}
 				if (Time.time < i.time) continue;
-				if (i.repeat > 0f) i.time += i.repeat;
-				else invokes.Remove(i);
+				invokes.Remove(i);
 				MethodInfo m = FindMethod(i.target.GetType(), i.method);
 				if (m != null) Call(i.target, m, null);
 			}
@@ -303,7 +297,7 @@ namespace UnityEngine
 			Time.frameCount++;
 			Time.unscaledDeltaTime = FrameSeconds;
 			Time.unscaledTime += FrameSeconds;
-			Time.deltaTime = Math.Min(FrameSeconds, Time.maximumDeltaTime) * Time.timeScale;
+			Time.deltaTime = FrameSeconds * Time.timeScale;
 			Time.time += Time.deltaTime;
 			RunStarts();
 			while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)

@@ -5,11 +5,9 @@ namespace UnityEngine
 	public static class EngineTrace
 	{
 		public static bool Enabled;
-		public static System.IO.TextWriter Output = System.Console.Out;
-
 		public static void Write(string kind, string message)
 		{
-			if (Enabled) Output.WriteLine("[" + Time.frameCount + "] " + kind + ": " + message);
+			if (Enabled) System.Console.WriteLine("[" + Time.frameCount + "] " + kind + ": " + message);
 		}
 	}
 }

@@ -151,14 +151,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<Component> found = new List<Component>();
-			for (Transform t = trans; t != null; t = t.parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) found.AddRange(t.gameObject.GetComponents(typeof(T)));
-			return Cast<T>(found.ToArray());
-		}
-
 		static T[] Cast<T>(Component[] all)
 		{
 			T[] result = new T[all.Length];
@@ -181,28 +173,6 @@ namespace UnityEngine
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public static GameObject Find(string name)
-		{
-			foreach (GameObject root in SceneManagement.SceneManager.AllRoots())
-			{
-				GameObject found = FindIn(root, name);
-				if (found != null) return found;
-			}
-			return null;
-		}
-
-		static GameObject FindIn(GameObject go, string name)
-		{
-			if (!go.activeInHierarchy) return null;
-			if (go.name == name) return go;
-			foreach (Transform child in go.trans.children)
-			{
-				GameObject found = FindIn(child.gameObject, name);
-				if (found != null) return found;
-			}
-			return null;
 		}
 	}
 }

@@ -60,17 +60,11 @@ namespace UnityEngine
 			if (go) SceneManagement.SceneManager.MoveToDontDestroy(go.transform.root.gameObject);
 		}
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false, null, null); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
 
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null, null); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent); }
 
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays, null, null); }
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, true, position, rotation); }
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, true, position, rotation); }
-
-		public static Object Instantiate(Object original) { return Clone(original, null, false, null, null); }
+		public static Object Instantiate(Object original) { return Clone(original, null); }
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
@@ -97,7 +91,7 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+		static Object Clone(Object original, Transform parent)
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
 			if (original is ScriptableObject so)
@@ -117,11 +111,8 @@ namespace UnityEngine
 				try { clone = CloneTree(sourceGo, map); }
 				finally { EngineLoop.cloning = false; }
 				clone.name = sourceGo.name + "(Clone)";
-				Transform t = clone.transform;
-				if (parent != null) t.SetParent(parent, worldPositionStays);
+				if (parent != null) clone.transform.SetParent(parent, false);
 				else SceneManagement.SceneManager.AddRoot(clone);
-				if (position.HasValue) t.position = position.Value;
-				if (rotation.HasValue) t.rotation = rotation.Value;
 				foreach (KeyValuePair<Object, Object> pair in map)
 					if (pair.Value is Component c && !(c is Transform)) CopySerialized(pair.Key, c, map);
 			}

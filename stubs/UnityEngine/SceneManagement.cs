@@ -12,7 +12,6 @@ namespace UnityEngine.SceneManagement
 		static int nextHandle;
 		public readonly int handle = ++nextHandle;
 		public string name;
-		public bool isLoaded;
 		public readonly List<GameObject> roots = new List<GameObject>();
 	}
 
@@ -24,15 +23,7 @@ namespace UnityEngine.SceneManagement
 
 		public string name { get { return data?.name; } }
 
-		public bool isLoaded { get { return data != null && data.isLoaded; } }
-
-		public int handle { get { return data == null ? 0 : data.handle; } }
-
-		public int rootCount { get { return data == null ? 0 : data.roots.Count; } }
-
 		public bool IsValid() { return data != null; }
-
-		public GameObject[] GetRootGameObjects() { return data == null ? new GameObject[0] : data.roots.ToArray(); }
 
 		public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
 
@@ -40,7 +31,7 @@ namespace UnityEngine.SceneManagement
 
 		public override bool Equals(object o) { return o is Scene s && s.data == data; }
 
-		public override int GetHashCode() { return handle; }
+		public override int GetHashCode() { return data == null ? 0 : data.handle; }
 	}
 
 	public static class SceneManager
@@ -56,17 +47,13 @@ namespace UnityEngine.SceneManagement
 		static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
 		static readonly List<SceneData> loaded = new List<SceneData>();
 		static readonly List<Pending> pending = new List<Pending>();
-		static SceneData dontDestroy = new SceneData { name = "DontDestroyOnLoad", isLoaded = true };
+		static SceneData dontDestroy = new SceneData { name = "DontDestroyOnLoad" };
 		static SceneData active, building;
 
 		public static event UnityAction<Scene, Scene> activeSceneChanged;
-		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-		public static event UnityAction<Scene> sceneUnloaded;
 
 		// The host registers a builder per scene name; a builder creates the scene's objects in code.
 		public static void Register(string sceneName, Action build) { builders[sceneName] = build; }
-
-		public static bool IsRegistered(string sceneName) { return builders.ContainsKey(sceneName); }
 
 		public static int sceneCount { get { return loaded.Count; } }
 
@@ -153,21 +140,17 @@ namespace UnityEngine.SceneManagement
 			using (EngineLoop.Suspend())
 				builders[sceneName]();
 			building = null;
-			scene.isLoaded = true;
 			if (mode == LoadSceneMode.Single) Time.levelLoadTime = Time.time;
 			if (mode == LoadSceneMode.Single || active == null) SetActive(scene);
 			foreach (GameObject root in scene.roots.ToArray()) EngineLoop.Refresh(root);
-			sceneLoaded?.Invoke(new Scene(scene), mode);
 		}
 
 		static void Unload(SceneData scene)
 		{
 			EngineTrace.Write("scene", "unload " + scene.name);
 			foreach (GameObject root in scene.roots.ToArray()) EngineLoop.DestroyNow(root);
-			scene.isLoaded = false;
 			loaded.Remove(scene);
 			if (active == scene) active = loaded.Count > 0 ? loaded[0] : null;
-			sceneUnloaded?.Invoke(new Scene(scene));
 		}
 
 		internal static void AddRoot(GameObject go)
@@ -199,11 +182,9 @@ namespace UnityEngine.SceneManagement
 			foreach (GameObject go in new List<GameObject>(AllRoots())) EngineLoop.DestroyNow(go);
 			loaded.Clear();
 			pending.Clear();
-			dontDestroy = new SceneData { name = "DontDestroyOnLoad", isLoaded = true };
+			dontDestroy = new SceneData { name = "DontDestroyOnLoad" };
 			active = building = null;
 			activeSceneChanged = null;
-			sceneLoaded = null;
-			sceneUnloaded = null;
 		}
 	}
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
 
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 1f / 60f;
-		public static float maximumDeltaTime = 1f / 3f;
 		public static int frameCount { get; internal set; }
 		public static float time { get; internal set; }
 		public static float fixedTime { get; internal set; }

@@ -95,12 +95,6 @@ namespace UnityEngine
 			return parentTransform == null ? local : parentTransform.TransformVector(local);
 		}
 
-		public Vector3 InverseTransformVector(Vector3 v)
-		{
-			Vector3 local = parentTransform == null ? v : parentTransform.InverseTransformVector(v);
-			return Unscale(Quaternion.Inverse(localRotation) * local, localScale);
-		}
-
 		static Vector3 Unscale(Vector3 v, Vector3 s)
 		{
 			return new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
@@ -141,28 +135,6 @@ namespace UnityEngine
 			go.isAsset = isAsset;
 			go.scene = scene;
 			foreach (Transform child in go.transform.children) SetAssetState(child.gameObject, isAsset, scene);
-		}
-
-		public void SetAsLastSibling()
-		{
-			if (parentTransform == null) return;
-			parentTransform.children.Remove(this);
-			parentTransform.children.Add(this);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			if (parentTransform == null) return;
-			parentTransform.children.Remove(this);
-			parentTransform.children.Insert(0, this);
-		}
-
-		public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.parentTransform) if (t == p) return true;
-			return false;
 		}
 
 		public Transform Find(string path)

@@ -21,6 +21,7 @@ public static class Scenes
 		SceneManager.Register("Main", BuildMain);
 		SceneManager.Register("title", BuildTitle);
 		SceneManager.Register("ranking", BuildRanking);
+		Stages.Register();
 	}
 
 	/// <summary>
@@ -62,8 +63,10 @@ public static class Scenes
 			"splashTime", 1f, "splashFadeInTime", 0.5f, "splashFadeOutTime", 0.5f,
 			"callBack", Listen(screens.WaitSplash));
 		splash.isEnablePlay = false;
+		GameObject mainGameUI = Obj("MainGameUI", canvas, false);
+		Hud.Build(mainGameUI);
 		Set(screens, "screenData", Data<Scriptableobject_Screen>("Data/SCREEN_DATA"), "fade", fade, "stageSplash", stageSplash,
-			"mainGameUI", Obj("MainGameUI", canvas, false), "_virtualPadObj", Obj("VirtualPad", canvas, false),
+			"mainGameUI", mainGameUI, "_virtualPadObj", Obj("VirtualPad", canvas, false),
 			"splash", splash, "resourceEnemys", new GameObject[0], "resourceEnemyAnimations", new GameObject[0]);
 
 		Add<InputEx>(Obj("InputEx"));

@@ -67,7 +67,7 @@ public static class Scenes
 			"splash", splash, "resourceEnemys", new GameObject[0], "resourceEnemyAnimations", new GameObject[0]);
 
 		Add<InputEx>(Obj("InputEx"));
-		Add<OptionMenu>(Obj("OptionMenu"));
+		Options.Build(sound);
 		Add<Achievement>(Obj("Achievement"));
 		GameObject steam = Obj("SteamManager");
 		Add<SteamManager>(steam);

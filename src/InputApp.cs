@@ -219,10 +219,10 @@ public class InputApp
     {
         bool b = false;
 
-        // Checks inputs 0 to maxController - 1.
+        // Checks inputs 1 to maxController, as isAllSelect does.
         for (int i = 0; i < InputEx.maxController; i++)
         {
-            if (InputEx.isEnter(btn, i))
+            if (InputEx.isEnter(btn, i + 1))
             {
                 b = true;
                 break;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's audio: AudioSource, AudioClip, AudioMixer and AudioMixerGroup. Nothing is heard: a source is playing until its clip's length has
-// passed in unscaled time (unless it loops), and each play writes a trace line.
+// passed in unscaled time (unless it loops), and each play and each change of a source's volume (after the first one set) writes a trace line.
 using System;
 using System.Collections.Generic;
 
@@ -18,7 +18,19 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
+		float m_Volume = 1f;
+		bool volumeSet;
+
+		public float volume
+		{
+			get { return m_Volume; }
+			set
+			{
+				if (volumeSet && value != m_Volume) EngineTrace.Write("audio", gameObject.name + " volume " + value.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture));
+				m_Volume = value;
+				volumeSet = true;
+			}
+		}
 		public bool loop;
 		public bool playOnAwake = true;
 		public Audio.AudioMixerGroup outputAudioMixerGroup;

@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 /// The start: what the Unity player does for this game. It registers the scene builders, loads the
 /// first scene and runs frames of 1/60 s, pressing keys from a key script, until the given game
 /// time has passed or the game quits; then it prints one line of the game's state.
-/// Usage: Host [--keys FILE] [--seconds N] [--trace] [--data DIR]
+/// Usage: Host [--keys FILE] [--seconds N] [--trace] [--data DIR] [--scene NAME] [--screen WxH]
 /// </summary>
 public static class Program
 {
@@ -25,7 +25,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		float seconds = 10f;
-		string keyFile = null, dataDir = null;
+		string keyFile = null, dataDir = null, scene = Scenes.First;
 		for (int i = 0; i < args.Length; i++)
 		{
 			switch (args[i])
@@ -34,8 +34,10 @@ public static class Program
 				case "--seconds": seconds = float.Parse(args[++i], CultureInfo.InvariantCulture); break;
 				case "--trace": EngineTrace.Enabled = true; break;
 				case "--data": dataDir = args[++i]; break;
+				case "--scene": scene = args[++i]; break;
+				case "--screen": string[] wh = args[++i].Split('x'); Screen.SetResolution(int.Parse(wh[0]), int.Parse(wh[1]), true); break;
 				default:
-					Console.Error.WriteLine("usage: Host [--keys FILE] [--seconds N] [--trace] [--data DIR]");
+					Console.Error.WriteLine("usage: Host [--keys FILE] [--seconds N] [--trace] [--data DIR] [--scene NAME] [--screen WxH]");
 					return 2;
 			}
 		}
@@ -46,7 +48,7 @@ public static class Program
 		Application.persistentDataPath = dataDir;
 
 		Scenes.Register();
-		SceneManager.LoadScene(Scenes.First);
+		SceneManager.LoadScene(scene);
 		int frames = (int)Math.Round(seconds / EngineLoop.FrameSeconds);
 		for (int frame = 0; frame < frames && !Application.isQuitting; frame++)
 		{
@@ -64,6 +66,7 @@ public static class Program
 					Input.SetKey(k.key, false);
 				}
 			}
+			Pointer.Frame(now);
 			EngineLoop.Frame();
 		}
 		Console.WriteLine(State());
@@ -72,7 +75,7 @@ public static class Program
 
 	/// <summary>
 	/// One line per key event: SECONDS KEYCODE [HELD_SECONDS]; held one frame without the third
-	/// field; '#' starts a comment.
+	/// field; '#' starts a comment. Touch, click and type lines go to Pointer.
 	/// </summary>
 	static List<KeyEvent> ReadKeys(string file)
 	{
@@ -83,6 +86,7 @@ public static class Program
 			if (line.Length == 0) continue;
 			string[] f = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 			float at = float.Parse(f[0], CultureInfo.InvariantCulture);
+			if (Pointer.Read(at, f)) continue;
 			float held = f.Length > 2 ? float.Parse(f[2], CultureInfo.InvariantCulture) : EngineLoop.FrameSeconds;
 			keys.Add(new KeyEvent { at = at, until = at + held, key = (KeyCode)Enum.Parse(typeof(KeyCode), f[1], true) });
 		}

@@ -66,7 +66,7 @@ public static class Scenes
 		GameObject mainGameUI = Obj("MainGameUI", canvas, false);
 		Hud.Build(mainGameUI);
 		Set(screens, "screenData", Data<Scriptableobject_Screen>("Data/SCREEN_DATA"), "fade", fade, "stageSplash", stageSplash,
-			"mainGameUI", mainGameUI, "_virtualPadObj", Obj("VirtualPad", canvas, false),
+			"mainGameUI", mainGameUI, "_virtualPadObj", TouchPad.Build(canvas),
 			"splash", splash, "resourceEnemys", new GameObject[0], "resourceEnemyAnimations", new GameObject[0]);
 
 		Add<InputEx>(Obj("InputEx"));

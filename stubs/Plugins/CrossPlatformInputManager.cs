@@ -51,8 +51,10 @@ namespace UnityStandardAssets.CrossPlatformInput
 				this.name = name;
 			}
 
+			// A change of value is traced.
 			public void Update(float value)
 			{
+				if (value != GetValue) EngineTrace.Write("axis", name + " " + value);
 				GetValue = value;
 			}
 

@@ -318,6 +318,7 @@ namespace UnityEngine
 			RunStarts();
 			Message("LateUpdate");
 			Message("OnGUI");
+			GUILayout.EndFrame();
 			Input.EndFrame();
 			ResumeCoroutines(co => co.Waiting is WaitForEndOfFrame);
 			foreach (KeyValuePair<Object, float> d in doomed.ToArray())

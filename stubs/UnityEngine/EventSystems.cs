@@ -1,5 +1,6 @@
-// Stand-in for Unity's UnityEngine.EventSystems: UIBehaviour, the EventSystem (current system, selected object), event data and the handler interfaces.
-// No pointer raycasting: nothing is drawn, so RaycastAll finds nothing.
+// Stand-in for Unity's UnityEngine.EventSystems: UIBehaviour, the EventSystem (current system, selected object, raycasts and the touch input
+// module), event data and the handler interfaces. A raycast hits the active graphics whose rect holds the point, topmost first; rects are read
+// as on a screen-space overlay canvas, where world units are screen pixels.
 using System.Collections.Generic;
 using UnityEngine.UI;
 
@@ -82,6 +83,56 @@ namespace UnityEngine.EventSystems
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
 		{
 			raycastResults.Clear();
+			foreach (Graphic g in FindObjectsOfType<Graphic>())
+			{
+				RectTransform rt = g.rectTransform;
+				if (rt == null || !g.isActiveAndEnabled) continue;
+				Vector3 p = rt.position, s = rt.lossyScale;
+				Rect r = rt.rect;
+				if (new Rect(p.x + r.x * s.x, p.y + r.y * s.y, r.width * s.x, r.height * s.y).Contains(eventData.position))
+					raycastResults.Insert(0, new RaycastResult { gameObject = g.gameObject });
+			}
+		}
+
+		// The touch input module: each touch goes to the handlers on (or above) the topmost graphic under it; down and drag on touch, up to the
+		// pressed object on release, and a click when the release is over the object that took the press.
+		private readonly Dictionary<int, GameObject> pressed = new Dictionary<int, GameObject>();
+
+		protected internal override void EngineUpdate()
+		{
+			if (current != this) return;
+			List<RaycastResult> hits = new List<RaycastResult>();
+			for (int i = 0; i < Input.touchCount; i++)
+			{
+				Touch t = Input.GetTouch(i);
+				PointerEventData data = new PointerEventData(this) { position = t.position };
+				RaycastAll(data, hits);
+				GameObject hit = hits.Count > 0 ? hits[0].gameObject : null, press;
+				if (t.phase == TouchPhase.Began)
+				{
+					pressed[t.fingerId] = hit;
+					Handler<IPointerDownHandler>(hit)?.OnPointerDown(data);
+				}
+				else if (pressed.TryGetValue(t.fingerId, out press) && t.phase == TouchPhase.Moved)
+				{
+					Handler<IDragHandler>(press)?.OnDrag(data);
+				}
+				else if (pressed.TryGetValue(t.fingerId, out press) && (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled))
+				{
+					pressed.Remove(t.fingerId);
+					Handler<IPointerUpHandler>(press)?.OnPointerUp(data);
+					IPointerClickHandler click = Handler<IPointerClickHandler>(press);
+					if (click != null && click == Handler<IPointerClickHandler>(hit)) click.OnPointerClick(data);
+				}
+			}
+		}
+
+		private static T Handler<T>(GameObject go) where T : class
+		{
+			for (Transform tr = go != null ? go.transform : null; tr != null; tr = tr.parent)
+				foreach (Component c in tr.GetComponents<Component>())
+					if (c is T h && (!(c is Behaviour b) || b.isActiveAndEnabled)) return h;
+			return null;
 		}
 	}
 

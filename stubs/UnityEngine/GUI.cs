@@ -1,4 +1,5 @@
-// Stand-in for Unity's immediate-mode GUI (GUILayout, GUIUtility) as the debug tools call it: nothing is drawn, a button is never pressed, a text field keeps its text.
+// Stand-in for Unity's immediate-mode GUI (GUILayout, GUIUtility) as the debug tools call it: nothing is drawn; a button is pressed in the frame
+// that the host clicks its label (Click); a text field keeps its text unless the host types into it (Type: the Nth field drawn in a frame).
 namespace UnityEngine
 {
 	public sealed class GUILayoutOption
@@ -7,14 +8,37 @@ namespace UnityEngine
 
 	public static class GUILayout
 	{
+		static string clicked;
+		static int typedField = -1, fieldCount;
+		static string typed;
+
+		public static void Click(string label)
+		{
+			clicked = label;
+		}
+
+		public static void Type(int field, string text)
+		{
+			typedField = field;
+			typed = text;
+		}
+
+		// Called by the frame loop after OnGUI: a click or typed text lasts one frame.
+		internal static void EndFrame()
+		{
+			clicked = null;
+			typedField = -1;
+			fieldCount = 0;
+		}
+
 		public static bool Button(string text, params GUILayoutOption[] options)
 		{
-			return false;
+			return clicked != null && clicked == text;
 		}
 
 		public static string TextField(string text, params GUILayoutOption[] options)
 		{
-			return text;
+			return fieldCount++ == typedField ? typed : text;
 		}
 
 		public static void Label(string text, params GUILayoutOption[] options)

@@ -18,6 +18,16 @@ namespace UnityEngine
 		}
 
 		public static Rect zero => new Rect(0f, 0f, 0f, 0f);
+
+		public bool Contains(Vector2 p)
+		{
+			return p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
+		}
+
+		public override string ToString()
+		{
+			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+		}
 	}
 
 	[System.Serializable]

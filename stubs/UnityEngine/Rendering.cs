@@ -238,7 +238,17 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public Rect rect = new Rect(0f, 0f, 1f, 1f);
+		Rect viewport = new Rect(0f, 0f, 1f, 1f);
+		// The viewport rect; a change is traced.
+		public Rect rect
+		{
+			get { return viewport; }
+			set
+			{
+				if (!value.Equals(viewport)) EngineTrace.Write("camera", name + " rect " + value);
+				viewport = value;
+			}
+		}
 
 		Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
 

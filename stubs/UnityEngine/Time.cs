@@ -6,7 +6,17 @@ namespace UnityEngine
 		internal static bool inFixedStep;
 		static float scaledDelta, unscaledDelta;
 
-		public static float timeScale = 1f;
+		static float scale = 1f;
+		// A change of the time scale is traced (pause and resume).
+		public static float timeScale
+		{
+			get { return scale; }
+			set
+			{
+				if (value != scale) EngineTrace.Write("time", "timeScale " + value);
+				scale = value;
+			}
+		}
 		public static float fixedDeltaTime = 1f / 60f;
 		public static int frameCount { get; internal set; }
 		public static float time { get; internal set; }
@@ -30,7 +40,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			timeScale = 1f;
+			scale = 1f;
 			frameCount = 0;
 			time = fixedTime = unscaledTime = levelLoadTime = scaledDelta = unscaledDelta = 0f;
 		}

@@ -79,8 +79,16 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Button : Selectable
+	public class Button : Selectable, IPointerClickHandler
 	{
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (isActiveAndEnabled && interactable)
+			{
+				onClick.Invoke();
+			}
+		}
+
 		public class ButtonClickedEvent : UnityEvent
 		{
 		}

@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 /// The start: what the Unity player does for this game. It registers the scene builders, loads the
 /// first scene and runs frames of 1/60 s, pressing keys from a key script, until the given game
 /// time has passed or the game quits; then it prints one line of the game's state.
-/// Usage: Host [--keys FILE] [--seconds N] [--trace] [--data DIR] [--scene NAME] [--screen WxH]
+/// Usage: Host [--keys FILE] [--seconds N] [--trace] [--data DIR] [--scene NAME] [--screen WxH] [--development]
 /// </summary>
 public static class Program
 {
@@ -35,9 +35,10 @@ public static class Program
 				case "--trace": EngineTrace.Enabled = true; break;
 				case "--data": dataDir = args[++i]; break;
 				case "--scene": scene = args[++i]; break;
-				case "--screen": string[] wh = args[++i].Split('x'); Screen.SetResolution(int.Parse(wh[0]), int.Parse(wh[1]), true); break;
+				case "--development": Debug.isDebugBuild = true; break;
+				case "--screen": string[] wh = args[++i].Split('x'); Screen.SetFixedSize(int.Parse(wh[0]), int.Parse(wh[1])); break;
 				default:
-					Console.Error.WriteLine("usage: Host [--keys FILE] [--seconds N] [--trace] [--data DIR] [--scene NAME] [--screen WxH]");
+					Console.Error.WriteLine("usage: Host [--keys FILE] [--seconds N] [--trace] [--data DIR] [--scene NAME] [--screen WxH] [--development]");
 					return 2;
 			}
 		}

@@ -22,6 +22,7 @@ public static class Scenes
 		SceneManager.Register("title", BuildTitle);
 		SceneManager.Register("ranking", BuildRanking);
 		Stages.Register();
+		Tools.Register();
 	}
 
 	/// <summary>
@@ -65,6 +66,7 @@ public static class Scenes
 		splash.isEnablePlay = false;
 		GameObject mainGameUI = Obj("MainGameUI", canvas, false);
 		Hud.Build(mainGameUI);
+		Tools.Overlay(canvas);
 		Set(screens, "screenData", Data<Scriptableobject_Screen>("Data/SCREEN_DATA"), "fade", fade, "stageSplash", stageSplash,
 			"mainGameUI", mainGameUI, "_virtualPadObj", TouchPad.Build(canvas),
 			"splash", splash, "resourceEnemys", new GameObject[0], "resourceEnemyAnimations", new GameObject[0]);

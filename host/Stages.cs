@@ -37,6 +37,7 @@ public static class Stages
 		CameraRect cameraRect = Add<CameraRect>(cameraObj);
 		Set(cameraRect, "transAnchorZ", Obj("AnchorZ", root).transform);
 		Add<PlayField>(Obj("PlayField", root));
+		Tools.LetterBox();
 
 		GameObject[] sections = { Obj("StageA", root, false), Obj("StageB", root, false), Obj("StageC", root, false) };
 		Set(stage, "screenID", id, "MainObj", new GameObject[0], "_stageIdentifier", identifier, "mainAnimator", animator,

@@ -93,7 +93,8 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get; set; } = true;
+		// A release build; the host's --development makes it a development build.
+		public static bool isDebugBuild { get; set; }
 
 		public static void Log(object message)
 		{
@@ -152,10 +153,23 @@ namespace UnityEngine
 
 		public static bool autorotateToLandscapeRight { get; set; } = true;
 
-		public static void SetResolution(int width, int height, bool fullscreen)
+		static bool fixedSize;
+
+		// The host's screen of a fixed size (a handheld's own display): the game's SetResolution keeps it.
+		public static void SetFixedSize(int width, int height)
 		{
 			Screen.width = width;
 			Screen.height = height;
+			fixedSize = true;
+		}
+
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			if (!fixedSize)
+			{
+				Screen.width = width;
+				Screen.height = height;
+			}
 			fullScreen = fullscreen;
 		}
 	}

@@ -16,12 +16,17 @@ namespace UnityEngine.Events
 		public Object target;
 		public string methodName;
 		public UnityAction call;
+		public string argument;
 
 		public void Invoke()
 		{
 			if (call != null)
 			{
 				call();
+			}
+			else if (target != null && argument != null)
+			{
+				((UnityAction<string>)Delegate.CreateDelegate(typeof(UnityAction<string>), target, methodName))(argument);
 			}
 			else if (target != null)
 			{
@@ -51,7 +56,7 @@ namespace UnityEngine.Events
 				{
 					target = c.target;
 				}
-				persistentCalls.Add(new PersistentCall { target = target, methodName = c.methodName, call = c.call });
+				persistentCalls.Add(new PersistentCall { target = target, methodName = c.methodName, call = c.call, argument = c.argument });
 			}
 		}
 	}
@@ -71,6 +76,12 @@ namespace UnityEngine.Events
 		{
 			Object target = call.Target as Object;
 			persistentCalls.Add(target != null ? new PersistentCall { target = target, methodName = call.Method.Name } : new PersistentCall { call = call });
+		}
+
+		// A persistent call with a string argument set in the inspector (as UnityEventTools.AddStringPersistentListener).
+		public void AddStringPersistentListener(UnityAction<string> call, string argument)
+		{
+			persistentCalls.Add(new PersistentCall { target = (Object)call.Target, methodName = call.Method.Name, argument = argument });
 		}
 
 		public void AddListener(UnityAction call)

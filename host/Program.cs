@@ -105,7 +105,7 @@ public static class Program
 		return string.Format(CultureInfo.InvariantCulture,
 			"state: screen={0} scene={1} p1_score={2} p2_score={3} p1_lives={4} p2_lives={5} credits={6} stage={7} stage_name={8} difficulty={9} p1_ship={10} p2_ship={11}",
 			screen, SceneManager.GetActiveScene().name, PlayerInfo.p1_score, PlayerInfo.p2_score,
-			PlayerInfo.p1_stamina, PlayerInfo.p2_stamina, PlayerInfo.credit, PlayerInfo.stageUnderWay, PlayerInfo.SelectStageName(),
+			PlayerInfo.p1_stamina, PlayerInfo.p2_stamina, PlayerInfo.credit, PlayerInfo.stageUnderWay, PlayerInfo.Instance == null ? null : PlayerInfo.SelectStageName(),
 			PlayerInfo.difficulty, PlayerInfo.playChara_p1, PlayerInfo.playChara_p2);
 	}
 }

@@ -21,7 +21,7 @@ public static class Tools
 		SceneManager.Register("SoundTest", () => Set(Add<SoundTest>(Obj("SoundTest")), "source", Source()));
 		SceneManager.Register("AnimationTest", () => Set(Add<AnimationTest>(Obj("AnimationTest")), "anim",
 			Animator(Obj("Model"), ("Attack", 1f, null), ("Damage", 0.5f, null))));
-		SceneManager.Register("EnemyAnimationEdit", () => Set(Add<EnemyAnimationEdit>(Obj("EnemyAnimationEdit", null, false)),
+		SceneManager.Register("EnemyAnimationEdit", () => Set(Add<EnemyAnimationEdit>(Obj("EnemyAnimationEdit", null, false)), "FileID", "stage1_01_01",
 			"EnemyParent", Obj("Enemies").transform).gameObject.SetActive(true));
 		SceneManager.Register("OpeningDemo", BuildOpeningDemo);
 		Resources.Register(DemoPath, EngineLoop.BuildAsset(() =>

@@ -10,6 +10,12 @@ static class HostRun
 {
 	public static string Run(float seconds, params string[] keys)
 	{
+		return Run(new string[0], seconds, keys);
+	}
+
+	/// <summary>With host options (--scene, --screen, --development) before the run's own.</summary>
+	public static string Run(string[] options, float seconds, params string[] keys)
+	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		string keyFile = Path.Combine(dir, "keys.txt");
@@ -23,6 +29,7 @@ static class HostRun
 		foreach (string arg in new[] { "exec", Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--trace", "--seconds",
 			seconds.ToString(System.Globalization.CultureInfo.InvariantCulture), "--keys", keyFile, "--data", dir })
 			start.ArgumentList.Add(arg);
+		foreach (string arg in options) start.ArgumentList.Add(arg);
 		using (Process process = Process.Start(start))
 		{
 			string output = process.StandardOutput.ReadToEnd();

@@ -21,8 +21,7 @@ public static class Tools
 		SceneManager.Register("SoundTest", () => Set(Add<SoundTest>(Obj("SoundTest")), "source", Source()));
 		SceneManager.Register("AnimationTest", () => Set(Add<AnimationTest>(Obj("AnimationTest")), "anim",
 			Animator(Obj("Model"), ("Attack", 1f, null), ("Damage", 0.5f, null))));
-		SceneManager.Register("EnemyAnimationEdit", () => Set(Add<EnemyAnimationEdit>(Obj("EnemyAnimationEdit", null, false)), "FileID", "stage1_01_01",
-			"EnemyParent", Obj("Enemies").transform).gameObject.SetActive(true));
+		SceneManager.Register("EnemyAnimationEdit", BuildEnemyAnimationEdit);
 		SceneManager.Register("OpeningDemo", BuildOpeningDemo);
 		Resources.Register(DemoPath, EngineLoop.BuildAsset(() =>
 		{
@@ -33,6 +32,20 @@ public static class Tools
 			Add<Animator>(demo).runtimeAnimatorController = controller;
 			return demo;
 		}));
+	}
+
+	/// <summary>The enemy editor over a play field, reading the first stage's data.</summary>
+	static void BuildEnemyAnimationEdit()
+	{
+		Add<PlayField>(Obj("PlayField"));
+		Add<OptionSetting>(Obj("OptionSetting"));
+		Add<ObjectPoolManager>(Obj("ObjectPoolManager"));
+		GameObject camera = Obj("StageCamera", null, false);
+		camera.transform.localPosition = new Vector3(0f, 0f, -100f);
+		Add<Camera>(camera);
+		Set(Add<CameraRect>(camera), "transAnchorZ", Obj("AnchorZ").transform).gameObject.SetActive(true);
+		Set(Add<EnemyAnimationEdit>(Obj("EnemyAnimationEdit", null, false)), "FileID", "stage1_01_01",
+			"EnemyParent", Obj("Enemies").transform).gameObject.SetActive(true);
 	}
 
 	static AudioSource Source()

@@ -11,6 +11,7 @@ public static class Stages
 {
 	public static void Register()
 	{
+		Enemies.Register();
 		UnityEngine.SceneManagement.SceneManager.Register("jiki_select", BuildJikiSelect);
 		UnityEngine.SceneManagement.SceneManager.Register("stage1", () => BuildStage(11, "SubmergenceCity"));
 		UnityEngine.SceneManagement.SceneManager.Register("stage2", () => BuildStage(12, "MarineBase"));
@@ -29,7 +30,8 @@ public static class Stages
 	{
 		GameObject root = Obj("StageManager");
 		StageManager stage = Add<StageManager>(root);
-		Animator animator = Animator(root, ("stageAnimation", 60f, null));
+		Animator animator = Animator(root, ("stageAnimation", 60f,
+			new[] { Event(0f, "OnCallStageA"), Event(45f, "OnCallStageB"), Event(55f, "OnCallStageC") }));
 
 		GameObject cameraObj = Obj("StageCamera", root);
 		cameraObj.transform.localPosition = new Vector3(0f, 0f, -100f);
@@ -47,6 +49,7 @@ public static class Stages
 			"playerPath", new[] { "Prefab/Player/apache", "Prefab/Player/comanche", "Prefab/Player/hokum",
 				"Prefab/Player/apache_2P", "Prefab/Player/comanche_2P", "Prefab/Player/hokum_2P" },
 			"StageList", sections);
+		Enemies.Build(stage, root);
 	}
 
 	static PlayerTurnMarker TurnMarker(GameObject root, string name)

@@ -19,6 +19,7 @@ public static class Enemies
 			GameObject go = Obj("EnemyBullet");
 			Add<ObjectShot>(go);
 			Add<SphereCollider>(go).isTrigger = true;
+			States(go, 1f, true, "Fly");
 			return go;
 		});
 		Resources.Register("Prefab/EnemyShot/Bullet", bullet);
@@ -75,11 +76,28 @@ public static class Enemies
 		{
 			Place<EnemyParameterMap>("MapEnemy", ground, -20f, 30f),
 			Place<EnemyTrainParent>("Train", ground, 20f, 30f),
+			St7Cannon(ground, root.transform.Find("BulletArea").gameObject),
 		};
 		StageManager.EnemyInformation info = new StageManager.EnemyInformation();
 		Set(info, "stageEnemyList", new List<StageEnemyParameter>(cannons), "mapEnemyList", new List<EnemyParameterMap>(map));
 		Set(stage, "e_info", info);
 	}
+
+	/// <summary>The stage 7 cannon: its child opens and fires a ring of four from its turret.</summary>
+	static EnemySt7Cannon St7Cannon(GameObject ground, GameObject bulletArea)
+	{
+		EnemySt7Cannon cannon = Place<EnemySt7Cannon>("St7Cannon", ground, 0f, 20f);
+		EnemySt7CannonChild child = Add<EnemySt7CannonChild>(Obj("St7CannonChild", cannon.gameObject));
+		BossTurret turret = Add<BossTurret>(child.gameObject);
+		turret.bulletShot = new[] { child.gameObject };
+		turret.data = new List<BossTurret.Data> { new BossTurret.Data { id = 1, isCircle = true, circleSpan = Seven(90f),
+			shotNum = new[] { 1, 1, 1, 1, 1, 1, 1 }, shotSpan = Seven(0.5f), injectionTiming = Seven(0f) } };
+		Set(child, "anim", States(child.gameObject, 0.3f, false, "close", "open"), "turret", turret,
+			"shot", Data<Scriptableobject_Shot>("Data/SHOT_DATA_ENEMY"), "bulletArea", bulletArea);
+		return Set(cannon, "child", child, "shotID", 0);
+	}
+
+	static float[] Seven(float value) { return new[] { value, value, value, value, value, value, value }; }
 
 	static T Place<T>(string name, GameObject parent, float x, float y) where T : Component
 	{
@@ -160,6 +178,6 @@ public static class Enemies
 			Set(cannon, "baseRotation", 180f);
 			cannons.Add(cannon);
 		}
-		Set(c17, "cannonList", cannons, "explosionParent", go.transform, "deadAnimator", States(Obj("Wreck", go), 2f, false, "dead"));
+		Set(c17, "cannonList", cannons, "explosionParent", go.transform, "deadAnimator", States(Obj(go.name + "Wreck", go), 2f, false, "dead"));
 	}
 }

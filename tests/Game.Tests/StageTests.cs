@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+// Jobs 4 and 7: stage 1's enemy timeline, from the title through ship select into the stage
+// (which starts at frame 772, its data's clock at Load, about 1.8 s earlier).
+public class StageTests
+{
+	static readonly Lazy<string> stage1 = new Lazy<string>(() => HostRun.Run(32f, "6 X", "7.5 X", "11 X"));
+
+	// The frame of each trace line that holds the text, in order.
+	static List<int> Frames(string output, string text)
+	{
+		return output.Split('\n').Where(l => l.Contains(text))
+			.Select(l => int.Parse(l.Substring(1, l.IndexOf(']') - 1))).ToList();
+	}
+
+	[Fact]
+	public void TheEnemiesOfTheDataSpawnAtTheirTimesInOrderAndFire()
+	{
+		string output = stage1.Value;
+		// One spawn every 1.5 s of stage time (90 frames), from the first at the start of section A.
+		string[] spawns = { "Zako enters EnemyMove", "F16Body enters Fly", "A10Body enters Fly", "F117Body enters Fly",
+			"SU35Body enters Fly", "HawkeyeBody enters Fly", "JSFBody enters Fly", "DOP enters EnemyMove",
+			"Spider enters EnemyMove", "St7MidZako02Body enters Fly", "AV8 enters EnemyMove" };
+		int first = Frames(output, spawns[0])[0];
+		Assert.InRange(first, 772, 776);
+		for (int i = 0; i < spawns.Length; i++)
+			Assert.InRange(Frames(output, spawns[i])[0] - first, i * 90 - 2, i * 90 + 2);
+		// The map cannon opens and fires its ring, the hovering Zako aims its three shots.
+		Assert.Contains("anim: St7CannonChild enters open", output);
+		Assert.True(Frames(output, "EnemyBullet enters Fly").Count >= 6);
+	}
+
+	[Fact]
+	public void AnEnemyOnAnAnimatorPathEndsWhenItsStateEndsAndGoesBackToThePool()
+	{
+		string output = stage1.Value;
+		// Three Zako spawns: the first ends its 4 s "EnemyMove" before the second comes, which takes
+		// the same pooled enemy (its body's Animator has run before); the third comes while the
+		// second still plays, so the pool hands out a fresh one.
+		List<int> spawns = Frames(output, "Zako enters EnemyMove"), bodies = Frames(output, "ZakoBody enters Fly");
+		Assert.Equal(3, spawns.Count);
+		Assert.Equal(2, bodies.Count);
+		Assert.InRange(bodies[1] - spawns[2], 0, 1);
+	}
+}

@@ -22,6 +22,7 @@ public static class Scenes
 		SceneManager.Register("title", BuildTitle);
 		SceneManager.Register("ranking", BuildRanking);
 		Stages.Register();
+		Ships.Register();
 	}
 
 	/// <summary>
@@ -95,6 +96,7 @@ public static class Scenes
 		camera.tag = "MainCamera";
 		Add<Camera>(camera);
 		Add<ObjectPoolManager>(Obj("ObjectPoolManager"));
+		Ships.BuildManagers();
 	}
 
 	/// <summary>

@@ -234,13 +234,17 @@ namespace UnityEngine
 			return l;
 		}
 
+		// A state a behaviour plays from its OnStateExit replaces the one being entered.
 		void Enter(int index, Layer l, AnimatorState s, float normalizedTime)
 		{
-			if (l.state != null)
-				foreach (StateMachineBehaviour b in l.state.behaviours) b.OnStateExit(this, Info(l), index);
+			AnimatorState from = l.state;
+			AnimatorStateInfo info = Info(l);
 			l.state = s;
 			l.time = normalizedTime * s.clip.length;
 			l.fresh = true;
+			if (from != null)
+				foreach (StateMachineBehaviour b in from.behaviours) b.OnStateExit(this, info, index);
+			if (l.state != s) return;
 			EngineTrace.Write("anim", gameObject.name + " enters " + s.name);
 			foreach (StateMachineBehaviour b in s.behaviours) b.OnStateEnter(this, Info(l), index);
 		}

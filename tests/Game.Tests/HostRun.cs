@@ -10,6 +10,12 @@ static class HostRun
 {
 	public static string Run(float seconds, params string[] keys)
 	{
+		return RunWith(null, seconds, keys);
+	}
+
+	/// <summary>Runs the host with a system language (a language name such as JAPANESE).</summary>
+	public static string RunWith(string language, float seconds, params string[] keys)
+	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		string keyFile = Path.Combine(dir, "keys.txt");
@@ -20,6 +26,7 @@ static class HostRun
 			RedirectStandardError = true,
 			UseShellExecute = false,
 		};
+		if (language != null) start.Environment["SYSTEM_LANGUAGE"] = language;
 		foreach (string arg in new[] { "exec", Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--trace", "--seconds",
 			seconds.ToString(System.Globalization.CultureInfo.InvariantCulture), "--keys", keyFile, "--data", dir })
 			start.ArgumentList.Add(arg);

@@ -7,7 +7,8 @@ using Xunit;
 // (which starts at frame 772, its data's clock at Load, about 1.8 s earlier).
 public class StageTests
 {
-	static readonly Lazy<string> stage1 = new Lazy<string>(() => HostRun.Run(32f, "6 X", "7.5 X", "11 X"));
+	// The ship flies up out of the way, so it loses its third life after 32 s: the continue window stops the stage.
+	static readonly Lazy<string> stage1 = new Lazy<string>(() => HostRun.Run(32f, "6 X", "7.5 X", "11 X", "15.2 UpArrow 2"));
 
 	// The frame of each trace line that holds the text, in order.
 	static List<int> Frames(string output, string text)

@@ -23,6 +23,7 @@ public static class Scenes
 		SceneManager.Register("ranking", BuildRanking);
 		Stages.Register();
 		Tools.Register();
+		Ships.Register();
 	}
 
 	/// <summary>
@@ -97,6 +98,7 @@ public static class Scenes
 		camera.tag = "MainCamera";
 		Add<Camera>(camera);
 		Add<ObjectPoolManager>(Obj("ObjectPoolManager"));
+		Ships.BuildManagers();
 	}
 
 	/// <summary>

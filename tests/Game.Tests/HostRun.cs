@@ -16,6 +16,17 @@ static class HostRun
 	/// <summary>With host options (--scene, --screen, --development) before the run's own.</summary>
 	public static string Run(string[] options, float seconds, params string[] keys)
 	{
+		return Run(null, options, seconds, keys);
+	}
+
+	/// <summary>Runs the host with a system language (a language name such as JAPANESE).</summary>
+	public static string RunWith(string language, float seconds, params string[] keys)
+	{
+		return Run(language, new string[0], seconds, keys);
+	}
+
+	static string Run(string language, string[] options, float seconds, string[] keys)
+	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		string keyFile = Path.Combine(dir, "keys.txt");
@@ -26,6 +37,7 @@ static class HostRun
 			RedirectStandardError = true,
 			UseShellExecute = false,
 		};
+		if (language != null) start.Environment["SYSTEM_LANGUAGE"] = language;
 		foreach (string arg in new[] { "exec", Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--trace", "--seconds",
 			seconds.ToString(System.Globalization.CultureInfo.InvariantCulture), "--keys", keyFile, "--data", dir })
 			start.ArgumentList.Add(arg);

@@ -47,6 +47,7 @@ public static class Stages
 			"playerPath", new[] { "Prefab/Player/apache", "Prefab/Player/comanche", "Prefab/Player/hokum",
 				"Prefab/Player/apache_2P", "Prefab/Player/comanche_2P", "Prefab/Player/hokum_2P" },
 			"StageList", sections);
+		Bosses.Build(stage, root, animator, id - 10);
 	}
 
 	static PlayerTurnMarker TurnMarker(GameObject root, string name)

@@ -37,15 +37,17 @@ public static class Bosses
 		public Scriptableobject_Shot shots;
 	}
 
-	// The stage animator's boss states; each entry ends with OnCallEndBossEffect. Sections, when the
-	// stage clip carries none yet: A at the start, B (the mid boss) at 8 s, the first boss at 40 s.
+	// The stage animator's boss states; each entry ends with OnCallEndBossEffect, and the first
+	// boss's fight ends at 25 s with OnCallBossEffect2 (it leaves, the second boss enters) unless it
+	// is beaten before. Sections, when the stage clip carries none yet: A at the start, B (the mid
+	// boss) at 5 s, the first boss at 20 s.
 	static void StageStates(RuntimeAnimatorController controller)
 	{
 		AnimatorState main = controller.states.Find(s => s.name == "stageAnimation");
 		if (main != null && main.clip.events.Length == 0)
-			main.clip.events = new[] { Event(0f, "OnCallStageA"), Event(8f, "OnCallStageB"), Event(40f, "OnCallBossEffect1") };
+			main.clip.events = new[] { Event(0f, "OnCallStageA"), Event(5f, "OnCallStageB"), Event(20f, "OnCallBossEffect1") };
 		controller.AddState("BossEntry1", 4f, false, null, Event(4f, "OnCallEndBossEffect"));
-		controller.AddState("BossAnimation1", 60f, true);
+		controller.AddState("BossAnimation1", 25f, false, null, Event(25f, "OnCallBossEffect2"));
 		controller.AddState("BossEntry2", 4f, false, null, Event(4f, "OnCallEndBossEffect"));
 		controller.AddState("BossAnimation2", 60f, true);
 	}
@@ -159,7 +161,7 @@ public static class Bosses
 		Add<ObjectDamageMaster>(Obj("DamageMaster", go));
 		BossSubWeapon weapon = Add<BossSubWeapon>(go);
 		Add<SphereCollider>(go).isTrigger = true;
-		BossAnimator turretModel = Model(Obj("TurretModel", go), ("open", 1f, false, null), ("dead", 0.5f, false, null));
+		BossAnimator turretModel = Model(Obj("TurretModel", go), ("open", 1f, false, null), ("swing", 1f, false, null), ("dead", 0.5f, false, null));
 		Set(weapon, "isMixLife", false, "lifeMax", life, "explosionAddScore", score, "disableDelay", 0.5f,
 			"turretList", new[] { Turret(go, name + "Turret") }, "turretAnimator", turretModel,
 			"turretAction", Data<ScriptableObject_BossTurretAction>("Data/Boss/TURRET_ACTION_SUB"));
@@ -238,9 +240,9 @@ public static class Bosses
 			("entry", 3f, false, new[] { Ev(0f, "ST5LegAnim", 0, "walk"), Ev(3f, "AnimatorCallEndEntry") }),
 			("move", 5f, true, new[] { Ev(0.5f, "ST5ArmsAnim", 0, "swing"), Ev(1f, "AnimatorCallSubWeaponShot", 0), Ev(2f, "ST5BodyAnim", 0, "swing"),
 				Ev(3f, "ST5SubWeaponCheckShot", 2), Ev(4f, "AnimatorCallSubWeaponShotToDelay", 0, "1,0.25") }),
-			("dead", 1f, false, null));
+			("change", 1f, false, null), ("dead", 1f, false, null));
 		Set(boss, "ModelMove", go.GetComponent<BossAnimator>(), "legAnimator", legs, "BodyAnimator", body,
-			"leftArm", left.GetComponentInChildren<Animator>(), "rightArm", right.GetComponentInChildren<Animator>(),
+			"leftArm", left.GetComponentInChildren<Animator>(true), "rightArm", right.GetComponentInChildren<Animator>(true),
 			"explosionDisableLeftArm", left.gameObject, "explosionDisableRightArm", right.gameObject,
 			"turretList", new[] { Turret(go, "BodyTurret") }, "subWeaponS", new[] { left, right }, "isCameraShakeInExplosion", true);
 		return boss;

@@ -34,6 +34,7 @@ public static class Scenes
 		GameObject root = Obj("ScreenManager");
 		ScreenManager screens = Add<ScreenManager>(root);
 		Animator splashAnimator = Animator(root, ("Stage_Fade_slideIn", 1f, new[] { Event(1f, "OnEndAnimation") }));
+		splashAnimator.runtimeAnimatorController.states[1].next = "Idle"; // so the splash plays again for the next stage
 
 		GameObject options = Obj("OptionSetting", root);
 		Add<OptionSetting>(options);

@@ -1,0 +1,108 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using static Build;
+
+// These tests and the data tests drive the one engine loop of the process.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The boss fights: the stages run through their bosses to the next stage and the ending, and the
+// boss rules that can break: invincibility, BossParameter2nd's phases, a turret pattern per difficulty.
+public class BossTests
+{
+	[Fact]
+	public void TheBossesOfStageOneFightAndTheNextStageLoadsThenTheEnding()
+	{
+		string output = HostRun.Run(170f, "6 X", "7.5 X", "11 X");
+		Assert.Contains("Boss1_1st enters move", output);
+		Assert.Contains("Boss1_2nd enters attack", output);
+		Assert.Contains("SoundManager plays BOSS_DEAD", output);
+		Assert.Contains("Boss1_2nd enters dead", output);
+		Assert.True(output.IndexOf("Boss1_2nd enters dead") < output.IndexOf("scene: load stage2"));
+		Assert.Contains("Boss2_1st enters move", output);
+		Assert.Contains("Boss2_2nd enters dead", output);
+		Assert.Contains("state: screen=101", output);
+	}
+
+	static float Field(object target, string name)
+	{
+		for (System.Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null) return System.Convert.ToSingle(f.GetValue(target));
+		}
+		throw new System.MissingFieldException(name);
+	}
+
+	static BossParameter2nd SecondBoss(params float[] lives)
+	{
+		EngineLoop.Reset();
+		GameObject go = Obj("Boss", null, false);
+		Obj("Model", go);
+		BossParameter2nd boss = Add<BossParameter2nd>(go);
+		Set(boss, "lifeList", lives, "downAnimationName", "");
+		go.SetActive(true);
+		boss.CallEntry();
+		EngineLoop.Frame();
+		return boss;
+	}
+
+	[Fact]
+	public void NoDamageWhileInvincibleAndDamageAgainOnceItIsOff()
+	{
+		BossParameter2nd boss = SecondBoss(50f, 50f);
+		boss.AnimatorCallInvincibleON();
+		boss.HitShot(30f, ObjectShot.Parent.Player1);
+		Assert.Equal(100f, Field(boss, "life"));
+
+		boss.AnimatorCallInvincibleOFF();
+		EngineLoop.Frame();
+		boss.HitShot(30f, ObjectShot.Parent.Player1);
+		Assert.Equal(70f, Field(boss, "life"));
+	}
+
+	[Fact]
+	public void EachPhaseOfBossParameter2ndEndsOnlyWithItsOwnLife()
+	{
+		BossParameter2nd boss = SecondBoss(40f, 40f, 40f);
+		boss.HitShot(100f, ObjectShot.Parent.Player1);
+		// The overflow does not carry into the next phase.
+		Assert.Equal(80f, Field(boss, "life"));
+		Assert.Equal(1f, Field(boss, "lifeListIndex"));
+		Assert.True(((bool)typeof(BossParameterBase).GetField("isTransformer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(boss)));
+
+		boss.HitShot(40f, ObjectShot.Parent.Player1);
+		Assert.Equal(2f, Field(boss, "lifeListIndex"));
+		Assert.False(boss.get_isExplosion);
+	}
+
+	[Fact]
+	public void ARingPatternFiresMoreBulletsOnAHarderDifficulty()
+	{
+		Assert.Equal(16, RingBullets(0));
+		Assert.Equal(48, RingBullets(6));
+	}
+
+	static int RingBullets(int difficulty)
+	{
+		EngineLoop.Reset();
+		Add<PlayerInfo>(Obj("PlayerInfo"));
+		PlayerInfo.difficulty = difficulty;
+		GameObject bullet = EngineLoop.BuildAsset(() => { GameObject b = new GameObject("BossBullet"); Add<ObjectShot>(b); return b; });
+		Resources.Register("Prefab/Shot/BossBullet", bullet);
+		Scriptableobject_Shot shots = Data<Scriptableobject_Shot>("Data/Boss/SHOT_DATA_BOSS");
+		GameObject area = Obj("BulletArea");
+		GameObject turretObj = Obj("Turret");
+		BossTurret turret = Add<BossTurret>(turretObj);
+		BossTurret.Data ring = new BossTurret.Data
+		{
+			id = 2, isCircle = true, circleSpan = new[] { 45f, 45f, 30f, 30f, 20f, 20f, 15f }, shotNum = new[] { 2, 2, 2, 2, 2, 2, 2 },
+			shotSpan = new float[7], injectionTiming = new float[7], isShotRotate = new bool[7], probNoShot = new float[0]
+		};
+		Set(turret, "bulletShot", new[] { Obj("Muzzle", turretObj) }, "data", new System.Collections.Generic.List<BossTurret.Data> { ring });
+		EngineLoop.Frame();
+		turret.CallShot(2, shots, 0, area, null);
+		for (int i = 0; i < 30; i++) EngineLoop.Frame();
+		return area.GetComponentsInChildren<ObjectShot>(true).Length;
+	}
+}

@@ -31,7 +31,8 @@ public static class Stages
 		GameObject root = Obj("StageManager");
 		StageManager stage = Add<StageManager>(root);
 		Animator animator = Animator(root, ("stageAnimation", 60f,
-			new[] { Event(0f, "OnCallStageA"), Event(45f, "OnCallStageB"), Event(55f, "OnCallStageC") }));
+			new[] { Event(0f, "OnCallStageA"), Event(30f, "OnCallStageB"), Event(45f, "OnCallStageC"),
+				Event(55f, "OnCallBossEffect1") }));
 
 		GameObject cameraObj = Obj("StageCamera", root);
 		cameraObj.transform.localPosition = new Vector3(0f, 0f, -100f);
@@ -51,6 +52,7 @@ public static class Stages
 				"Prefab/Player/apache_2P", "Prefab/Player/comanche_2P", "Prefab/Player/hokum_2P" },
 			"StageList", sections);
 		Enemies.Build(stage, root);
+		Bosses.Build(stage, root, animator, id - 10);
 	}
 
 	static PlayerTurnMarker TurnMarker(GameObject root, string name)

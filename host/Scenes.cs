@@ -20,7 +20,7 @@ public static class Scenes
 		SceneManager.Register(First, BuildFirst);
 		SceneManager.Register("Main", BuildMain);
 		SceneManager.Register("title", BuildTitle);
-		SceneManager.Register("ranking", BuildRanking);
+		RankingScreen.Register();
 		Stages.Register();
 	}
 
@@ -165,18 +165,5 @@ public static class Scenes
 		Graphic[] marks = new Graphic[count];
 		for (int i = 0; i < count; i++) marks[i] = Ui<Image>("Mark" + i, parent);
 		return marks;
-	}
-
-	/// <summary>The ranking screen (id 201): the manager that keeps the tables.</summary>
-	static void BuildRanking()
-	{
-		GameObject root = Obj("RankingManager");
-		RankingManager ranking = Add<RankingManager>(root);
-		GameObject canvas = Ui<Canvas>("Canvas", root).gameObject;
-		Set(ranking, "screenID", ScreenData.Screen.Ranking, "MainObj", new[] { canvas }, "sheetList", new RankingSheet[0],
-			"p1Selecter", Ui<CanvasGroup>("P1Selecter", canvas), "p2Selecter", Ui<CanvasGroup>("P2Selecter", canvas),
-			"canvas", canvas, "image", Ui<Image>("Fade", canvas), "sceneObject", new GameObject[0],
-			"multRankingCanvas", Obj("MultRanking", canvas, false), "multRankingSheet", new RankingSheet[0],
-			"difficultyData", Data<Scriptableobject_Difficulty>("Data/DIFFICULTY"), "difficultyLabel", Label("Difficulty", canvas));
 	}
 }

@@ -498,8 +498,8 @@ public class RankingManager : ScreenBase
             sceneObject[i].SetActive(false); 
         }
         canvas.SetActive(false);
-        p1_rank = 0;
-        p2_rank = 0;
+        p1_rank = 11;
+        p2_rank = 11;
         p1_name = null;
         p1_score = 0;
         p2_name = null;
@@ -563,7 +563,7 @@ public class RankingManager : ScreenBase
     {
         if (Instance == null || Instance.ranking == null) return;
 
-        if (difficulty < 0 || difficulty > MAXDIFF) return;
+        if (difficulty < 0 || difficulty >= MAXDIFF) return;
 
         // Saves on every call, whether or not the score ranked. Score and name are kept so
         // IEAlideInAnim can find the row again.
@@ -578,7 +578,7 @@ public class RankingManager : ScreenBase
     {
         if (Instance == null || Instance.ranking == null) return;
 
-        if (difficulty < 0 || difficulty > MAXDIFF) return;
+        if (difficulty < 0 || difficulty >= MAXDIFF) return;
 
         Instance.p2_rank = Instance.ranking[difficulty].UpdateRanking(score, jiki, PlayerInfo.stageAround, stage, name);
 
@@ -591,7 +591,7 @@ public class RankingManager : ScreenBase
     {
         if (Instance == null || Instance.ranking == null) return false;
 
-        if (difficulty < 0 || difficulty > MAXDIFF) return false;
+        if (difficulty < 0 || difficulty >= MAXDIFF) return false;
 
         return Instance.ranking[difficulty].CheckRankingInsert(score);
     }

@@ -33,7 +33,9 @@ public static class Scenes
 	{
 		GameObject root = Obj("ScreenManager");
 		ScreenManager screens = Add<ScreenManager>(root);
-		Animator splashAnimator = Animator(root, ("Stage_Fade_slideIn", 1f, new[] { Event(1f, "OnEndAnimation") }));
+		Animator splashAnimator = Animator(root);
+		// The splash goes back to Idle at its end, so the next screen change can play it again.
+		splashAnimator.runtimeAnimatorController.AddState("Stage_Fade_slideIn", 1f, false, "Idle", Event(1f, "OnEndAnimation"));
 
 		GameObject options = Obj("OptionSetting", root);
 		Add<OptionSetting>(options);

@@ -102,4 +102,46 @@ public class RankingTests
 		Assert.EndsWith("_3_20000", top);
 		Assert.Equal(new RankingManager.Ranking().GetRanking(), tables[5]);
 	}
+
+	static string Press(RankingInput entry, KeyCode key)
+	{
+		// Held two frames: left and right repeat from a key's second frame.
+		Input.SetKey(key, true);
+		EngineLoop.Frame();
+		entry._Update(10f, false);
+		EngineLoop.Frame();
+		entry._Update(10f, false);
+		Input.SetKey(key, false);
+		EngineLoop.Frame();
+		entry._Update(10f, false);
+		return string.Concat(entry.GetComponentsInChildren<Image>().Select(i => i.sprite.name.Length == 1 ? i.sprite.name : "_"));
+	}
+
+	[Fact]
+	public void NameEntryBackStepsToTheSlotBeforeAndEndCommitsWithASpace()
+	{
+		// The key settings and the input, as the host's first scene holds them.
+		Scenes.Register();
+		SceneManager.LoadScene(Scenes.First);
+		GameObject canvas = new GameObject("Canvas");
+		Object.DontDestroyOnLoad(canvas);
+		RankingInput entry = EndingScreen.NameEntry(canvas, "Name");
+		EngineLoop.Frame();
+		entry.Init();
+		Assert.Equal("AA_", Press(entry, KeyCode.X));
+		Assert.Equal("AB_", Press(entry, KeyCode.RightArrow));
+		Assert.Equal("ABB", Press(entry, KeyCode.X));
+		Press(entry, KeyCode.LeftArrow);
+		Press(entry, KeyCode.LeftArrow);
+		Press(entry, KeyCode.LeftArrow);
+		Assert.Equal("AB_", Press(entry, KeyCode.X));
+		Assert.False(entry.isCommit);
+		Assert.Equal("AC_", Press(entry, KeyCode.RightArrow));
+		Press(entry, KeyCode.X);
+		Press(entry, KeyCode.LeftArrow);
+		Press(entry, KeyCode.LeftArrow);
+		Press(entry, KeyCode.LeftArrow);
+		Assert.Equal("AC_", Press(entry, KeyCode.X));
+		Assert.True(entry.isCommit);
+	}
 }

@@ -3,7 +3,6 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-
 // Jobs 5, 6, 17 and 18: the player's ship in the first stage.
 public class ShipTests
 {

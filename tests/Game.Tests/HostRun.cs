@@ -25,9 +25,20 @@ static class HostRun
 		return Run(language, new string[0], seconds, keys);
 	}
 
-	static string Run(string language, string[] options, float seconds, string[] keys)
+	/// <summary>Runs the host on a data folder kept between runs (saves, settings, the Steam store).</summary>
+	public static string RunIn(string dir, float seconds, params string[] keys)
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
+		return Run(null, new string[0], seconds, keys, dir);
+	}
+
+	public static string NewDataFolder()
+	{
+		return Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
+	}
+
+	static string Run(string language, string[] options, float seconds, string[] keys, string dir = null)
+	{
+		dir = dir ?? NewDataFolder();
 		Directory.CreateDirectory(dir);
 		string keyFile = Path.Combine(dir, "keys.txt");
 		File.WriteAllLines(keyFile, keys);

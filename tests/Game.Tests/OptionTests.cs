@@ -14,36 +14,20 @@ public class OptionTests
 	[Fact]
 	public void ASettingChangedInTheMenuIsLoadedByTheNextRun()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "game-options-" + Guid.NewGuid().ToString("N"));
+		string data = HostRun.NewDataFolder();
 		// Options, Sound, BGM one step down, back; Game, Language one step left (Japanese), back, close.
-		string first = Host(data, 20, "8 Return", "9 DownArrow", "10 X", "11 DownArrow", "12 LeftArrow 0.1", "13 Z",
+		string first = HostRun.RunIn(data, 20, "8 Return", "9 DownArrow", "10 X", "11 DownArrow", "12 LeftArrow 0.1", "13 Z",
 			"14 DownArrow", "14.5 DownArrow", "15 X", "16 DownArrow", "16.5 DownArrow", "17 DownArrow", "17.5 LeftArrow", "18 Z", "19 Z");
 		Assert.Contains("audio: SoundManager volume 0.45", first);
 		Assert.Contains("text: Value: 日本語", first);
 		Assert.DoesNotContain("Exception", first);
 
-		string second = Host(data, 9, "8 Return");
+		string second = HostRun.RunIn(data, 9, "8 Return");
 		Assert.Contains("audio: SoundManager volume 0.45", second);
 		Assert.Contains("text: Title: オプション", second);
 		Assert.DoesNotContain("Exception", second);
 	}
 
-	/// <summary>The host with a data folder kept between runs.</summary>
-	static string Host(string data, float seconds, params string[] keys)
-	{
-		Directory.CreateDirectory(data);
-		string keyFile = Path.Combine(data, "keys.txt");
-		File.WriteAllLines(keyFile, keys);
-		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-		foreach (string arg in new[] { "exec", Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--trace", "--seconds", seconds.ToString(), "--keys", keyFile, "--data", data })
-			start.ArgumentList.Add(arg);
-		using (Process process = Process.Start(start))
-		{
-			string output = process.StandardOutput.ReadToEnd();
-			process.WaitForExit();
-			return output;
-		}
-	}
 }
 
 [CollectionDefinition("Engine alone", DisableParallelization = true)]

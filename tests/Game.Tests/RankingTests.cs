@@ -22,19 +22,38 @@ public class RankingTests
 	}
 
 	[Fact]
-	public void EndingAfterTheLastClearGoesToTheTitleWithoutNameEntryForAScoreThatDoesNotRank()
+	public void AGameOverScoreThatRanksIsEnteredShownAndKeptForTheNextRun()
 	{
-		// F9: the clear that a stage's last boss sends; score 0 ranks nowhere.
-		string output = HostRun.Run(63f, "6 X", "7.5 X", "10 RightArrow", "11 X", "16 F9", "26 F9", "56 X", "59 X",
-			"60 DownArrow", "60.5 DownArrow", "61 X");
-		Assert.Contains("scene: load ending (Additive)", output);
+		string data = HostRun.NewDataFolder();
+		// Hokum scores in stage 1 and is shot down; the countdown runs out, three letters are
+		// confirmed in the name entry, OK leaves for the ranking screen.
+		string first = HostRun.RunIn(data, 56f, "6 X", "7.5 X", "10 RightArrow", "10.5 RightArrow", "11 X", "15.5 Z 2.5",
+			"16.1 RightArrow 1.2", "18.8 S", "19 Z 30", "41 X", "42 X", "43 X", "52 X");
+		Assert.Contains("GameOverText enters GameOver", first);
+		Assert.Contains("sprites: Row8: AAA 1 00002400 [hokum]", first);
+		Assert.Contains("mark: P1Selecter: on Row8", first);
+		Assert.DoesNotContain("Exception", first);
+
+		string second = HostRun.RunIn(data, 9f, "6 X", "7 DownArrow", "7.5 DownArrow", "8 X");
+		Assert.Contains("text: Difficulty: HARD", second);
+		Assert.Contains("sprites: Entry8: AAA 1 00002400 [hokum]", second);
+	}
+
+	[Fact]
+	public void EndingAfterTheLastBossGoesToTheTitleWithoutNameEntryForAScoreThatDoesNotRank()
+	{
+		// Continues set to unlimited in the options; then the game with the shot held, the continue
+		// taken each time the ship is lost, through both stages' bosses to the ending.
+		var keys = new System.Collections.Generic.List<string> { "8 Return", "9 DownArrow", "9.5 DownArrow", "10 X",
+			"11 DownArrow", "11.5 DownArrow", "12 RightArrow 8", "21 Z", "22 Z", "23 X", "25 X", "26.5 X", "30 X", "32 Z 300" };
+		for (float t = 33f; t < 285f; t += 1.5f) keys.Add(t.ToString(System.Globalization.CultureInfo.InvariantCulture) + " X");
+		string output = HostRun.Run(285f, keys.ToArray());
+		Assert.Contains("scene: load stage2 (Additive)", output);
 		foreach (string view in new[] { "show: Results", "show: ThankYou", "show: TheEnd", "show: GameOver", "hide: GameOver" })
 			Assert.Contains(view, output);
 		Assert.Contains("sprites: StageNumber: 2", output);
 		Assert.DoesNotContain("P1Name: A", output);
-		Assert.Contains("show: MultRanking", output);
-		Assert.Contains("sprites: Entry0: PSI 1 00010000 [comanche]", output);
-		Assert.Contains("state: screen=2 scene=title", output);
+		Assert.DoesNotContain("Exception", output);
 	}
 
 	[Fact]

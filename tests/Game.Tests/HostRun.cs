@@ -4,31 +4,31 @@ using System.IO;
 
 /// <summary>
 /// Runs the start as a player would (the host program, in its own process) with a key script and
-/// a fresh data folder, and returns what it printed.
+/// a data folder (a fresh one unless given), and returns what it printed.
 /// </summary>
 static class HostRun
 {
 	public static string Run(float seconds, params string[] keys)
 	{
-		return Run(new string[0], seconds, keys);
+		return Run(new string[0], null, seconds, keys);
 	}
 
 	/// <summary>With host options (--scene, --screen, --development) before the run's own.</summary>
 	public static string Run(string[] options, float seconds, params string[] keys)
 	{
-		return Run(null, options, seconds, keys);
+		return Run(options, null, seconds, keys);
 	}
 
 	/// <summary>Runs the host with a system language (a language name such as JAPANESE).</summary>
 	public static string RunWith(string language, float seconds, params string[] keys)
 	{
-		return Run(language, new string[0], seconds, keys);
+		return Run(new string[0], null, seconds, keys, ("SYSTEM_LANGUAGE", language));
 	}
 
 	/// <summary>Runs the host on a data folder kept between runs (saves, settings, the Steam store).</summary>
 	public static string RunIn(string dir, float seconds, params string[] keys)
 	{
-		return Run(null, new string[0], seconds, keys, dir);
+		return Run(new string[0], dir, seconds, keys);
 	}
 
 	public static string NewDataFolder()
@@ -36,7 +36,8 @@ static class HostRun
 		return Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
 	}
 
-	static string Run(string language, string[] options, float seconds, string[] keys, string dir = null)
+	/// <summary>The whole form: options, data folder (null: a fresh one), keys and environment settings.</summary>
+	public static string Run(string[] options, string dir, float seconds, string[] keys, params (string name, string value)[] environment)
 	{
 		dir = dir ?? NewDataFolder();
 		Directory.CreateDirectory(dir);
@@ -48,7 +49,7 @@ static class HostRun
 			RedirectStandardError = true,
 			UseShellExecute = false,
 		};
-		if (language != null) start.Environment["SYSTEM_LANGUAGE"] = language;
+		foreach (var setting in environment) start.Environment[setting.name] = setting.value;
 		foreach (string arg in new[] { "exec", Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--trace", "--seconds",
 			seconds.ToString(System.Globalization.CultureInfo.InvariantCulture), "--keys", keyFile, "--data", dir })
 			start.ArgumentList.Add(arg);

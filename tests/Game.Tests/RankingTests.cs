@@ -53,6 +53,9 @@ public class RankingTests
 			Assert.Contains(view, output);
 		Assert.Contains("sprites: StageNumber: 2", output);
 		Assert.DoesNotContain("P1Name: A", output);
+		// Each stage's clear sets its Steam achievement.
+		Assert.Contains("ACHIEVEMENT_003 の実績開放 直前の状態", output);
+		Assert.Contains("ACHIEVEMENT_004 の実績開放 直前の状態", output);
 		Assert.DoesNotContain("Exception", output);
 	}
 

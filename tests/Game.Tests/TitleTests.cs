@@ -10,5 +10,6 @@ public class TitleTests
 		Assert.Contains("scene: load stage1 (Additive)", output);
 		Assert.Contains("state: screen=11 scene=stage1", output);
 		Assert.Contains("difficulty=4 p1_ship=comanche p2_ship=NONE", output);
+		Assert.DoesNotContain("Exception", output);
 	}
 }

@@ -43,6 +43,7 @@ public static class Stages
 		Tools.LetterBox();
 
 		GameObject[] sections = { Obj("StageA", root, false), Obj("StageB", root, false), Obj("StageC", root, false) };
+		LoopBG(sections[0]);
 		Set(stage, "screenID", id, "MainObj", new GameObject[0], "_stageIdentifier", identifier, "mainAnimator", animator,
 			"cameraRect", cameraRect, "EnemyParent", Obj("Enemies", root).transform, "bulletArea", Obj("BulletArea", root),
 			"lightTarget", Add<Light>(Obj("Light", root)),
@@ -50,9 +51,37 @@ public static class Stages
 			"turnMarker", TurnMarker(root, "TurnMarker1"), "turnMarker2", TurnMarker(root, "TurnMarker2"),
 			"playerPath", new[] { "Prefab/Player/apache", "Prefab/Player/comanche", "Prefab/Player/hokum",
 				"Prefab/Player/apache_2P", "Prefab/Player/comanche_2P", "Prefab/Player/hokum_2P" },
-			"StageList", sections);
+			"StageList", sections, "bgmInfo", Music(id == 11 ? new[] { 1, 1, 2, 3, 5 } : new[] { 6, 6, 7, 8, 9 }), "fogInfo", Fog());
 		Enemies.Build(stage, root);
 		Bosses.Build(stage, root, animator, id - 10);
+	}
+
+	/// <summary>The music of sections A, B, C and of the two bosses (indices of the BGM list).</summary>
+	static StageManager.StageBGMInfo[] Music(int[] ids)
+	{
+		string[] keys = { "A part", "B part", "C part", "BOSS 1st", "BOSS 2nd" };
+		StageManager.StageBGMInfo[] music = new StageManager.StageBGMInfo[keys.Length];
+		for (int i = 0; i < keys.Length; i++) music[i] = new StageManager.StageBGMInfo { inKey = keys[i], bgmID = ids[i] };
+		return music;
+	}
+
+	/// <summary>No fog in sections A and B; from section C on, a fog that fades in.</summary>
+	static StageManager.StageFogInfo[] Fog()
+	{
+		string[] keys = { "STAGEA", "STAGEB", "STAGEC", "BOSS 1st", "BOSS 2nd" };
+		StageManager.StageFogInfo[] fog = new StageManager.StageFogInfo[keys.Length];
+		for (int i = 0; i < keys.Length; i++)
+			fog[i] = new StageManager.StageFogInfo { inKey = keys[i], isEnableFog = i >= 2, fogColor = Color.gray, fogRangeStart = 200f, fogRangeEnd = 800f, isFade = i == 2 };
+		return fog;
+	}
+
+	/// <summary>The ground of section A: three blocks scrolled down and looped by StageLoopBG.</summary>
+	static void LoopBG(GameObject section)
+	{
+		GameObject loop = Obj("LoopBG", section);
+		Transform[] blocks = new Transform[3];
+		for (int i = 0; i < blocks.Length; i++) blocks[i] = Obj("Block" + i, loop).transform;
+		Set(Add<StageLoopBG>(loop), "axis", Vector3.down, "speed", 20f, "loopObjTrans", blocks, "gridSize", new Vector3(0f, 100f, 0f));
 	}
 
 	static PlayerTurnMarker TurnMarker(GameObject root, string name)

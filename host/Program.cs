@@ -18,6 +18,8 @@ public static class Program
 	{
 		public float at, until;
 		public KeyCode key;
+		public string axis;
+		public float value;
 		public int pressedFrame = -1;
 		public bool released;
 	}
@@ -36,9 +38,10 @@ public static class Program
 				case "--data": dataDir = args[++i]; break;
 				case "--scene": scene = args[++i]; break;
 				case "--development": Debug.isDebugBuild = true; break;
+				case "--pads": Input.SetJoystickNames(args[++i].Split(',')); break;
 				case "--screen": string[] wh = args[++i].Split('x'); Screen.SetFixedSize(int.Parse(wh[0]), int.Parse(wh[1])); break;
 				default:
-					Console.Error.WriteLine("usage: Host [--keys FILE] [--seconds N] [--trace] [--data DIR] [--scene NAME] [--screen WxH] [--development]");
+					Console.Error.WriteLine("usage: Host [--keys FILE] [--seconds N] [--trace] [--data DIR] [--scene NAME] [--screen WxH] [--development] [--pads NAME,...]");
 					return 2;
 			}
 		}
@@ -59,12 +62,14 @@ public static class Program
 				if (k.pressedFrame < 0 && now >= k.at - 1e-4f)
 				{
 					k.pressedFrame = frame;
-					Input.SetKey(k.key, true);
+					if (k.axis != null) Input.SetAxis(k.axis, k.value);
+					else Input.SetKey(k.key, true);
 				}
 				else if (k.pressedFrame >= 0 && k.pressedFrame < frame && !k.released && now >= k.until - 1e-4f)
 				{
 					k.released = true;
-					Input.SetKey(k.key, false);
+					if (k.axis != null) Input.SetAxis(k.axis, 0f);
+					else Input.SetKey(k.key, false);
 				}
 			}
 			Pointer.Frame(now);
@@ -76,7 +81,8 @@ public static class Program
 
 	/// <summary>
 	/// One line per key event: SECONDS KEYCODE [HELD_SECONDS]; held one frame without the third
-	/// field; '#' starts a comment. Touch, click and type lines go to Pointer.
+	/// field; SECONDS axis NAME VALUE [HELD_SECONDS] moves a joystick axis; '#' starts a comment.
+	/// Touch, click and type lines go to Pointer.
 	/// </summary>
 	static List<KeyEvent> ReadKeys(string file)
 	{
@@ -88,6 +94,12 @@ public static class Program
 			string[] f = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 			float at = float.Parse(f[0], CultureInfo.InvariantCulture);
 			if (Pointer.Read(at, f)) continue;
+			if (f[1] == "axis")
+			{
+				float axisHeld = f.Length > 4 ? float.Parse(f[4], CultureInfo.InvariantCulture) : EngineLoop.FrameSeconds;
+				keys.Add(new KeyEvent { at = at, until = at + axisHeld, axis = f[2], value = float.Parse(f[3], CultureInfo.InvariantCulture) });
+				continue;
+			}
 			float held = f.Length > 2 ? float.Parse(f[2], CultureInfo.InvariantCulture) : EngineLoop.FrameSeconds;
 			keys.Add(new KeyEvent { at = at, until = at + held, key = (KeyCode)Enum.Parse(typeof(KeyCode), f[1], true) });
 		}

@@ -144,6 +144,15 @@ public class OptionRuleTests
 	}
 
 	[Fact]
+	public void APadConfirmsAndItsStickMovesTheTitleMenu()
+	{
+		string output = HostRun.Run(new[] { "--pads", "Xbox Controller" }, 10f, "6 Joystick1Button0",
+			"7 axis Horizontal_joy1s 1 0.1");
+		Assert.Contains("audio: SoundManager plays COIN_INSERT", output);
+		Assert.Contains("text: Label: VERY HARD", output);
+	}
+
+	[Fact]
 	public void AGaugeStaysWithinItsBounds()
 	{
 		GameObject go = new GameObject("Gauge");

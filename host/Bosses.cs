@@ -79,7 +79,7 @@ public static class Bosses
 	static float[] PerDifficulty(float v) { return new[] { v, v, v, v, v, v, v }; }
 
 	/// <summary>Turret patterns by id: 1 aimed, 2 ring, 3 swing, 4 overlook, 5 slow lock.</summary>
-	static BossTurret Turret(GameObject owner, string name, int type = 0)
+	public static BossTurret Turret(GameObject owner, string name, int type = 0)
 	{
 		GameObject go = Obj(name, owner);
 		GameObject muzzle = Obj("Muzzle", go);
@@ -123,7 +123,8 @@ public static class Bosses
 		Obj("Model", go);
 		Add<ObjectDamageMaster>(Obj("DamageMaster", go));
 		T boss = Add<T>(go);
-		Collider body = Add<SphereCollider>(go);
+		SphereCollider body = Add<SphereCollider>(go);
+		body.radius = 8f;
 		Set(boss, "s_manager", c.stage, "bulletArea", c.bulletArea, "shotData", c.shots, "lifeMax", life, "explosionAddScore", score,
 			"ColloderList", new[] { body }, "turretAction", Data<ScriptableObject_BossTurretAction>("Data/Boss/TURRET_ACTION_BOSS"));
 		return boss;
@@ -153,9 +154,11 @@ public static class Bosses
 		iTweenPath rightPath = Add<iTweenPath>(Obj("RightNodes", boss.gameObject));
 		Set(rightPath, "nodes", new List<Vector3> { new Vector3(60f, 80f, 0f), new Vector3(40f, 40f, 0f), new Vector3(60f, 0f, 0f) }, "isLocal", true);
 		Add<LTweenOffset>(right).SetPath(rightPath);
-		BossParameterMultiple.MiniBoss a = MiniBoss(c, left, SubWeapon(c, left, "MiniBossLeft", 40f, 2000, Vector3.zero));
+		BossSubWeapon leftWeapon = SubWeapon(c, left, "MiniBossLeft", 40f, 2000, Vector3.zero);
+		BossParameterMultiple.MiniBoss a = MiniBoss(c, left, leftWeapon);
 		BossParameterMultiple.MiniBoss b = MiniBoss(c, right, SubWeapon(c, right, "MiniBossRight", 40f, 2000, Vector3.zero));
 		Set(boss, "bossList", new[] { a, b }, "isCameraShakeInExplosion", true);
+		BossParts.MidBoss(right.GetComponent<LTweenOffset>(), rightPath, leftWeapon);
 		return boss;
 	}
 
@@ -175,14 +178,15 @@ public static class Bosses
 	// half its life, a sub weapon that fires with it; beaten, it moves the stage on.
 	static BossParameter FirstBoss(Context c)
 	{
-		BossParameter boss = Boss<BossParameter>(c, "Boss1_1st", 300f, 20000);
+		BossParameter boss = Boss<BossParameter>(c, "Boss1_1st", 120f, 20000);
 		BossSubWeapon arm = SubWeapon(c, boss.gameObject, "Boss1Arm", 60f, 3000, new Vector3(30f, 0f, 0f));
+		var parts = BossParts.FirstBoss(boss, arm);
 		Model(boss.gameObject,
 			("entry", 3f, false, new[] { Ev(0f, "AnimatorCallStartEntry"), Ev(3f, "AnimatorCallEndEntry") }),
-			("move", 6f, true, new[] { Ev(1f, "CallBullet", 0), Ev(3f, "CallBullet", 1), Ev(4f, "AnimatorCallSubWeaponShot", 0), Ev(5.5f, "AnimatorCallShot", 0, "0:3:0:0:0") }),
+			("move", 6f, true, Join(parts.move, Ev(1f, "CallBullet", 0), Ev(3f, "CallBullet", 1), Ev(4f, "AnimatorCallSubWeaponShot", 0), Ev(5.5f, "AnimatorCallShot", 0, "0:3:0:0:0"))),
 			("change", 1f, false, null),
-			("dead", 1.5f, false, new[] { Ev(1.4f, "AnimatorCallEndDead") }));
-		Set(boss, "ModelMove", boss.GetComponent<BossAnimator>(), "Transformer", 150, "turretList", new[] { Turret(boss.gameObject, "Turret") },
+			("dead", 1.5f, false, Join(parts.dead, Ev(1.4f, "AnimatorCallEndDead"))));
+		Set(boss, "ModelMove", boss.GetComponent<BossAnimator>(), "Transformer", 60, "turretList", new[] { Turret(boss.gameObject, "Turret") },
 			"subWeaponS", new[] { arm }, "isFunctionWait", true, "isCameraShakeInExplosion", true);
 		return boss;
 	}
@@ -213,8 +217,8 @@ public static class Bosses
 		Set(right, "explosionCall", Listen(boss.ST5SubExplosionRightArm));
 		Model(go,
 			("entry", 3f, false, new[] { Ev(0f, "ST5LegAnim", 0, "walk"), Ev(3f, "AnimatorCallEndEntry") }),
-			("move", 5f, true, new[] { Ev(0.5f, "ST5ArmsAnim", 0, "swing"), Ev(1f, "AnimatorCallSubWeaponShot", 0), Ev(2f, "ST5BodyAnim", 0, "swing"),
-				Ev(3f, "ST5SubWeaponCheckShot", 2), Ev(4f, "AnimatorCallSubWeaponShotToDelay", 0, "1,0.25") }),
+			("move", 5f, true, Join(BossParts.St5Boss(boss, c.shots), Ev(0.5f, "ST5ArmsAnim", 0, "swing"), Ev(1f, "AnimatorCallSubWeaponShot", 0), Ev(2f, "ST5BodyAnim", 0, "swing"),
+				Ev(3f, "ST5SubWeaponCheckShot", 2), Ev(4f, "AnimatorCallSubWeaponShotToDelay", 0, "1,0.25"))),
 			("change", 1f, false, null), ("dead", 1f, false, null));
 		Set(boss, "ModelMove", go.GetComponent<BossAnimator>(), "legAnimator", legs, "BodyAnimator", body,
 			"leftArm", left.GetComponentInChildren<Animator>(true), "rightArm", right.GetComponentInChildren<Animator>(true),
@@ -228,6 +232,7 @@ public static class Bosses
 	static BossParameter2nd SecondBoss(Context c, string name, float[] lifeList, int attacks)
 	{
 		BossParameter2nd boss = Boss<BossParameter2nd>(c, name, 1f, 30000);
+		bool options = name == "Boss2_2nd";
 		GameObject go = boss.gameObject;
 		BossAnimator motion = Model(go.transform.GetChild(0).gameObject, ("entry", 3f, false, null), ("move", 1f, true, null), ("dead", 2f, false, null));
 		Model(go,
@@ -236,14 +241,20 @@ public static class Bosses
 			("attack0", 3f, false, new[] { Ev(0.5f, "CallBullet", 0), Ev(3f, "AnimatorCallEnd", 0) }),
 			("attack1", 3f, false, new[] { Ev(0.5f, "CallBullets", 0, "1"), Ev(3f, "AnimatorCallEnd", 1) }),
 			("attack2", 3f, false, new[] { Ev(0.5f, "CallBullet", 2), Ev(3f, "AnimatorCallEnd", 0) }),
+			("attack3", 4f, false, options ? BossParts.OptionUnits(boss, c.shots, c.bulletArea) : null),
 			("down", 2f, false, new[] { Ev(2f, "CallNewAnimationDown", 1) }),
 			("dead", 2f, false, new[] { Ev(1.9f, "AnimatorCallEndDead") }));
 		GameObject core = Obj("Core", go);
 		BossExplosionAttack parting = Set(Add<BossExplosionAttack>(go), "targetObject", core, "shotData", c.shots, "bulletArea", c.bulletArea);
 		Set(boss, "ModelMove", go.GetComponent<BossAnimator>(), "ModelMotion", motion, "lifeList", lifeList, "animationCnt", attacks,
-			"animationIDList", new[] { Ids("attack0", "attack1"), Ids("attack2") }, "downAnimationName", "down", "downAddScore", 5000,
+			"animationIDList", options ? new[] { Ids("attack3"), Ids("attack0", "attack1"), Ids("attack2") } : new[] { Ids("attack0", "attack1"), Ids("attack2") }, "downAnimationName", "down", "downAddScore", 5000,
 			"turretList", new[] { Turret(go, "Turret") }, "bossExAtk", parting, "isFunctionWait", true, "dropItems", new shooting.ItemType[0]);
 		return boss;
+	}
+
+	static AnimationEvent[] Join(AnimationEvent[] parts, params AnimationEvent[] events)
+	{
+		return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(events, parts));
 	}
 
 	static BossParameter2nd.GenericList Ids(params string[] names)

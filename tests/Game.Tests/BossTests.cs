@@ -10,16 +10,25 @@ using static Build;
 // boss rules that can break: invincibility, BossParameter2nd's phases, a turret pattern per difficulty.
 public class BossTests
 {
+	// As a player: the options give nine ships and unlimited continues; in the stage the shot is
+	// held, the ship steps right under the first boss when it enters, and OK takes each continue.
 	[Fact]
-	public void TheBossesOfStageOneFightAndTheNextStageLoadsThenTheEnding()
+	public void TheShipShootsDownTheFirstBossThenTheNextStageAndTheEndingFollow()
 	{
-		string output = HostRun.Run(170f, "6 X", "7.5 X", "11 X");
+		var keys = new System.Collections.Generic.List<string> { "5.5 Return", "6.5 DownArrow", "7 DownArrow", "7.5 X", "8 RightArrow 5",
+			"13.5 DownArrow", "14 DownArrow", "14.5 RightArrow 10", "25 Z", "26 Z", "27 X", "28 X", "29.5 X", "33 X", "36 Z 225", "92 RightArrow 0.45" };
+		for (int t = 40; t <= 255; t += 5) keys.Add(t + " X");
+		string output = HostRun.Run(262f, keys.ToArray());
 		Assert.Contains("Boss1_1st enters move", output);
+		Assert.Contains("SoundManager plays ST6_BIT_SUNDER", output);
+		// A BossParameter plays its dead clip only when its life runs out.
+		Assert.Contains("Boss1_1st enters dead", output);
+		Assert.True(output.IndexOf("Boss1_1st enters dead") < output.IndexOf("StageManager enters BossEntry2"));
 		Assert.Contains("Boss1_2nd enters attack", output);
 		Assert.Contains("SoundManager plays BOSS_DEAD", output);
-		Assert.Contains("Boss1_2nd enters dead", output);
 		Assert.True(output.IndexOf("Boss1_2nd enters dead") < output.IndexOf("scene: load stage2"));
 		Assert.Contains("Boss2_1st enters move", output);
+		Assert.Contains("Boss2_2nd enters attack3", output);
 		Assert.Contains("Boss2_2nd enters dead", output);
 		Assert.Contains("state: screen=101", output);
 	}

@@ -105,8 +105,16 @@ public static class BossParts
 		Add<ObjectDamageMaster>(Obj("DamageMaster", go));
 		Add<SphereCollider>(go).radius = 4f;
 		BossIndependentWeapon weapon = Add<BossIndependentWeapon>(go);
-		BossAnimator seque = Seque(go, ("Idle", 1f, true, null), ("entry", 2f, false, entry),
-			("attack", 3f, false, new[] { Ev(0.5f, "IwAnimatorShot", 0), Ev(3f, "IwAnimatorCall_Pattern", 0, "0.2,0.5") }), ("dead", 1f, false, null));
+		// "entry" and each "attack" lead to "wait", whose call picks the next attack of the pattern list.
+		RuntimeAnimatorController controller = new RuntimeAnimatorController { name = go.name };
+		controller.AddState("Idle", 1f, true);
+		controller.AddState("entry", 2f, false, "wait", entry);
+		controller.AddState("wait", 1f, true, null, Ev(0.5f, "IwAnimatorCall_Pattern", 0, "0.2,0.5"));
+		controller.AddState("attack", 2f, false, "wait", Ev(0.5f, "IwAnimatorShot", 0));
+		controller.AddState("dead", 1f, false);
+		Animator animator = Add<Animator>(go);
+		animator.runtimeAnimatorController = controller;
+		BossAnimator seque = Set(Add<BossAnimator>(go), "anim", animator);
 		Set(weapon, "animatorSeque", seque, "animatorModel", model, "shotData", shots, "lifeMax", life, "explosionAddScore", 1000, "explosionEffId", 2,
 			"turretAction", Data<ScriptableObject_BossTurretAction>("Data/Boss/TURRET_ACTION_SUB"), "turretList", new[] { Bosses.Turret(go, go.name + "Turret") },
 			"patternList", new[] { new BossParameter2nd.GenericList { someField = new[] { "attack" } } }, "dropItems", new shooting.ItemType[0]);
@@ -130,7 +138,7 @@ public static class BossParts
 		move.moveSpeed = 5f;
 		Set(Add<BossMoveAnimation>(drone), "animator", model, "move", move);
 		BossIndependentWeapon weapon = Independent(drone, shots, 20f,
-			new[] { Ev(0f, "SetMoveToStr", 0, "-30,20,0"), Ev(0.1f, "ChangeMoveAnim"), Ev(1f, "IwAnimatorFunc", 0), Ev(2f, "IwAnimatorCall_Pattern", 0, "") }, model);
+			new[] { Ev(0f, "SetMoveToStr", 0, "-30,20,0"), Ev(0.1f, "ChangeMoveAnim"), Ev(1f, "IwAnimatorFunc", 0) }, model);
 		Set(weapon, "parentBoss", boss);
 
 		GameObject[] generators =
@@ -153,11 +161,12 @@ public static class BossParts
 		where S : BossMoveIdSetter where M : MonoBehaviour
 	{
 		GameObject go = Obj("Generator" + name, boss, false);
+		go.transform.localPosition = new Vector3(0f, -20f, 0f);
 		M mover = null;
 		GameObject pod = EngineLoop.BuildAsset(() =>
 		{
 			GameObject p = Obj("Pod" + name);
-			mover = Add<M>(p);
+			mover = Set(Add<M>(p), "screenScaleBorder", 1.5f);
 			Independent(p, shots, 3f, new[] { Ev(1f, "IwAnimatorShot", 0) });
 			return p;
 		});

@@ -46,8 +46,8 @@ public class RankingTests
 		// taken each time the ship is lost, through both stages' bosses to the ending.
 		var keys = new System.Collections.Generic.List<string> { "8 Return", "9 DownArrow", "9.5 DownArrow", "10 X",
 			"11 DownArrow", "11.5 DownArrow", "12 RightArrow 8", "21 Z", "22 Z", "23 X", "25 X", "26.5 X", "30 X", "32 Z 300" };
-		for (float t = 33f; t < 285f; t += 1.5f) keys.Add(t.ToString(System.Globalization.CultureInfo.InvariantCulture) + " X");
-		string output = HostRun.Run(285f, keys.ToArray());
+		for (float t = 33f; t < 300f; t += 1.5f) keys.Add(t.ToString(System.Globalization.CultureInfo.InvariantCulture) + " X");
+		string output = HostRun.Run(300f, keys.ToArray());
 		Assert.Contains("scene: load stage2 (Additive)", output);
 		foreach (string view in new[] { "show: Results", "show: ThankYou", "show: TheEnd", "show: GameOver", "hide: GameOver" })
 			Assert.Contains(view, output);

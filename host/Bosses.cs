@@ -182,10 +182,12 @@ public static class Bosses
 		BossSubWeapon arm = SubWeapon(c, boss.gameObject, "Boss1Arm", 60f, 3000, new Vector3(30f, 0f, 0f));
 		var parts = BossParts.FirstBoss(boss, arm);
 		Model(boss.gameObject,
-			("entry", 3f, false, new[] { Ev(0f, "AnimatorCallStartEntry"), Ev(3f, "AnimatorCallEndEntry") }),
+			("entry", 3f, false, new[] { Ev(0f, "AnimatorCallStartEntry"), Ev(0.5f, "CallSE", 0), Ev(3f, "AnimatorCallEndEntry") }),
 			("move", 6f, true, Join(parts.move, Ev(1f, "CallBullet", 0), Ev(3f, "CallBullet", 1), Ev(4f, "AnimatorCallSubWeaponShot", 0), Ev(5.5f, "AnimatorCallShot", 0, "0:3:0:0:0"))),
 			("change", 1f, false, null),
 			("dead", 1.5f, false, Join(parts.dead, Ev(1.4f, "AnimatorCallEndDead"))));
+		// Its entry roar, a boss SE of the animation's sound list.
+		Add<AnimationSound>(boss.gameObject).soundList.Add(new AnimationSound.Sound { callSE = "ROTOR_ATK", type = AnimationSound.SoundType.BOSS_SE });
 		Set(boss, "ModelMove", boss.GetComponent<BossAnimator>(), "Transformer", 60, "turretList", new[] { Turret(boss.gameObject, "Turret") },
 			"subWeaponS", new[] { arm }, "isFunctionWait", true, "isCameraShakeInExplosion", true);
 		return boss;

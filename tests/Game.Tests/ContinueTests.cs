@@ -95,4 +95,16 @@ public class ContinueTests
 		Assert.Contains("よう。", advice);
 		Assert.DoesNotMatch("Advice: .*[A-Za-z]", advice);
 	}
+
+	[Fact]
+	public void WithNoContinuesSetTheLastLossGoesStraightToGameOver()
+	{
+		// Options, Game, continues 2 -> 0, saved; then a game whose ship is shot down three times.
+		string output = HostRun.Run(42f, "8 Return", "9 DownArrow", "9.5 DownArrow", "10 X", "11 DownArrow", "11.5 DownArrow",
+			"12 LeftArrow 0.05", "12.5 LeftArrow 0.05", "14 Z", "15 Z", "16 X", "18 X", "19.5 X", "23 X");
+		Assert.Contains("text: Value: 0", output);
+		Assert.Contains("GameOverText enters GameOver", output);
+		Assert.DoesNotContain("text: Advice", output);
+		Assert.Contains("credits=0", output);
+	}
 }

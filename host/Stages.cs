@@ -37,6 +37,8 @@ public static class Stages
 		GameObject cameraObj = Obj("StageCamera", root);
 		cameraObj.transform.localPosition = new Vector3(0f, 0f, -100f);
 		Add<Camera>(cameraObj);
+		Add<Camera>(Obj("BGCamera", cameraObj));
+		Add<ShakeTrace>(cameraObj);
 		CameraRect cameraRect = Add<CameraRect>(cameraObj);
 		Set(cameraRect, "transAnchorZ", Obj("AnchorZ", root).transform);
 		Add<PlayField>(Obj("PlayField", root));

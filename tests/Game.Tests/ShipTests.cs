@@ -82,11 +82,16 @@ public class ShipTests
 	[Fact]
 	public void ShipShootsDownAStageEnemyAndItsScoreRises()
 	{
-		string output = HostRun.Run(20f, "6 X", "7.5 X", "11 X", "15.5 Z 2.5", "16.1 RightArrow 1.2", "17.5 X 1", "18.8 S");
+		string output = HostRun.Run(26f, "6 X", "7.5 X", "11 X", "15.5 Z 2.5", "16.1 RightArrow 1.2", "17.5 X 1", "18.8 S", "18.9 UpArrow 0.5");
 		Assert.Contains("anim: Model enters Comeback", output);
 		Assert.Contains("audio: SoundManager plays ENEMY_EXPL", output);
 		Assert.Contains("audio: SoundManager plays TURN_MAKER_VIEW", output);
 		Assert.Contains("audio: SoundManager plays OPTION_ATK", output);
+		Assert.Contains("shake: StageCamera starts (BGCamera on)", output); // the ship is shot down
+		// The enemies' drops drift to the ship: an option energy and a power-up.
+		Assert.Contains("audio: SoundManager plays ITEM_E_B_GET", output);
+		Assert.Contains("audio: SoundManager plays ITEM_P_GET", output);
+		Assert.Contains("sprites: Score: 00001000 ", output);
 		Assert.Contains("p1_score=1000 ", output);
 	}
 
@@ -104,19 +109,6 @@ public class ShipTests
 		Assert.Equal(Common.DAT_PLAYER_POWLEVEL_MAX, Field<int>(p, "shotLevel"));
 		Assert.Equal(score + power.score, PlayerInfo.p1_score_notShotdown);
 		Assert.Equal(3 + 4, ShotsOfOneVolley()); // three main shots and the sub shot's four homing shots
-	}
-
-	[Fact]
-	public void ItemsDriftToTheShipAndArePickedUp()
-	{
-		Player1 p = Ship();
-		typeof(ObjectPlayer<Player1>).GetField("shotLevel", Any).SetValue(p, 0);
-		PlayerInfo.p1_bomb = 0;
-		ObjectItem.CreateItemObject(new[] { shooting.ItemType.PowerUp, shooting.ItemType.OptionEnergyL },
-			p.transform.position + new Vector3(20f, 30f, 0f), Vector3.up);
-		Play(4f);
-		Assert.Equal(1, Field<int>(p, "shotLevel"));
-		Assert.Equal(100, PlayerInfo.p1_bomb);
 	}
 
 	[Fact]

@@ -89,7 +89,7 @@ public class ShipTests
 		Assert.Contains("audio: SoundManager plays OPTION_ATK", output);
 		Assert.Contains("shake: StageCamera starts (BGCamera on)", output); // the ship is shot down
 		// The enemies' drops drift to the ship: an option energy and a power-up.
-		Assert.Contains("audio: SoundManager plays ITEM_E_B_GET", output);
+		Assert.Contains("audio: SoundManager plays ITEM_E_GET", output);
 		Assert.Contains("audio: SoundManager plays ITEM_P_GET", output);
 		Assert.Contains("sprites: Score: 00001000 ", output);
 		Assert.Contains("p1_score=1000 ", output);

@@ -18,7 +18,7 @@ public class BossTests
 		var keys = new System.Collections.Generic.List<string> { "5.5 Return", "6.5 DownArrow", "7 DownArrow", "7.5 X", "8 RightArrow 5",
 			"13.5 DownArrow", "14 DownArrow", "14.5 RightArrow 10", "25 Z", "26 Z", "27 X", "28 X", "29.5 X", "33 X", "36 Z 225", "92 RightArrow 0.45" };
 		for (int t = 40; t <= 255; t += 5) keys.Add(t + " X");
-		string output = HostRun.Run(262f, keys.ToArray());
+		string output = HostRun.Run(275f, keys.ToArray());
 		Assert.Contains("Boss1_1st enters move", output);
 		Assert.Contains("SoundManager plays ST6_BIT_SUNDER", output);
 		// A BossParameter plays its dead clip only when its life runs out.

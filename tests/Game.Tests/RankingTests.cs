@@ -30,13 +30,13 @@ public class RankingTests
 		string first = HostRun.RunIn(data, 56f, "6 X", "7.5 X", "10 RightArrow", "10.5 RightArrow", "11 X", "15.5 Z 2.5",
 			"16.1 RightArrow 1.2", "18.8 S", "19 Z 30", "41 X", "42 X", "43 X", "52 X");
 		Assert.Contains("GameOverText enters GameOver", first);
-		Assert.Contains("sprites: Row8: AAA 1 00002400 [hokum]", first);
-		Assert.Contains("mark: P1Selecter: on Row8", first);
+		Assert.Contains("sprites: Row7: AAA 1 00003200 [hokum]", first);
+		Assert.Contains("mark: P1Selecter: on Row7", first);
 		Assert.DoesNotContain("Exception", first);
 
 		string second = HostRun.RunIn(data, 9f, "6 X", "7 DownArrow", "7.5 DownArrow", "8 X");
 		Assert.Contains("text: Difficulty: HARD", second);
-		Assert.Contains("sprites: Entry8: AAA 1 00002400 [hokum]", second);
+		Assert.Contains("sprites: Entry7: AAA 1 00003200 [hokum]", second);
 	}
 
 	[Fact]

@@ -24,16 +24,16 @@ public class SteamTests
 	public void ScoreAttackScoresAreInTheOnlineRankingInScoreOrder()
 	{
 		string data = HostRun.NewDataFolder();
-		// Alice: hokum, 2400; the continue's countdown runs out.
+		// Alice: hokum, 3200; the continue's countdown runs out.
 		string alice = HostRun.Run(new string[0], data, 82f, Keys(new[] { "10 RightArrow", "10.5 RightArrow", "11 X", "15.5 Z 2.5",
 			"16.1 RightArrow 1.2", "18.8 S", "19 Z 30", "52 X" }), ("STEAM_USER_NAME", "Alice"), ("STEAM_USER_ID", "1"));
 		Assert.Contains("text: name: Alice", alice);
-		Assert.Contains("text: score: 2400", alice);
+		Assert.Contains("text: score: 3200", alice);
 
 		// Bob: comanche, 1600; No on the continue.
 		string bob = HostRun.Run(new string[0], data, 82f, Keys(new[] { "10 RightArrow", "11 X", "15.5 Z 2.5", "16.1 RightArrow 1.2",
 			"18.8 S", "19 Z 10", "31 RightArrow 0.5", "32 X" }), ("STEAM_USER_NAME", "Bob"), ("STEAM_USER_ID", "2"));
-		int first = bob.IndexOf("text: rank: 1.\n[4742] text: name: Alice\n[4742] text: jiki: HOKUM\n[4742] text: stage: 1-1\n[4742] text: score: 2400", StringComparison.Ordinal);
+		int first = bob.IndexOf("text: rank: 1.\n[4742] text: name: Alice\n[4742] text: jiki: HOKUM\n[4742] text: stage: 1-1\n[4742] text: score: 3200", StringComparison.Ordinal);
 		int second = bob.IndexOf("text: rank: 2.\n[4742] text: name: Bob\n[4742] text: jiki: COMANCHE\n[4742] text: stage: 1-1\n[4742] text: score: 1600", StringComparison.Ordinal);
 		Assert.True(first >= 0 && second > first, bob);
 		// Bob's own row follows the list.

@@ -14,7 +14,8 @@ using static Build;
 /// LTweenOffsetMultible, a shell passing hits to its mini boss (BossSubWeaponChild). Stage 2's first
 /// boss: a drone that runs on its own (BossIndependentWeapon, BossMove2D, BossMoveAnimation) and
 /// four generators of pods (ObjectGenerator with each IdSetter and BossMove2D / Circle / Fowerd /
-/// Simple). Stage 2's last boss: two option units (BossOptionUnitManager / BossOptionUnit).
+/// Simple). Stage 2's last boss: two option units (BossOptionUnitManager / BossOptionUnit) and a relay
+/// laser (ObjectShot_LockAtLaser).
 /// </summary>
 public static class BossParts
 {
@@ -177,6 +178,38 @@ public static class BossParts
 		Set(setter, "parentBoss", parentBoss, "generator", generator);
 		setup(setter, mover);
 		return go;
+	}
+
+	/// <summary>
+	/// Stage 2's last boss: a relay of two lasers (ObjectShot_LockAtLaser). Its clip plays the first
+	/// one's "shot" state, whose event ShotLaser starts it; grown to its target it starts the second,
+	/// which has no target and turns from straight down toward the player's side. Each play of the
+	/// clip starts the relay again. Returns the event that plays it.
+	/// </summary>
+	public static AnimationEvent[] RelayLaser(BossParameter2nd boss)
+	{
+		GameObject node = Obj("RelayNode", boss.gameObject);
+		node.transform.localPosition = new Vector3(20f, 5f, 0f);
+		ObjectShot_LockAtLaser first = RelayPart(Obj("RelayLaser1", boss.gameObject), node.transform);
+		first.transform.localPosition = new Vector3(-20f, 5f, 0f);
+		States(first.gameObject, ("Idle", 1f, true, null), ("shot", 1f, false, new[] { Ev(0f, "ShotLaser") }));
+		Set(Add<BossAnimation>(first.gameObject), "animationName", "shot");
+		RelayPart(Obj("RelayLaser2", node), null).transform.localEulerAngles = new Vector3(90f, 0f, 0f);
+		Set(boss, "bossSubAnimations", new[] { first.GetComponent<BossAnimation>() });
+		return new[] { Ev(0.2f, "AnimatorCallSubModelMotion", 0, "0") };
+	}
+
+	/// <summary>A laser of the relay: an enemy laser with its ray straight ahead and a glow shown while it fires.</summary>
+	static ObjectShot_LockAtLaser RelayPart(GameObject go, Transform target)
+	{
+		ObjectShot_LockAtLaser laser = Add<ObjectShot_LockAtLaser>(go);
+		laser.isPlayer = false;
+		laser.shotP = ObjectShot.Parent.Enemy;
+		laser.target = target;
+		GameObject glow = Obj(go.name + "Glow", go, false);
+		States(glow, ("glow", 1f, true, null));
+		Set(laser, "raycaster", Add<Raycaster>(Obj("Ray", go)), "laserShotEffect", glow);
+		return laser;
 	}
 
 	/// <summary>

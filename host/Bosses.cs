@@ -9,7 +9,8 @@ using static Build;
 /// Stage 1: BossParameterMultiple (two mini bosses on an iTweenPath and an LTweenOffset),
 /// BossParameter (a sub weapon, transforms below half its life), BossParameter2nd (two phases).
 /// Stage 2: BossParameter as mid boss (starts itself from its entry clip),
-/// BossParameterST5Boss1st (two arms before the body), BossParameter2nd (three phases).
+/// BossParameterST5Boss1st (two arms before the body), BossParameter2nd (three phases, a weak spot for
+/// homing shots, a relay laser).
 /// </summary>
 public static class Bosses
 {
@@ -242,11 +243,13 @@ public static class Bosses
 			("move", 1f, false, new[] { Ev(0.5f, "AnimatorCallStart") }),
 			("attack0", 3f, false, new[] { Ev(0.5f, "CallBullet", 0), Ev(3f, "AnimatorCallEnd", 0) }),
 			("attack1", 3f, false, new[] { Ev(0.5f, "CallBullets", 0, "1"), Ev(3f, "AnimatorCallEnd", 1) }),
-			("attack2", 3f, false, new[] { Ev(0.5f, "CallBullet", 2), Ev(3f, "AnimatorCallEnd", 0) }),
+			("attack2", 3f, false, Join(options ? BossParts.RelayLaser(boss) : new AnimationEvent[0], Ev(0.5f, "CallBullet", 2), Ev(3f, "AnimatorCallEnd", 0))),
 			("attack3", 4f, false, options ? BossParts.OptionUnits(boss, c.shots, c.bulletArea) : null),
 			("down", 2f, false, new[] { Ev(2f, "CallNewAnimationDown", 1) }),
 			("dead", 2f, false, new[] { Ev(1.9f, "AnimatorCallEndDead") }));
 		GameObject core = Obj("Core", go);
+		// Its weak spot below the core, which homing shots also lock on.
+		Add<ObjectHomingPointer>(Obj("WeakSpot", go)).transform.localPosition = new Vector3(0f, -6f, 0f);
 		BossExplosionAttack parting = Set(Add<BossExplosionAttack>(go), "targetObject", core, "shotData", c.shots, "bulletArea", c.bulletArea);
 		Set(boss, "ModelMove", go.GetComponent<BossAnimator>(), "ModelMotion", motion, "lifeList", lifeList, "animationCnt", attacks,
 			"animationIDList", options ? new[] { Ids("attack3"), Ids("attack0", "attack1"), Ids("attack2") } : new[] { Ids("attack0", "attack1"), Ids("attack2") }, "downAnimationName", "down", "downAddScore", 5000,

@@ -7,7 +7,8 @@ using static Build;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // The boss fights: the stages run through their bosses to the next stage and the ending, and the
-// boss rules that can break: invincibility, BossParameter2nd's phases, a turret pattern per difficulty.
+// boss rules that can break: invincibility, BossParameter2nd's phases, a sub weapon's break score, a
+// turret pattern per difficulty.
 public class BossTests
 {
 	// As a player: the options give nine ships and unlimited continues; in the stage the shot is
@@ -83,6 +84,32 @@ public class BossTests
 		boss.HitShot(40f, ObjectShot.Parent.Player1);
 		Assert.Equal(2f, Field(boss, "lifeListIndex"));
 		Assert.False(boss.get_isExplosion);
+	}
+
+	// The break of a sub weapon pays its explosionAddScore to every player present, not only the shooter.
+	[Fact]
+	public void ABrokenSubWeaponPaysItsScoreToEachPlayer()
+	{
+		EngineLoop.Reset();
+		Add<PlayerInfo>(Obj("PlayerInfo"));
+		GameObject go = Obj("Arm", Obj("Boss"), false);
+		Add<ObjectDamageMaster>(Obj("DamageMaster", go));
+		BossSubWeapon weapon = Set(Add<BossSubWeapon>(go), "isMixLife", false, "lifeMax", 10f, "explosionAddScore", 3000);
+		go.SetActive(true);
+		ObjectPlayer<Player1>.instance = Add<Player1>(Obj("P1", null, false));
+		ObjectPlayer<Player2>.instance = Add<Player2>(Obj("P2", null, false));
+		try
+		{
+			weapon.HitShot(10f, ObjectShot.Parent.Player1);
+			EngineLoop.Frame();
+			Assert.Equal(3000, PlayerInfo.p1_score);
+			Assert.Equal(3000, PlayerInfo.p2_score);
+		}
+		finally
+		{
+			ObjectPlayer<Player1>.instance = null;
+			ObjectPlayer<Player2>.instance = null;
+		}
 	}
 
 	[Fact]

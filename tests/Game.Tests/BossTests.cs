@@ -30,6 +30,9 @@ public class BossTests
 		Assert.True(output.IndexOf("Boss1_2nd enters dead") < output.IndexOf("scene: load stage2"));
 		Assert.Contains("Boss2_1st enters move", output);
 		Assert.Contains("Boss2_2nd enters attack3", output);
+		// Its relay laser: the first, started by the attack clip, starts the second once it reaches it.
+		Assert.True(output.IndexOf("RelayLaser1Glow enters glow") < output.IndexOf("RelayLaser2Glow enters glow"));
+		Assert.DoesNotContain("Exception", output);
 		Assert.Contains("Boss2_2nd enters dead", output);
 		Assert.Contains("state: screen=101", output);
 	}

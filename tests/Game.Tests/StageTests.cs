@@ -31,6 +31,7 @@ public class StageTests
 		// The map cannon opens and fires its ring, the hovering Zako aims its three shots.
 		Assert.Contains("anim: St7CannonChild enters open", output);
 		Assert.True(Frames(output, "EnemyBullet enters Fly").Count >= 6);
+		Assert.DoesNotContain("Exception", output);
 	}
 
 	[Fact]
@@ -44,5 +45,15 @@ public class StageTests
 		Assert.Equal(3, spawns.Count);
 		Assert.Equal(2, bodies.Count);
 		Assert.InRange(bodies[1] - spawns[2], 0, 1);
+	}
+
+	[Fact]
+	public void AStageCannonsCueFiresOnlyWhileThePlayerIsMoreThan25UnitsAway()
+	{
+		string output = stage1.Value;
+		// Both St3CannonA have a cue 0.1 s apart while the ship waits at its start (-25, -20): the one
+		// 45 units away fires (its OnShot state), the one 15 units away drops its cue.
+		Assert.Single(Frames(output, "St3CannonA enters OnShot"));
+		Assert.Empty(Frames(output, "St3CannonNear enters OnShot"));
 	}
 }

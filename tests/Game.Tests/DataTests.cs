@@ -8,7 +8,13 @@ public class DataTests
 {
 	static DataTests()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
+		UseFreshDataFolder();
+	}
+
+	/// <summary>Points the game's saves in this process at a new empty folder.</summary>
+	public static void UseFreshDataFolder()
+	{
+		string dir = HostRun.NewDataFolder();
 		Directory.CreateDirectory(dir);
 		Application.dataPath = dir;
 		Application.persistentDataPath = dir;

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -15,10 +14,7 @@ public class RankingTests
 {
 	static RankingTests()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		Application.dataPath = dir;
-		Application.persistentDataPath = dir;
+		DataTests.UseFreshDataFolder();
 	}
 
 	[Fact]

@@ -51,9 +51,8 @@ public class SteamTests
 	[Fact]
 	public void AnAchievementAlreadySetIsNotSetAgain()
 	{
-		string dir = HostRun.NewDataFolder();
-		Directory.CreateDirectory(dir);
-		Application.persistentDataPath = dir;
+		DataTests.UseFreshDataFolder();
+		string dir = Application.persistentDataPath;
 		new GameObject("Steam").AddComponent<SteamManager>();
 		TextWriter console = Console.Out;
 		StringWriter log = new StringWriter();

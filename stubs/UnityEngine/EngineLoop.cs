@@ -271,8 +271,8 @@ namespace UnityEngine
 
 		static void ForLive(Action<Component> action)
 		{
-			foreach (Component c in all.ToArray())
-				if (c.live && c.started && !c.destroyed) action(c);
+			foreach (Component c in all.FindAll(c => c.live && c.started && !c.destroyed))
+				if (c.live && !c.destroyed) action(c);
 		}
 
 		static void Message(string name)

@@ -38,7 +38,7 @@ public class PauseTests
 	public void OverlayLogLabelKeepsTheLastINumLogLines()
 	{
 		string output = HostRun.Run(new[] { "--development" }, 7f, "6 X");
-		string label = output.Substring(output.LastIndexOf("text: LogLabel: ")).Split("\nstate:")[0];
+		string label = output.Substring(output.LastIndexOf("text: LogLabel: ")).Split("\n[")[0].Split("\nstate:")[0];
 		string[] lines = label.Trim().Split('\n');
 		Assert.Equal(5, lines.Length);
 		Assert.EndsWith("key id : 120</color>", lines[4]);

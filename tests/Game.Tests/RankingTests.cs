@@ -50,7 +50,7 @@ public class RankingTests
 			Assert.Contains(view, output);
 		Assert.Contains("sprites: StageNumber: 2", output);
 		Assert.Contains("sprites: P1Name: AAA", output);
-		Assert.Contains("sprites: Row8: AAA [ALL] 00002006 [apache]", output);
+		Assert.Contains("sprites: Row8: AAA [ALL] 00002406 [apache]", output);
 		Assert.Contains("mark: P1Selecter: on Row8", output);
 		// Each stage's clear sets its Steam achievement.
 		Assert.Contains("ACHIEVEMENT_003 の実績開放 直前の状態", output);

@@ -64,13 +64,6 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
-		private List<UnityAction> calls;
-
-		private List<UnityAction> Calls
-		{
-			get { return calls ?? (calls = new List<UnityAction>()); }
-		}
-
 		// A listener whose target is an Object is kept by target and method name; any other (a static method, a closure) is kept as the delegate.
 		public void AddPersistentListener(UnityAction call)
 		{
@@ -84,30 +77,11 @@ namespace UnityEngine.Events
 			persistentCalls.Add(new PersistentCall { target = (Object)call.Target, methodName = call.Method.Name, argument = argument });
 		}
 
-		public void AddListener(UnityAction call)
-		{
-			Calls.Add(call);
-		}
-
-		public void RemoveListener(UnityAction call)
-		{
-			Calls.Remove(call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			Calls.Clear();
-		}
-
 		public void Invoke()
 		{
 			foreach (PersistentCall c in persistentCalls.ToArray())
 			{
 				c.Invoke();
-			}
-			foreach (UnityAction a in Calls.ToArray())
-			{
-				a();
 			}
 		}
 	}

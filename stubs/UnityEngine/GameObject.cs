@@ -42,8 +42,6 @@ namespace UnityEngine
 			get { return active && !destroyed && (trans.parent == null || trans.parent.gameObject.activeInHierarchy); }
 		}
 
-		public SceneManagement.Scene sceneHandle { get { return new SceneManagement.Scene(scene); } }
-
 		public void SetActive(bool value)
 		{
 			if (active == value) return;

@@ -91,37 +91,6 @@ namespace UnityEngine
 			Encapsulate(o.max);
 		}
 
-		public Vector3 ClosestPoint(Vector3 p)
-		{
-			Vector3 a = min, b = max;
-			return new Vector3(Mathf.Clamp(p.x, a.x, b.x), Mathf.Clamp(p.y, a.y, b.y), Mathf.Clamp(p.z, a.z, b.z));
-		}
-
-		// Slab test; distance is where the ray enters the box (negative when it starts inside).
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
-			Vector3 o = ray.origin, d = ray.direction, a = min, b = max;
-			for (int i = 0; i < 3; i++)
-			{
-				float oi = i == 0 ? o.x : i == 1 ? o.y : o.z, di = i == 0 ? d.x : i == 1 ? d.y : d.z;
-				float lo = i == 0 ? a.x : i == 1 ? a.y : a.z, hi = i == 0 ? b.x : i == 1 ? b.y : b.z;
-				if (System.MathF.Abs(di) < 1e-12f)
-				{
-					if (oi < lo || oi > hi)
-					{
-						distance = 0f;
-						return false;
-					}
-					continue;
-				}
-				float t1 = (lo - oi) / di, t2 = (hi - oi) / di;
-				tMin = System.MathF.Max(tMin, System.MathF.Min(t1, t2));
-				tMax = System.MathF.Min(tMax, System.MathF.Max(t1, t2));
-			}
-			distance = tMin;
-			return tMax >= System.MathF.Max(tMin, 0f);
-		}
 	}
 
 	public struct Ray

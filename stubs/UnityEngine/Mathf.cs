@@ -66,8 +66,6 @@ namespace UnityEngine
 			return d > 180f ? d - 360f : d;
 		}
 
-		public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
-
 		public static float MoveTowards(float current, float target, float maxDelta)
 		{
 			return Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;

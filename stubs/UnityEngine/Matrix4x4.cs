@@ -136,9 +136,6 @@ namespace UnityEngine
 			return new Vector3(v.x / v.w, v.y / v.w, v.z / v.w);
 		}
 
-		public Vector3 MultiplyPoint3x4(Vector3 p) => this * new Vector4(p.x, p.y, p.z, 1f);
-		public Vector3 MultiplyVector(Vector3 v) => this * new Vector4(v.x, v.y, v.z, 0f);
-
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
 		{
 			Matrix4x4 o = new Matrix4x4();

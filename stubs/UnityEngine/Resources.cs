@@ -174,10 +174,6 @@ namespace UnityEngine
 			return (T)asset;
 		}
 
-		public void Unload(bool unloadAllLoadedObjects)
-		{
-			assets.Clear();
-		}
 	}
 
 	public class AssetBundleCreateRequest : AsyncOperation

@@ -55,8 +55,6 @@ namespace UnityEngine.SceneManagement
 		// The host registers a builder per scene name; a builder creates the scene's objects in code.
 		public static void Register(string sceneName, Action build) { builders[sceneName] = build; }
 
-		public static int sceneCount { get { return loaded.Count; } }
-
 		public static Scene GetActiveScene() { return new Scene(active); }
 
 		public static Scene GetSceneAt(int index) { return new Scene(loaded[index]); }

@@ -11,15 +11,17 @@ using static Build;
 // turret pattern per difficulty.
 public class BossTests
 {
-	// As a player: the options give nine ships and unlimited continues; in the stage the shot is
-	// held, the ship steps right under the first boss when it enters, and OK takes each continue.
+	// The played run of the boss job and the ending's job (RankingTests): the options give nine
+	// ships and unlimited continues; in the stage the shot is held, the ship steps right under the
+	// first boss when it enters, and OK takes each continue; at the ending OK confirms three letters.
 	[Fact]
-	public void TheShipShootsDownTheFirstBossThenTheNextStageAndTheEndingFollow()
+	public void BossesShotDownInPlayThenTheEndingTakesTheNameAndShowsTheNewRow()
 	{
 		var keys = new System.Collections.Generic.List<string> { "5.5 Return", "6.5 DownArrow", "7 DownArrow", "7.5 X", "8 RightArrow 5",
 			"13.5 DownArrow", "14 DownArrow", "14.5 RightArrow 10", "25 Z", "26 Z", "27 X", "28 X", "29.5 X", "33 X", "36 Z 225", "92 RightArrow 0.45" };
-		for (int t = 40; t <= 255; t += 5) keys.Add(t + " X");
-		string output = HostRun.Run(275f, keys.ToArray());
+		for (int t = 40; t <= 255; t += 6) keys.Add(t + " X");
+		for (float t = 260f; t < 299f; t += 1.5f) keys.Add(t.ToString(System.Globalization.CultureInfo.InvariantCulture) + " X");
+		string output = HostRun.Run(302f, keys.ToArray());
 		Assert.Contains("Boss1_1st enters move", output);
 		Assert.Contains("SoundManager plays ST6_BIT_SUNDER", output);
 		// A BossParameter plays its dead clip only when its life runs out.
@@ -32,9 +34,19 @@ public class BossTests
 		Assert.Contains("Boss2_2nd enters attack3", output);
 		// Its relay laser: the first, started by the attack clip, starts the second once it reaches it.
 		Assert.True(output.IndexOf("RelayLaser1Glow enters glow") < output.IndexOf("RelayLaser2Glow enters glow"));
-		Assert.DoesNotContain("Exception", output);
 		Assert.Contains("Boss2_2nd enters dead", output);
-		Assert.Contains("state: screen=101", output);
+		// The ending: each view, the stage count, the name entered and the new row marked.
+		foreach (string view in new[] { "show: Results", "show: ThankYou", "show: TheEnd", "show: GameOver", "hide: GameOver" })
+			Assert.Contains(view, output);
+		Assert.Contains("sprites: StageNumber: 2", output);
+		Assert.Contains("sprites: P1Name: AAA", output);
+		Assert.Contains("sprites: Row9: AAA [ALL] 00001002 [apache]", output);
+		Assert.Contains("mark: P1Selecter: on Row9", output);
+		// Each stage's clear sets its Steam achievement.
+		Assert.Contains("ACHIEVEMENT_003 の実績開放 直前の状態", output);
+		Assert.Contains("ACHIEVEMENT_004 の実績開放 直前の状態", output);
+		Assert.Contains("state: screen=201", output);
+		Assert.DoesNotContain("Exception", output);
 	}
 
 	static float Field(object target, string name)

@@ -36,6 +36,9 @@ public class ContinueTests
 		Assert.Equal(6, hits.Count);
 		Assert.Equal(3, hits.Count(f => f < advice));
 		Assert.Equal(1 + 2 + 1 + 2, comebacks.Count);
+		// The Yes brings the ship back with its lives (two shown) and the continue counted in the
+		// score's last digit.
+		Assert.Contains("[" + comebacks[3] + "] sprites: Score: 00000001  [apache][apache]", output);
 		Assert.Single(Frames(output, "GameOverText enters GameOver"));
 		Assert.True(Frames(output, "GameOverText enters GameOver")[0] > hits[5]);
 		Assert.Contains("scene: unload stage1", output.Substring(output.IndexOf("GameOverText enters GameOver")));
@@ -50,15 +53,6 @@ public class ContinueTests
 		List<int> hits = Frames(job.Value, "plays JIKI_EXPL");
 		for (int i = 1; i < hits.Count; i++)
 			Assert.True(hits[i] - hits[i - 1] >= 210, "hit at " + hits[i]);
-	}
-
-	[Fact]
-	public void AContinueSpendsACreditAndRestoresTheLives()
-	{
-		string state = State(HostRun.Run(29f, start.Concat(new[] { "15.2 UpArrow 0.6", "26.5 X" }).ToArray()));
-		Assert.Contains("p1_lives=2 ", state);
-		Assert.Contains("credits=1 ", state);
-		Assert.Contains("p1_ship=apache", state);
 	}
 
 	[Fact]

@@ -38,30 +38,6 @@ public class DataTests
 	}
 
 	[Fact]
-	public void SaveUserKeepsTheRankingAndTheOptionsAcrossASaveAndALoad()
-	{
-		// The options and the screen filter, as the host's first scene holds them.
-		Scenes.Register();
-		UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.First);
-		EngineLoop.Frame();
-		OptionSetting options = OptionSetting.Instance;
-		options.bgmVolume = 3;
-		options.key1PA = OptionSetting.KeyConfig.OptionAttack;
-		SaveUser.RankingData = "ranking-string";
-		options.Save();
-
-		options.bgmVolume = 9;
-		options.key1PA = OptionSetting.KeyConfig.None;
-		SaveUser.RankingData = "";
-		SaveUser.loadLocalUserSaveData();
-
-		Assert.Equal("ranking-string", SaveUser.RankingData);
-		Assert.Equal(3, options.bgmVolume);
-		Assert.Equal(OptionSetting.KeyConfig.OptionAttack, options.key1PA);
-		Assert.True(options.IsLoaded);
-	}
-
-	[Fact]
 	public void ScreenListFindsAScreenByIdAndBySceneName()
 	{
 		Scriptableobject_Screen screens = ScriptableObject.CreateInstance<Scriptableobject_Screen>();

@@ -35,28 +35,8 @@ public class RankingTests
 		Assert.Contains("sprites: Entry7: AAA 1 00003200 [hokum]", second);
 	}
 
-	[Fact]
-	public void EndingAfterTheLastBossTakesTheNameAndShowsTheNewRow()
-	{
-		// Continues set to unlimited in the options; then the game with the shot held, the continue
-		// taken each time the ship is lost, through both stages' bosses to the ending, where OK
-		// confirms three letters.
-		var keys = new System.Collections.Generic.List<string> { "8 Return", "9 DownArrow", "9.5 DownArrow", "10 X",
-			"11 DownArrow", "11.5 DownArrow", "12 RightArrow 8", "21 Z", "22 Z", "23 X", "25 X", "26.5 X", "30 X", "32 Z 300" };
-		for (float t = 33f; t < 294f; t += 1.5f) keys.Add(t.ToString(System.Globalization.CultureInfo.InvariantCulture) + " X");
-		string output = HostRun.Run(296f, keys.ToArray());
-		Assert.Contains("scene: load stage2 (Additive)", output);
-		foreach (string view in new[] { "show: Results", "show: ThankYou", "show: TheEnd", "show: GameOver", "hide: GameOver" })
-			Assert.Contains(view, output);
-		Assert.Contains("sprites: StageNumber: 2", output);
-		Assert.Contains("sprites: P1Name: AAA", output);
-		Assert.Contains("sprites: Row8: AAA [ALL] 00002406 [apache]", output);
-		Assert.Contains("mark: P1Selecter: on Row8", output);
-		// Each stage's clear sets its Steam achievement.
-		Assert.Contains("ACHIEVEMENT_003 の実績開放 直前の状態", output);
-		Assert.Contains("ACHIEVEMENT_004 の実績開放 直前の状態", output);
-		Assert.DoesNotContain("Exception", output);
-	}
+	// The ending after the last boss, its name entry and the new row: the played run of
+	// BossTests.BossesShotDownInPlayThenTheEndingTakesTheNameAndShowsTheNewRow.
 
 	[Fact]
 	public void RowsStayInDescendingOrderATieRanksBelowAndTheTableIsCutAtTen()

@@ -25,9 +25,9 @@ public static class Bosses
 		Scriptableobject_Shot shots = Data<Scriptableobject_Shot>("Data/Boss/SHOT_DATA_BOSS");
 		Context c = new Context { stage = stage, parent = parent, bulletArea = bulletArea, shots = shots };
 		if (stageNo == 1)
-			Set(stage, "MBoss", MidBossMultiple(c), "Boss1st", FirstBoss(c), "Boss2st", SecondBoss(c, "Boss1_2nd", new float[] { 120f, 120f }, 4));
+			Set(stage, "MBoss", MidBossMultiple(c), "Boss1st", FirstBoss(c), "Boss2st", SecondBoss(c, "Boss1_2nd", new float[] { 50f, 50f }, 4));
 		else
-			Set(stage, "MBoss", MidBoss(c), "Boss1st", St5Boss(c), "Boss2st", SecondBoss(c, "Boss2_2nd", new float[] { 80f, 80f, 80f }, 5));
+			Set(stage, "MBoss", MidBoss(c), "Boss1st", St5Boss(c), "Boss2st", SecondBoss(c, "Boss2_2nd", new float[] { 40f, 40f, 40f }, 5));
 	}
 
 	class Context
@@ -126,7 +126,7 @@ public static class Bosses
 		T boss = Add<T>(go);
 		SphereCollider body = Add<SphereCollider>(go);
 		body.radius = 8f;
-		Set(boss, "s_manager", c.stage, "bulletArea", c.bulletArea, "shotData", c.shots, "lifeMax", life, "explosionAddScore", score,
+		Set(boss, "s_manager", c.stage, "bulletArea", c.bulletArea, "shotData", c.shots, "lifeMax", life, "explosionAddScore", score, "isInitEnable", false,
 			"ColloderList", new[] { body }, "turretAction", Data<ScriptableObject_BossTurretAction>("Data/Boss/TURRET_ACTION_BOSS"));
 		return boss;
 	}
@@ -137,7 +137,9 @@ public static class Bosses
 		go.transform.localPosition = at;
 		Add<ObjectDamageMaster>(Obj("DamageMaster", go));
 		BossSubWeapon weapon = Add<BossSubWeapon>(go);
-		Add<SphereCollider>(go).isTrigger = true;
+		SphereCollider hit = Add<SphereCollider>(go);
+		hit.isTrigger = true;
+		hit.radius = 6f;
 		BossAnimator turretModel = Model(Obj("TurretModel", go), ("open", 1f, false, null), ("swing", 1f, false, null), ("dead", 0.5f, false, null));
 		Set(weapon, "isMixLife", false, "lifeMax", life, "explosionAddScore", score, "disableDelay", 0.5f,
 			"turretList", new[] { Turret(go, name + "Turret") }, "turretAnimator", turretModel,
@@ -145,20 +147,21 @@ public static class Bosses
 		return weapon;
 	}
 
-	// Stage 1, section B: two mini bosses, each a sub weapon on its own path; it is beaten when
+	// Stage 1, section B: two mini bosses, each a sub weapon resting at the end of its path; it is beaten when
 	// every weapon is broken.
 	static BossParameterMultiple MidBossMultiple(Context c)
 	{
-		BossParameterMultiple boss = Boss<BossParameterMultiple>(c, "MidBoss1", 1f, 5000);
+		BossParameterMultiple boss = Boss<BossParameterMultiple>(c, "MidBoss1", 0f, 5000);
 		GameObject left = Obj("PathLeft", boss.gameObject), right = Obj("PathRight", boss.gameObject);
 		Set(Add<iTweenPath>(left), "nodes", new List<Vector3> { new Vector3(-60f, 80f, 0f), new Vector3(-40f, 40f, 0f), new Vector3(-60f, 0f, 0f) }, "isLocal", true);
 		iTweenPath rightPath = Add<iTweenPath>(Obj("RightNodes", boss.gameObject));
 		Set(rightPath, "nodes", new List<Vector3> { new Vector3(60f, 80f, 0f), new Vector3(40f, 40f, 0f), new Vector3(60f, 0f, 0f) }, "isLocal", true);
-		Add<LTweenOffset>(right).SetPath(rightPath);
+		Set(Add<LTweenOffset>(right), "offset", 1f).SetPath(rightPath);
+		left.transform.localPosition = new Vector3(-60f, 0f, 0f);
 		BossSubWeapon leftWeapon = SubWeapon(c, left, "MiniBossLeft", 40f, 2000, Vector3.zero);
 		BossParameterMultiple.MiniBoss a = MiniBoss(c, left, leftWeapon);
 		BossParameterMultiple.MiniBoss b = MiniBoss(c, right, SubWeapon(c, right, "MiniBossRight", 40f, 2000, Vector3.zero));
-		Set(boss, "bossList", new[] { a, b }, "isCameraShakeInExplosion", true);
+		Set(boss, "bossList", new[] { a, b }, "isCameraShakeInExplosion", true, "ModelMotion", Model(boss.gameObject, ("dead", 1f, false, null)));
 		BossParts.MidBoss(right.GetComponent<LTweenOffset>(), rightPath, leftWeapon);
 		return boss;
 	}
@@ -210,12 +213,12 @@ public static class Bosses
 	// body fires its own pattern only once both arms are broken.
 	static BossParameterST5Boss1st St5Boss(Context c)
 	{
-		BossParameterST5Boss1st boss = Boss<BossParameterST5Boss1st>(c, "Boss2_1st", 250f, 20000);
+		BossParameterST5Boss1st boss = Boss<BossParameterST5Boss1st>(c, "Boss2_1st", 50f, 20000);
 		GameObject go = boss.gameObject;
-		Animator Part(string name) => Model(Obj(name, go), ("walk", 2f, true, null), ("swing", 1f, false, null)).GetAnimator;
+		Animator Part(string name) => Model(Obj(name, go), ("walk", 2f, true, null), ("swing", 1f, false, null), ("dead", 1f, false, null)).GetAnimator;
 		Animator legs = Part("Legs"), body = Part("Body");
-		BossSubWeapon left = SubWeapon(c, go, "LeftArm", 60f, 3000, new Vector3(-30f, 0f, 0f));
-		BossSubWeapon right = SubWeapon(c, go, "RightArm", 60f, 3000, new Vector3(30f, 0f, 0f));
+		BossSubWeapon left = SubWeapon(c, go, "LeftArm", 25f, 3000, new Vector3(-30f, 0f, 0f));
+		BossSubWeapon right = SubWeapon(c, go, "RightArm", 25f, 3000, new Vector3(30f, 0f, 0f));
 		Set(left, "explosionCall", Listen(boss.ST5SubExplosionLeftArm));
 		Set(right, "explosionCall", Listen(boss.ST5SubExplosionRightArm));
 		Model(go,
@@ -223,7 +226,7 @@ public static class Bosses
 			("move", 5f, true, Join(BossParts.St5Boss(boss, c.shots), Ev(0.5f, "ST5ArmsAnim", 0, "swing"), Ev(1f, "AnimatorCallSubWeaponShot", 0), Ev(2f, "ST5BodyAnim", 0, "swing"),
 				Ev(3f, "ST5SubWeaponCheckShot", 2), Ev(4f, "AnimatorCallSubWeaponShotToDelay", 0, "1,0.25"))),
 			("change", 1f, false, null), ("dead", 1f, false, null));
-		Set(boss, "ModelMove", go.GetComponent<BossAnimator>(), "legAnimator", legs, "BodyAnimator", body,
+		Set(boss, "ModelMove", go.GetComponent<BossAnimator>(), "ModelMotion", body.GetComponent<BossAnimator>(), "legAnimator", legs, "BodyAnimator", body,
 			"leftArm", left.GetComponentInChildren<Animator>(true), "rightArm", right.GetComponentInChildren<Animator>(true),
 			"explosionDisableLeftArm", left.gameObject, "explosionDisableRightArm", right.gameObject,
 			"turretList", new[] { Turret(go, "BodyTurret") }, "subWeaponS", new[] { left, right }, "isCameraShakeInExplosion", true);

@@ -11,42 +11,63 @@ using static Build;
 // turret pattern per difficulty.
 public class BossTests
 {
-	// The played run of the boss job and the ending's job (RankingTests): the options give nine
-	// ships and unlimited continues; in the stage the shot is held, the ship steps right under the
-	// first boss when it enters, and OK takes each continue; at the ending OK confirms three letters.
+	// The played run of the boss job and the ending's job (RankingTests), from bosses.keys: apache
+	// with nine ships and unlimited continues shoots down every boss of both stages, then at the
+	// ending OK confirms three letters.
 	[Fact]
 	public void BossesShotDownInPlayThenTheEndingTakesTheNameAndShowsTheNewRow()
 	{
-		var keys = new System.Collections.Generic.List<string> { "5.5 Return", "6.5 DownArrow", "7 DownArrow", "7.5 X", "8 RightArrow 5",
-			"13.5 DownArrow", "14 DownArrow", "14.5 RightArrow 10", "25 Z", "26 Z", "27 X", "28 X", "29.5 X", "33 X", "36 Z 225", "92 RightArrow 0.45" };
-		for (int t = 40; t <= 255; t += 6) keys.Add(t + " X");
-		for (float t = 260f; t < 299f; t += 1.5f) keys.Add(t.ToString(System.Globalization.CultureInfo.InvariantCulture) + " X");
-		string output = HostRun.Run(302f, keys.ToArray());
-		Assert.Contains("Boss1_1st enters move", output);
+		string output = HostRun.Run(240f, System.IO.File.ReadAllLines(System.IO.Path.Combine(System.AppContext.BaseDirectory, "bosses.keys")));
+		// Each kill, in order: the boss's score paid (a rise of the score), then its dead or down
+		// state within a second. The mini bosses and the arms are sub weapons, with no state of their
+		// own; stage 2's first boss dies on its Body; stage 2's last boss pays 800 more for each of
+		// its two option units.
+		var kills = new (int score, string state)[] { (2000, null), (2000, null), (5000, "MidBoss1 enters dead"), (20000, "Boss1_1st enters dead"),
+			(5000, "Boss1_2nd enters down"), (30000, "Boss1_2nd enters dead"), (5000, "MidBoss2 enters dead"), (3000, null), (3000, null),
+			(20000, "anim: Body enters dead"), (5000, "Boss2_2nd enters down"), (31600, "Boss2_2nd enters dead") };
+		var rises = new System.Collections.Generic.List<(int frame, int rise)>();
+		int score = 0;
+		foreach (string line in output.Split('\n'))
+			if (line.Contains("] sprites: Score: "))
+			{
+				int now = int.Parse(line.Substring(line.IndexOf("Score: ") + 7, 8));
+				rises.Add((Frame(line, "]"), now - score));
+				score = now;
+			}
+		int next = 0;
+		foreach (var kill in kills)
+		{
+			next = rises.FindIndex(next, r => r.rise == kill.score) + 1;
+			Assert.True(next > 0, "no kill paying " + kill.score);
+			if (kill.state != null)
+				Assert.InRange(Frame(output, kill.state) - rises[next - 1].frame, 0, 60);
+		}
+		// The last bosses are shot down, not ended by their attack count.
+		Assert.DoesNotContain("plays BOSS_DEAD", output);
 		Assert.Contains("SoundManager plays ST6_BIT_SUNDER", output);
-		// A BossParameter plays its dead clip only when its life runs out.
-		Assert.Contains("Boss1_1st enters dead", output);
-		Assert.True(output.IndexOf("Boss1_1st enters dead") < output.IndexOf("StageManager enters BossEntry2"));
-		Assert.Contains("Boss1_2nd enters attack", output);
-		Assert.Contains("SoundManager plays BOSS_DEAD", output);
 		Assert.True(output.IndexOf("Boss1_2nd enters dead") < output.IndexOf("scene: load stage2"));
-		Assert.Contains("Boss2_1st enters move", output);
 		Assert.Contains("Boss2_2nd enters attack3", output);
 		// Its relay laser: the first, started by the attack clip, starts the second once it reaches it.
 		Assert.True(output.IndexOf("RelayLaser1Glow enters glow") < output.IndexOf("RelayLaser2Glow enters glow"));
-		Assert.Contains("Boss2_2nd enters dead", output);
 		// The ending: each view, the stage count, the name entered and the new row marked.
 		foreach (string view in new[] { "show: Results", "show: ThankYou", "show: TheEnd", "show: GameOver", "hide: GameOver" })
 			Assert.Contains(view, output);
 		Assert.Contains("sprites: StageNumber: 2", output);
 		Assert.Contains("sprites: P1Name: AAA", output);
-		Assert.Contains("sprites: Row9: AAA [ALL] 00001002 [apache]", output);
-		Assert.Contains("mark: P1Selecter: on Row9", output);
+		Assert.Contains("sprites: Row0: AAA [ALL] 00164500 [apache]", output);
+		Assert.Contains("mark: P1Selecter: on Row0", output);
 		// Each stage's clear sets its Steam achievement.
 		Assert.Contains("ACHIEVEMENT_003 の実績開放 直前の状態", output);
 		Assert.Contains("ACHIEVEMENT_004 の実績開放 直前の状態", output);
 		Assert.Contains("state: screen=201", output);
 		Assert.DoesNotContain("Exception", output);
+	}
+
+	// The frame of the first trace line ("[F] ...") that holds text.
+	static int Frame(string output, string text)
+	{
+		string line = output.Substring(output.LastIndexOf('\n', output.IndexOf(text)) + 1);
+		return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
 	}
 
 	static float Field(object target, string name)

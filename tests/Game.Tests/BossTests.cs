@@ -31,7 +31,7 @@ public class BossTests
 			if (line.Contains("] sprites: Score: "))
 			{
 				int now = int.Parse(line.Substring(line.IndexOf("Score: ") + 7, 8));
-				rises.Add((Frame(line, "]"), now - score));
+				rises.Add((HostRun.Frames(line, "]")[0], now - score));
 				score = now;
 			}
 		int next = 0;
@@ -40,7 +40,7 @@ public class BossTests
 			next = rises.FindIndex(next, r => r.rise == kill.score) + 1;
 			Assert.True(next > 0, "no kill paying " + kill.score);
 			if (kill.state != null)
-				Assert.InRange(Frame(output, kill.state) - rises[next - 1].frame, 0, 60);
+				Assert.InRange(HostRun.Frames(output, kill.state)[0] - rises[next - 1].frame, 0, 60);
 		}
 		// The last bosses are shot down, not ended by their attack count.
 		Assert.DoesNotContain("plays BOSS_DEAD", output);
@@ -61,13 +61,6 @@ public class BossTests
 		Assert.Contains("ACHIEVEMENT_004 の実績開放 直前の状態", output);
 		Assert.Contains("state: screen=201", output);
 		Assert.DoesNotContain("Exception", output);
-	}
-
-	// The frame of the first trace line ("[F] ...") that holds text.
-	static int Frame(string output, string text)
-	{
-		string line = output.Substring(output.LastIndexOf('\n', output.IndexOf(text)) + 1);
-		return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
 	}
 
 	static float Field(object target, string name)

@@ -14,12 +14,6 @@ public class ContinueTests
 	static readonly Lazy<string> job = new Lazy<string>(() => HostRun.Run(43f, start.Concat(new[] {
 		"15.2 UpArrow 0.6", "26.5 X", "27.7 RightArrow 1.0", "39 RightArrow", "39.5 X", "41 X" }).ToArray()));
 
-	static List<int> Frames(string output, string text)
-	{
-		return output.Split('\n').Where(l => l.Contains(text))
-			.Select(l => int.Parse(l.Substring(1, l.IndexOf(']') - 1))).ToList();
-	}
-
 	static string State(string output)
 	{
 		return output.Split('\n').Last(l => l.StartsWith("state:"));
@@ -29,8 +23,8 @@ public class ContinueTests
 	public void LivesRunOutTheContinueIsTakenPlayGoesOnAndNoEndsTheGame()
 	{
 		string output = job.Value;
-		List<int> hits = Frames(output, "plays JIKI_EXPL"), comebacks = Frames(output, "Model enters Comeback");
-		int advice = Frames(output, "text: Advice: ")[0];
+		List<int> hits = HostRun.Frames(output, "plays JIKI_EXPL"), comebacks = HostRun.Frames(output, "Model enters Comeback");
+		int advice = HostRun.Frames(output, "text: Advice: ")[0];
 		// Three hits before the continue, three after it; a comeback after each hit but the last of
 		// a credit, and one on the Yes.
 		Assert.Equal(6, hits.Count);
@@ -39,8 +33,8 @@ public class ContinueTests
 		// The Yes brings the ship back with its lives (two shown) and the continue counted in the
 		// score's last digit.
 		Assert.Contains("[" + comebacks[3] + "] sprites: Score: 00000001  [apache][apache]", output);
-		Assert.Single(Frames(output, "GameOverText enters GameOver"));
-		Assert.True(Frames(output, "GameOverText enters GameOver")[0] > hits[5]);
+		Assert.Single(HostRun.Frames(output, "GameOverText enters GameOver"));
+		Assert.True(HostRun.Frames(output, "GameOverText enters GameOver")[0] > hits[5]);
 		Assert.Contains("scene: unload stage1", output.Substring(output.IndexOf("GameOverText enters GameOver")));
 		Assert.Contains("screen=2 ", State(output));
 		Assert.Contains("credits=0 ", State(output));
@@ -50,7 +44,7 @@ public class ContinueTests
 	public void TheShipIsInvincibleForTheComebackTimeAfterEachRespawn()
 	{
 		// 1.5 s of explosion, then 2 s of blinking from the comeback: no hit sooner than 3.5 s apart.
-		List<int> hits = Frames(job.Value, "plays JIKI_EXPL");
+		List<int> hits = HostRun.Frames(job.Value, "plays JIKI_EXPL");
 		for (int i = 1; i < hits.Count; i++)
 			Assert.True(hits[i] - hits[i - 1] >= 210, "hit at " + hits[i]);
 	}
@@ -59,11 +53,11 @@ public class ContinueTests
 	public void TheCountdownRunningOutDeclinesTheContinue()
 	{
 		string output = HostRun.Run(38f, start);
-		int advice = Frames(output, "text: Advice: ")[0];
-		int over = Frames(output, "GameOverText enters GameOver")[0];
+		int advice = HostRun.Frames(output, "text: Advice: ")[0];
+		int over = HostRun.Frames(output, "GameOverText enters GameOver")[0];
 		// The ten counter images, one a second.
 		Assert.InRange(over - advice, 595, 605);
-		Assert.DoesNotContain(Frames(output, "Model enters Comeback"), f => f > advice);
+		Assert.DoesNotContain(HostRun.Frames(output, "Model enters Comeback"), f => f > advice);
 		string state = State(output);
 		Assert.Contains("credits=0 ", state);
 		Assert.Contains("p1_ship=NONE", state);

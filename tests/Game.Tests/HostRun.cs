@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 
 /// <summary>
 /// Runs the start as a player would (the host program, in its own process) with a key script and
@@ -8,6 +10,13 @@ using System.IO;
 /// </summary>
 static class HostRun
 {
+	/// <summary>The frame of each trace line ("[F] ...") that holds the text, in order.</summary>
+	public static List<int> Frames(string output, string text)
+	{
+		return output.Split('\n').Where(l => l.Contains(text))
+			.Select(l => int.Parse(l.Substring(1, l.IndexOf(']') - 1))).ToList();
+	}
+
 	public static string Run(float seconds, params string[] keys)
 	{
 		return Run(new string[0], null, seconds, keys);

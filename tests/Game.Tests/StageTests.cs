@@ -10,13 +10,6 @@ public class StageTests
 	// The ship flies up out of the way, so it loses its third life after 32 s: the continue window stops the stage.
 	static readonly Lazy<string> stage1 = new Lazy<string>(() => HostRun.Run(32f, "6 X", "7.5 X", "11 X", "15.2 UpArrow 2"));
 
-	// The frame of each trace line that holds the text, in order.
-	static List<int> Frames(string output, string text)
-	{
-		return output.Split('\n').Where(l => l.Contains(text))
-			.Select(l => int.Parse(l.Substring(1, l.IndexOf(']') - 1))).ToList();
-	}
-
 	[Fact]
 	public void TheEnemiesOfTheDataSpawnAtTheirTimesInOrderAndFire()
 	{
@@ -25,13 +18,13 @@ public class StageTests
 		string[] spawns = { "Zako enters EnemyMove", "F16Body enters Fly", "A10Body enters Fly", "F117Body enters Fly",
 			"SU35Body enters Fly", "HawkeyeBody enters Fly", "JSFBody enters Fly", "DOP enters EnemyMove",
 			"Spider enters EnemyMove", "St7MidZako02Body enters Fly", "AV8 enters EnemyMove" };
-		int first = Frames(output, spawns[0])[0];
+		int first = HostRun.Frames(output, spawns[0])[0];
 		Assert.InRange(first, 772, 776);
 		for (int i = 0; i < spawns.Length; i++)
-			Assert.InRange(Frames(output, spawns[i])[0] - first, i * 90 - 2, i * 90 + 2);
+			Assert.InRange(HostRun.Frames(output, spawns[i])[0] - first, i * 90 - 2, i * 90 + 2);
 		// The map cannon opens and fires its ring, the hovering Zako aims its three shots.
 		Assert.Contains("anim: St7CannonChild enters open", output);
-		Assert.True(Frames(output, "EnemyBullet enters Fly").Count >= 6);
+		Assert.True(HostRun.Frames(output, "EnemyBullet enters Fly").Count >= 6);
 		Assert.DoesNotContain("Exception", output);
 	}
 
@@ -42,7 +35,7 @@ public class StageTests
 		// Three Zako spawns: the first ends its 4 s "EnemyMove" before the second comes, which takes
 		// the same pooled enemy (its body's Animator has run before); the third comes while the
 		// second still plays, so the pool hands out a fresh one.
-		List<int> spawns = Frames(output, "Zako enters EnemyMove"), bodies = Frames(output, "ZakoBody enters Fly");
+		List<int> spawns = HostRun.Frames(output, "Zako enters EnemyMove"), bodies = HostRun.Frames(output, "ZakoBody enters Fly");
 		Assert.Equal(3, spawns.Count);
 		Assert.Equal(2, bodies.Count);
 		Assert.InRange(bodies[1] - spawns[2], 0, 1);
@@ -54,7 +47,7 @@ public class StageTests
 		string output = stage1.Value;
 		// Both St3CannonA have a cue 0.1 s apart while the ship waits at its start (-25, -20): the one
 		// 45 units away fires (its OnShot state), the one 15 units away drops its cue.
-		Assert.Single(Frames(output, "St3CannonA enters OnShot"));
-		Assert.Empty(Frames(output, "St3CannonNear enters OnShot"));
+		Assert.Single(HostRun.Frames(output, "St3CannonA enters OnShot"));
+		Assert.Empty(HostRun.Frames(output, "St3CannonNear enters OnShot"));
 	}
 }

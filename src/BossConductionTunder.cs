@@ -135,8 +135,10 @@ public class BossConductionTunder : MonoBehaviour
 
 
         // 終了
-        if (IsExplosion(idFrom) == true)
+        // With no part reached, or the last one gone during the wait, the sequence ends here.
+        if (idFrom < 0 || IsExplosion(idFrom) == true)
         {
+            this.enabled = false;
             yield break;
         }
 
@@ -155,6 +157,7 @@ public class BossConductionTunder : MonoBehaviour
         // Checked again after the wait so a part destroyed meanwhile does not fire.
         if (IsExplosion(idFrom) == true)
         {
+            this.enabled = false;
             yield break;
         }
         SoundManager.CallSE("BOSS_EXPL");

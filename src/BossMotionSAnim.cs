@@ -122,8 +122,9 @@ public class BossMotionSAnim : MonoBehaviour
     }
 
     /// <summary>
-    /// Picks either the current angle or the current angle plus 360, whichever is nearer to the
-    /// rest angle, e.g. rest 350 and current 10 returns 370, turning 20 degrees instead of 340.
+    /// Picks the current angle, the current angle plus 360 or minus 360, whichever is nearest to
+    /// the rest angle, e.g. rest 350 and current 10 returns 370, and rest 10 and current 350
+    /// returns -10, turning 20 degrees instead of 340.
     /// </summary>
     private float NearRotate(float rValue, float eValue)
     {
@@ -131,8 +132,13 @@ public class BossMotionSAnim : MonoBehaviour
 
         float c = Mathf.Abs(eValue - rValue);
         float d = Mathf.Abs(eValue + 360 - rValue);
+        float e = Mathf.Abs(eValue - 360 - rValue);
 
-        if (c < d)
+        if (e < c && e < d)
+        {
+            reeValue = eValue - 360;
+        }
+        else if (c < d)
         {
             reeValue = eValue;
         }

@@ -26,6 +26,7 @@ public class BossMove2D : MonoBehaviour {
 
     private Vector3 posFrom = Vector3.zero;
     private Vector3 posTo = Vector3.zero;
+    private float rotVelocity = 0.0f;
     public Vector3 get_posFrom { get { return posFrom; } }
     public Vector3 get_posTo { get { return posTo; } }
 
@@ -104,13 +105,12 @@ public class BossMove2D : MonoBehaviour {
             }
 
             //向かせる目標角度を設定
-            //呼び出しの 0.0f は参照渡しの記憶用変数
-            var a = 0.0f;
+            //呼び出しの rotVelocity は参照渡しの記憶用変数
 
             //********************************************************************
             //平滑化された角度の取得とオブジェクトへの変更の反映
             //********************************************************************
-            obj.angle = Vector3.forward * Mathf.SmoothDampAngle(obj.angle.z, angTar, ref a, rotTime);
+            obj.angle = Vector3.forward * Mathf.SmoothDampAngle(obj.angle.z, angTar, ref rotVelocity, rotTime);
 
         }
         Vector2 outRect;

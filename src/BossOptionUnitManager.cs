@@ -209,8 +209,8 @@ public class BossOptionUnitManager : MonoBehaviour {
         BossOptionUnit[] count = lst.OrderBy(i => Guid.NewGuid()).ToArray();
         for (int j = 0; j < count.Length; j++)
         {
-            // This stops once cnt passes shotmax, so up to shotmax + 1 units fire.
-            if (shotmax < cnt)
+            // This stops once cnt reaches shotmax, so up to shotmax units fire.
+            if (shotmax <= cnt)
             {
                 break;
             }

@@ -494,6 +494,10 @@ public class BossParameter2nd : BossParameterBase {
 
 		//ライフが個数に応じて割り振られている場合
 		if(lifeList != null && lifeList.Length != 0){
+			// Past the last phase the boss is already destroying itself and takes no more damage.
+			if (lifeListIndex >= lifeList.Length) {
+				return;
+			}
 			// Damage only reduces the current phase. Overflow does not carry into the next phase,
 			// because the phase is clamped at 0.
 			lifeList [lifeListIndex] -= power;
@@ -808,8 +812,7 @@ public class BossParameter2nd : BossParameterBase {
 			s_manager.OnCallClear ();
 		}
 
-		// ModelMotion is dereferenced here without a null check, unlike the steps above.
-		while(ModelMotion.isAnimation){
+		while(ModelMotion != null && ModelMotion.isAnimation){
 			yield return null;
 		}
 

@@ -317,10 +317,10 @@ public class BossParameterBase : ObjectCharacter
 		for (int i = 0; i < s.Length; i++)
 		{
 			string[] s_ID = s[i].Split(':');
-			int tID = s_ID.Length > 1 ? int.Parse(s_ID[0]) : -1;
-			int actionID = s_ID.Length > 2 ? int.Parse(s_ID[1]) : 0;
-			int sID = s_ID.Length > 3 ? int.Parse(s_ID[2]) : 0;
-			int sWaitID = s_ID.Length > 4 ? int.Parse(s_ID[3]) : 0;
+			int tID = s_ID[0].Length > 0 ? int.Parse(s_ID[0]) : -1;
+			int actionID = s_ID.Length > 1 ? int.Parse(s_ID[1]) : 0;
+			int sID = s_ID.Length > 2 ? int.Parse(s_ID[2]) : 0;
+			int sWaitID = s_ID.Length > 3 ? int.Parse(s_ID[3]) : 0;
 			// A negative tID other than -1 is not filtered out here.
 			if (tID != -1 && turretList.Length > tID)
 				turretList[tID].CallShot(actionID, shotData, sID, bulletArea, lookObj, sWaitID);

@@ -432,7 +432,7 @@ public class BossParameterST5Boss1st : BossParameterBase {
 	public void ST5SubWeaponCheckShot ( int bulletID ) {
 		// While either arm's disable object is active, the body does not fire; arms must be broken
 		// first.
-		if ( explosionDisableLeftArm.activeSelf || explosionDisableRightArm.activeSelf ) {
+		if ( ( explosionDisableLeftArm != null && explosionDisableLeftArm.activeSelf ) || ( explosionDisableRightArm != null && explosionDisableRightArm.activeSelf ) ) {
 			return;
 		}
 

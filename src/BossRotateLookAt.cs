@@ -78,9 +78,8 @@ public class BossRotateLookAt : MonoBehaviour {
 
   public void BossRotateLookAtLookStart(string rotate){
     if(isPlay){ return; }
-		// A gap string needs a comma after its first character; otherwise the existing gap is
-		// kept.
-		if(!string.IsNullOrEmpty(rotate) && rotate.IndexOf(',') > 0){
+		// A gap string needs a comma; otherwise the existing gap is kept.
+		if(!string.IsNullOrEmpty(rotate) && rotate.IndexOf(',') >= 0){
 			UpdateRotateGap(rotate);
 		}
     isPlay=true;
@@ -90,7 +89,7 @@ public class BossRotateLookAt : MonoBehaviour {
   public void BossRotateLookAtLookPause(string rotate){
     // Toggles tracking; a gap string may be given either way.
     isPlay = !isPlay;
-		if(!string.IsNullOrEmpty(rotate) && rotate.IndexOf(',') > 0){
+		if(!string.IsNullOrEmpty(rotate) && rotate.IndexOf(',') >= 0){
 			UpdateRotateGap(rotate);
 		}
   }

@@ -328,8 +328,7 @@ public class BossTurret : MonoBehaviour
         /// frame, but for no longer than swingTime seconds. It then fires shotNum volleys. Between
         /// volleys it keeps tracking the target for shotSpan seconds. Each bulletRotate entry must
         /// pair with the muzzle at the same index, because the firing loop indexes bulletRotate by
-        /// the muzzle index. This routine does not clear corutine or call the end action when it
-        /// finishes.
+        /// the muzzle index.
         /// </summary>
         IEnumerator IESlowLock(MonoBehaviour CallObject, Scriptableobject_Shot shotData, int shotID, GameObject bulletShot, GameObject bulletArea, GameObject target, float startWait)
         {
@@ -515,6 +514,11 @@ public class BossTurret : MonoBehaviour
 
             } while (shotnum > 0);
             yield return null;
+            corutine = null;
+            if (endAction != null)
+            {
+                endAction();
+            }
         }
 
         bool NormalizeRange(ref float a, float b, float rate, float range)
@@ -761,8 +765,8 @@ public class BossTurret : MonoBehaviour
         /// Sweeps from startRotate to endRotate, either by adding per-frame deltas or, with
         /// isSwingEnforce, by stepping straight to endRotate. It fires every shotSpan seconds. It
         /// then either returns to the start angle (when isReverse is false) or sweeps back while
-        /// firing (when isReverse is true). Negative startRotate is read as 360+startRotate for the
-        /// absolute set-up.
+        /// firing (when isReverse is true). Negative startRotate and endRotate are read as 360 plus
+        /// the value for the absolute angles of isSwingEnforce.
         /// </summary>
         IEnumerator IEShotSwing(MonoBehaviour CallObject, Scriptableobject_Shot shotData, int shotID, GameObject bulletShot, GameObject bulletArea, GameObject target, float startWait)
         {
@@ -789,6 +793,7 @@ public class BossTurret : MonoBehaviour
             // Example: a startRotate of -30 becomes 330, which keeps it on the 0..360 scale that
             // eulerAngles returns.
             float startRotatePlus = startRotate >= 0 ? startRotate : startRotate + 360;
+            float endRotatePlus = endRotate >= 0 ? endRotate : endRotate + 360;
             for (int i = 0; i < oldQuaternion.Length; i++)
             {
                 // This routine works in world rotation, unlike the local rotation used by the
@@ -880,16 +885,14 @@ public class BossTurret : MonoBehaviour
                     delta += Mathf.Clamp01(Time.deltaTime * swingTime);
                     float rotateValue = Mathf.Lerp(startRotate, endRotate, delta);
                     float value = 0;
-                    // value is the change in lerped angle since the last frame. For negative sweep
-                    // values it is forced downward, so the sweep always moves in the negative
-                    // direction once it passes below 0.
+                    // value is the change in lerped angle since the last frame, on either side of 0.
                     if (rotateValue >= 0)
                     {
                         value = rotateValue - oldRotateValue;
                     }
                     else
                     {
-                        value = -Mathf.Abs(rotateValue - oldRotateValue);
+                        value = rotateValue - oldRotateValue;
                     }
 
                     bool isflg = Mathf.Abs(waitTime - Time.time) >= shotSpan[PlayerInfo.difficulty];
@@ -970,17 +973,16 @@ public class BossTurret : MonoBehaviour
                             Vector3 angleNumber = quaternion.eulerAngles;
                             if (lockMove.x != 0)
                             {
-                                // endRotate is both the goal and the snap range, so the step snaps
-                                // as soon as it lands within endRotate degrees of the goal.
-                                isflg = NormalizeRange(ref angleNumber.x, endRotate, rate, endRotate);
+                                // The step snaps to the goal once it reaches it, within one step.
+                                isflg = NormalizeRange(ref angleNumber.x, endRotatePlus, rate, rate);
                             }
                             else if (lockMove.y != 0)
                             {
-                                isflg = NormalizeRange(ref angleNumber.y, endRotate, rate, endRotate);
+                                isflg = NormalizeRange(ref angleNumber.y, endRotatePlus, rate, rate);
                             }
                             else if (lockMove.z != 0)
                             {
-                                isflg = NormalizeRange(ref angleNumber.z, endRotate, rate, endRotate);
+                                isflg = NormalizeRange(ref angleNumber.z, endRotatePlus, rate, rate);
                             }
                             quaternion.eulerAngles = angleNumber;
                             bulletRotate[j].transform.rotation = quaternion;
@@ -1103,7 +1105,7 @@ public class BossTurret : MonoBehaviour
                         }
                         else
                         {
-                            value = -Mathf.Abs(rotateValue - oldRotateValue);
+                            value = rotateValue - oldRotateValue;
                         }
 
                         bool isflg = Mathf.Abs(waitTime - Time.time) >= shotSpan[PlayerInfo.difficulty];
@@ -1182,15 +1184,15 @@ public class BossTurret : MonoBehaviour
                                 Vector3 angleNumber = quaternion.eulerAngles;
                                 if (lockMove.x != 0)
                                 {
-                                    isflg = NormalizeRange(ref angleNumber.x, startRotate, rate, startRotate);
+                                    isflg = NormalizeRange(ref angleNumber.x, startRotatePlus, rate, rate);
                                 }
                                 else if (lockMove.y != 0)
                                 {
-                                    isflg = NormalizeRange(ref angleNumber.y, startRotate, rate, startRotate);
+                                    isflg = NormalizeRange(ref angleNumber.y, startRotatePlus, rate, rate);
                                 }
                                 else if (lockMove.z != 0)
                                 {
-                                    isflg = NormalizeRange(ref angleNumber.z, startRotate, rate, startRotate);
+                                    isflg = NormalizeRange(ref angleNumber.z, startRotatePlus, rate, rate);
                                 }
                                 quaternion.eulerAngles = angleNumber;
                                 bulletRotate[j].transform.rotation = quaternion;
@@ -1618,14 +1620,15 @@ public class BossTurret : MonoBehaviour
         }
 
         /// <summary>
-        /// Stops the running coroutine but leaves corutine set, so isPlaying still reports true and
-        /// the end action is not called.
+        /// Stops the running coroutine and clears corutine, so isPlaying reports false; the end
+        /// action is not called.
         /// </summary>
         public void StopAll()
         {
             if (corutine != null)
             {
                 callObject.StopCoroutine(corutine);
+                corutine = null;
             }
         }
     }

@@ -13,8 +13,8 @@ public class st1_boss01_wave : MonoBehaviour {
     };
 
     [SerializeField] private Vector2[] newUV = new Vector2[] {
-        new Vector2(0, 0),
         new Vector2(1, 0),
+        new Vector2(0, 0),
         new Vector2(0, 1),
         new Vector2(1, 1)
     };
@@ -30,7 +30,11 @@ public class st1_boss01_wave : MonoBehaviour {
     }
     
     private void Update() {
-        // A new mesh is created every frame, so edits to the arrays show up live.
+        // A new mesh is created every frame, so edits to the arrays show up live; the one before
+        // is destroyed.
+        if (mesh != null) {
+            Destroy(mesh);
+        }
         mesh = new Mesh();
         mesh.vertices = newVertices;
         mesh.uv = newUV;

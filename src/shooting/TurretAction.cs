@@ -10,8 +10,9 @@ namespace shooting {
 	public struct TurretAction {
 		/// <summary>
 		/// B_ID picks the entry of bulletIDs at index PlayerInfo.difficulty. When blank, it steps
-		/// down to lower indices. When difficulty is past the end, it starts from the last entry.
-		/// With "3,,7" difficulty 1 gives 3 and difficulty 5 gives 7.
+		/// down to lower indices, and with none left it gives bulletID. When difficulty is past the
+		/// end, it starts from the last entry. With "3,,7" difficulty 1 gives 3 and difficulty 5
+		/// gives 7.
 		/// </summary>
 		[TooltipAttribute("呼び出すタレットのID (BossParamter系のInspector TurretListのID)")]
 		public int turretID;
@@ -62,7 +63,7 @@ namespace shooting {
 			int idx = array.Length - 1;
 
 			// 戻り値用の数値
-			int num = 0;
+			int num = bulletID;
 
 			// 確認用フラグ
 			bool flg = false;
@@ -94,7 +95,7 @@ namespace shooting {
 						// チェック成功
 						num = int.Parse(array[idx]);
 					}
-				} while (flg);
+				} while (flg && idx >= 0);
 
 				// 戻り値を返す
 				return num;
@@ -102,8 +103,7 @@ namespace shooting {
 
 			// 配列を返せるものがない
 			if (array.Length == 0) {
-				// An entry that int.Parse rejects throws, and so does having only blank entries
-				// down to index 0.
+				// An entry that int.Parse rejects throws.
 				return 0;
 			}
 
@@ -124,7 +124,7 @@ namespace shooting {
 					// チェック成功
 					num = int.Parse(array[idx]);
 				}
-			} while (flg);
+			} while (flg && idx >= 0);
 
 			// 戻り値を返す
 			return num;

@@ -170,4 +170,222 @@ public class BossTests
 		for (int i = 0; i < 30; i++) EngineLoop.Frame();
 		return area.GetComponentsInChildren<ObjectShot>(true).Length;
 	}
+
+	// A turret with the patterns given, its muzzle and the boss bullet registered.
+	static BossTurret TestTurret(params BossTurret.Data[] patterns)
+	{
+		Add<PlayerInfo>(Obj("PlayerInfo"));
+		PlayerInfo.difficulty = 0;
+		GameObject bullet = EngineLoop.BuildAsset(() => { GameObject b = new GameObject("BossBullet"); Add<ObjectShot>(b); return b; });
+		Resources.Register("Prefab/Shot/BossBullet", bullet);
+		GameObject turretObj = Obj("Turret", null, false);
+		BossTurret turret = Add<BossTurret>(turretObj);
+		Set(turret, "bulletShot", new[] { Obj("Muzzle", turretObj) }, "bulletRotate", new[] { turretObj }, "data", new System.Collections.Generic.List<BossTurret.Data>(patterns), "defDataID", 1);
+		turretObj.SetActive(true);
+		EngineLoop.Frame();
+		return turret;
+	}
+
+	static BossTurret.Data Pattern(int id)
+	{
+		return new BossTurret.Data
+		{
+			id = id, shotNum = new[] { 2, 2, 2, 2, 2, 2, 2 }, shotSpan = new[] { 9f, 9f, 9f, 9f, 9f, 9f, 9f }, injectionTiming = new float[7], circleSpan = new[] { 45f, 45f, 45f, 45f, 45f, 45f, 45f },
+			isShotRotate = new bool[7], probNoShot = new float[0], swingTime = 2f
+		};
+	}
+
+	static Scriptableobject_Shot Shots() { return Data<Scriptableobject_Shot>("Data/Boss/SHOT_DATA_BOSS"); }
+
+	static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++) EngineLoop.Frame();
+	}
+
+	// A shot entry of an animation event, "turret:action[:shot[:wait]]", fires with two fields too.
+	[Fact]
+	public void AShotEntryWithTurretAndActionFiresThatAction()
+	{
+		BossParameter2nd boss = SecondBoss(50f);
+		BossTurret.Data ring = Pattern(2);
+		ring.isCircle = true;
+		BossTurret turret = TestTurret(ring);
+		GameObject area = Obj("BulletArea");
+		Set(boss, "turretList", new[] { turret }, "shotData", Shots(), "bulletArea", area);
+		boss.AnimatorCallShot("0:2");
+		Frames(2);
+		Assert.Equal(8, area.GetComponentsInChildren<ObjectShot>(true).Length);
+	}
+
+	// A fixed-rotation swing to an end angle below zero, and one whose reverse turn goes back to a
+	// start angle of zero, each end: the pattern is over and the turret is back at its start angle.
+	[Fact]
+	public void AFixedRotationSwingEndsBackAtItsStartAngle()
+	{
+		foreach (var (start, end, reverse, last) in new[] { (30f, -60f, false, 30f), (0f, 90f, true, 0f) })
+		{
+			EngineLoop.Reset();
+			BossTurret.Data swing = Pattern(3);
+			swing.isSwing = swing.isSwingEnforce = true;
+			swing.startRotate = start;
+			swing.endRotate = end;
+			swing.isReverse = reverse;
+			BossTurret turret = TestTurret(swing);
+			turret.CallShot(3, Shots(), 0, Obj("BulletArea"), null);
+			Frames(240);
+			Assert.False(turret.isTurretAction);
+			Assert.Equal(last, turret.transform.eulerAngles.y, 0.01f);
+		}
+	}
+
+	// A swing sweep whose angle rises below zero (from -45 to 45, and from -90 back to -10 on its
+	// reverse) turns the turret that way: it changes direction only where a reverse sweep turns back.
+	[Fact]
+	public void ASwingSweepTurnsTheWayItsAngleGoesBelowZero()
+	{
+		foreach (var (start, end, reverse) in new[] { (-45f, 45f, false), (-10f, -90f, true) })
+		{
+			EngineLoop.Reset();
+			BossTurret.Data swing = Pattern(3);
+			swing.isSwing = true;
+			swing.isReverse = reverse;
+			swing.startRotate = start;
+			swing.endRotate = end;
+			swing.swingTime = 1f;
+			BossTurret turret = TestTurret(swing);
+			var angles = new System.Collections.Generic.List<float>();
+			turret.CallShot(3, Shots(), 0, Obj("BulletArea"), null, 0, () => angles.Add(turret.transform.eulerAngles.y));
+			Frames(600);
+			Assert.True(angles.Count > 50);
+			// From the second frame's step on (the first jumps to the start angle).
+			int turns = 0;
+			for (int i = 3; i < angles.Count; i++)
+				if (Mathf.DeltaAngle(angles[i - 2], angles[i - 1]) * Mathf.DeltaAngle(angles[i - 1], angles[i]) < 0f) turns++;
+			Assert.Equal(reverse ? 1 : 0, turns);
+		}
+	}
+
+	// A pattern stops counting as running when it ends (a slow lock too, which gives back the
+	// turret's own pattern) or when the turret is stopped.
+	[Fact]
+	public void ATurretPatternIsOverWhenItEndsOrIsStopped()
+	{
+		EngineLoop.Reset();
+		BossTurret.Data aimed = Pattern(1);
+		BossTurret.Data slow = Pattern(5);
+		slow.isSlowRotate = true;
+		slow.shotSpan = new float[7];
+		slow.speed = 90f;
+		BossTurret turret = TestTurret(aimed, slow);
+		turret.CallShot(5, Shots(), 0, Obj("BulletArea"), null);
+		Frames(120);
+		Assert.False(turret.isTurretAction);
+		Assert.Equal(1, turret.defDataID);
+
+		turret.CallShot(1, Shots(), 0, Obj("BulletArea"), null);
+		Frames(2);
+		Assert.True(turret.isTurretAction);
+		turret.TurretStop();
+		Assert.False(turret.isTurretAction);
+	}
+
+	// A difficulty's blank bullet id takes an easier one's; with none below it, the action's bulletID.
+	[Fact]
+	public void ABlankBulletIdWithNoneBelowItTakesTheBulletId()
+	{
+		EngineLoop.Reset();
+		Add<PlayerInfo>(Obj("PlayerInfo"));
+		PlayerInfo.difficulty = 0;
+		Assert.Equal(2, new shooting.TurretAction { bulletID = 2, bulletIDs = ",1,1" }.B_ID());
+		PlayerInfo.difficulty = 6;
+		Assert.Equal(2, new shooting.TurretAction { bulletID = 2, bulletIDs = ",," }.B_ID());
+	}
+
+	// The conduction thunder whose only part is shot down while it waits ends, ready to be started again.
+	[Fact]
+	public void TheThunderEndsWhenItsPartIsShotDownWhileItWaits()
+	{
+		EngineLoop.Reset();
+		Add<OptionSetting>(Obj("OptionSetting"));
+		GameObject go = Obj("Boss", Obj("Stage"), false);
+		GameObject armObj = Obj("Arm", go);
+		Add<ObjectDamageMaster>(Obj("DamageMaster", armObj));
+		BossSubWeapon arm = Set(Add<BossSubWeapon>(armObj), "isMixLife", false, "lifeMax", 10f);
+		BossParameter boss = Set(Add<BossParameter>(go), "subWeaponS", new[] { arm }, "turretList", new BossTurret[0]);
+		GameObject thunder = Obj("Thunder", go);
+		BossConductionTunder tunder = Set(Add<BossConductionTunder>(thunder), "effectA", Add<ParticleSystem>(Obj("EffectA", thunder)),
+			"effectB", Add<ParticleSystem>(Obj("EffectB", thunder)), "laserConduction", Obj("Conduction", thunder, false).transform,
+			"laserMain", Obj("LaserMain", thunder, false).transform, "boss", boss);
+		tunder.enabled = false;
+		go.SetActive(true);
+		tunder.enabled = true;
+		arm.HitShot(10f, ObjectShot.Parent.Player1);
+		Frames(90);
+		Assert.False(tunder.enabled);
+	}
+
+	// Shots hitting the last boss while its barrage plays, after a skip passed its last phase, do nothing.
+	[Fact]
+	public void HitsDuringTheBarrageAfterTheLastPhaseIsSkippedDoNothing()
+	{
+		BossParameter2nd boss = SecondBoss(50f);
+		Set(boss, "turretList", new BossTurret[0], "bossExAtk", Set(Add<BossExplosionAttack>(boss.gameObject), "targetObject", boss.gameObject));
+		boss.AnimatorCallSkipHP();
+		boss.HitShot(10f, ObjectShot.Parent.Player1);
+		Assert.Equal(0f, Field(boss, "life"));
+	}
+
+	// A last boss without a motion model, its attack count spent, goes through its self-destruct to
+	// the hiding of its model.
+	[Fact]
+	public void ABossWithoutAMotionModelEndsItsSelfDestruct()
+	{
+		BossParameter2nd boss = SecondBoss(50f);
+		Set(boss, "turretList", new BossTurret[0], "animationCnt", 0, "isDisableObjectDeadEnd", true);
+		boss.AnimatorCallEnd(0);
+		Frames(120);
+		Assert.False(boss.transform.GetChild(0).gameObject.activeSelf);
+	}
+
+	// A part brought back to its rest angle turns the short way across zero: halfway from 350 to
+	// 10 it faces 0, not 180.
+	[Fact]
+	public void APartBroughtBackToItsRestAngleTurnsTheShortWay()
+	{
+		EngineLoop.Reset();
+		BossMotionSAnim part = Set(Add<BossMotionSAnim>(Obj("Wing")), "isRotateUpdate", true);
+		part.SetRotate_z = 10f;
+		part.transform.localEulerAngles = new Vector3(0f, 0f, 350f);
+		part.RePosition(1);
+		Frames(30);
+		Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(0f, part.transform.localEulerAngles.z)), 0f, 5f);
+	}
+
+	// A part turning to its target angle gets there within a few of its smoothing times.
+	[Fact]
+	public void APartTurnsToItsTargetAngle()
+	{
+		EngineLoop.Reset();
+		GameObject go = Obj("Pod");
+		ObjectCharacter pod = Add<ObjectCharacter>(go);
+		BossMove2D move = Add<BossMove2D>(go);
+		move.isRotate = true;
+		move.rotTo = 90f;
+		move.rotTime = 0.25f;
+		Frames(120);
+		Assert.InRange(pod.angle.z, 89f, 91f);
+	}
+
+	// The water wave's mesh of an earlier frame is let go.
+	[Fact]
+	public void TheWaterWaveLetsGoOfItsEarlierMesh()
+	{
+		EngineLoop.Reset();
+		MeshFilter filter = Add<MeshFilter>(Obj("Wave"));
+		filter.gameObject.AddComponent<st1_boss01_wave>();
+		EngineLoop.Frame();
+		Mesh first = filter.sharedMesh;
+		EngineLoop.Frame();
+		Assert.True(first == null);
+	}
 }

@@ -48,7 +48,6 @@ public static class Program
 		List<KeyEvent> keys = keyFile == null ? new List<KeyEvent>() : ReadKeys(keyFile);
 		dataDir = Path.GetFullPath(dataDir ?? Application.persistentDataPath);
 		Directory.CreateDirectory(dataDir);
-		Application.dataPath = dataDir;
 		Application.persistentDataPath = dataDir;
 
 		Scenes.Register();

@@ -72,6 +72,10 @@ public class Achievement : MonoBehaviour
     private static int set_jiki;        // 使用自機
     private static int set_Stage;       // ステージ番号
     private static Achievement _instance;
+    // Held until their replies come: a call result that nothing holds may be collected before it.
+    private CallResult<LeaderboardFindResult_t> findResult;
+    private CallResult<LeaderboardScoresDownloaded_t> downloadResult;
+    private CallResult<LeaderboardScoreUploaded_t> uploadResult;
 
     public static Achievement Instance
     {
@@ -180,7 +184,8 @@ public class Achievement : MonoBehaviour
 
             // Async chain: find the board, download this user's entry, upload if better, then
             // store.
-            CallResult<LeaderboardFindResult_t>.Create().Set(SteamUserStats.FindLeaderboard("Score Attack"), UploadScore);
+            findResult = CallResult<LeaderboardFindResult_t>.Create();
+            findResult.Set(SteamUserStats.FindLeaderboard("Score Attack"), UploadScore);
         }
     }
 
@@ -194,7 +199,8 @@ public class Achievement : MonoBehaviour
 
         // Requests only the current user's entry, so entry 0 below is theirs if it exists.
         var hSteamAPICall = SteamUserStats.DownloadLeaderboardEntriesForUsers(result.m_hSteamLeaderboard, userId, 1);
-        CallResult<LeaderboardScoresDownloaded_t>.Create().Set(hSteamAPICall, OnDownload_me);
+        downloadResult = CallResult<LeaderboardScoresDownloaded_t>.Create();
+        downloadResult.Set(hSteamAPICall, OnDownload_me);
     }
 
     private void OnDownload_me(LeaderboardScoresDownloaded_t result, bool failure)
@@ -234,7 +240,8 @@ public class Achievement : MonoBehaviour
 
             // フォースアップデート（常にアップすること）
             var hSteamAPICall = SteamUserStats.UploadLeaderboardScore(result.m_hSteamLeaderboard, ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate, set_Score, details2, 2);
-            CallResult<LeaderboardScoreUploaded_t>.Create().Set(hSteamAPICall, OnUploadScore);
+            uploadResult = CallResult<LeaderboardScoreUploaded_t>.Create();
+            uploadResult.Set(hSteamAPICall, OnUploadScore);
         }
     }
 

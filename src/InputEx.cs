@@ -74,14 +74,15 @@ public class InputEx : MonoBehaviour
 		{
 			_instance = this;
 			UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+			InitArrays();
 		}
 	}
 
 	/// <summary>
-	/// Arrays are built here, not in Awake, so the static accessors index null arrays until Start
-	/// has run; they only check that instance is set.
+	/// Called from Awake together with setting instance, so the static accessors find the arrays
+	/// built as soon as they find instance set, even from another script's Start.
 	/// </summary>
-	private void Start()
+	private void InitArrays()
 	{
 		axisH1 = new float[maxController];
 		axisV1 = new float[maxController];
@@ -301,8 +302,9 @@ public class InputEx : MonoBehaviour
 			}
 		}
 		// Axis names are built from the 1-based id, so the input manager must define
-		// Horizontal_joyNs/j and Vertical_joyNs/j for N of 1 to 8.
-		if (joyId_1p != 0)
+		// Horizontal_joyNs/j and Vertical_joyNs/j for N of 1 to 8. Only the bound pad's own slot
+		// reads it, with that slot's type.
+		if (joyId_1p == con_id + 1)
 		{
 			axisH1[0] = Input.GetAxis("Horizontal_joy" + joyId_1p + "s");
 			axisV1[0] = Input.GetAxis("Vertical_joy" + joyId_1p + "s");
@@ -403,7 +405,7 @@ public class InputEx : MonoBehaviour
 				}
 			}
 		}
-		if (joyId_2p != 0)
+		if (joyId_2p == con_id + 1)
 		{
 			axisH1[1] = Input.GetAxis("Horizontal_joy" + joyId_2p + "s");
 			axisV1[1] = Input.GetAxis("Vertical_joy" + joyId_2p + "s");

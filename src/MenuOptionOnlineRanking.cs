@@ -20,6 +20,11 @@ public class MenuOptionOnlineRanking : MonoBehaviour
     private int load_ok1;
     private int load_ok2;
 
+    // Held until their replies come: a call result that nothing holds may be collected before it.
+    private CallResult<LeaderboardFindResult_t> findResult;
+    private CallResult<LeaderboardScoresDownloaded_t> entriesResult;
+    private CallResult<LeaderboardScoresDownloaded_t> meResult;
+
     // Use this for initialization
     void Start()
     {
@@ -97,7 +102,8 @@ public class MenuOptionOnlineRanking : MonoBehaviour
 
 
         var hSteamAPICall = SteamUserStats.FindLeaderboard("Score Attack");
-        CallResult<LeaderboardFindResult_t>.Create().Set(hSteamAPICall, DownloadEntries);
+        findResult = CallResult<LeaderboardFindResult_t>.Create();
+        findResult.Set(hSteamAPICall, DownloadEntries);
         }
 
     void DownloadEntries(LeaderboardFindResult_t result, bool failure)
@@ -123,7 +129,8 @@ public class MenuOptionOnlineRanking : MonoBehaviour
             100		// 最後にダウンロードする。上位から数えて。10000は上限
         );
         Debug.Log("順位の取得開始");
-        CallResult<LeaderboardScoresDownloaded_t>.Create().Set(hSteamAPICall, OnDownloadEntriese);
+        entriesResult = CallResult<LeaderboardScoresDownloaded_t>.Create();
+        entriesResult.Set(hSteamAPICall, OnDownloadEntriese);
 
         // ユーザー情報だけ取ってくる
         var userIDs = new CSteamID[] { SteamUser.GetSteamID() };
@@ -132,7 +139,8 @@ public class MenuOptionOnlineRanking : MonoBehaviour
             userIDs,							// ユーザのID
             userIDs.Length						// 何人分か
         );
-        CallResult<LeaderboardScoresDownloaded_t>.Create().Set(hSteamAPICall2, OnDownload_me);
+        meResult = CallResult<LeaderboardScoresDownloaded_t>.Create();
+        meResult.Set(hSteamAPICall2, OnDownload_me);
     }
 
 

@@ -30,7 +30,7 @@ public class MobileJoystickKnob : UIInputPosition, IPointerDownHandler, IPointer
 
     /// <summary>外部操作の正入力.</summary>
     [SerializeField]
-    private KeyCode inputKeyMax = KeyCode.B;
+    private KeyCode inputKeyMax = KeyCode.D;
 
     /// <summary>ジョイスティック用横軸の名前.</summary>
     [SerializeField]

@@ -227,6 +227,7 @@ public class OptionMenu : MonoBehaviour
 							// that only display, sound and language are written.
 							ReloadGameSetting();
 							SaveDisplayAndSound();
+							Localize.Instance.Load();
 							Time.timeScale = timeScale;
 							gameObject.SetActive(false);
 						}
@@ -274,6 +275,7 @@ public class OptionMenu : MonoBehaviour
 						{
 							ReloadGameSetting();
 							SaveDisplayAndSound();
+							Localize.Instance.Load();
 							gameObject.SetActive(false);
 							InputEx.SetPause(true);
 							Time.timeScale = 1;

@@ -4,14 +4,14 @@ public class OptionMenuHundle : MonoBehaviour {
 
 	private void Update()
 	{
-		// START opens the menu only when no fade or scene change is running and it is not already
-		// open.
+		// START and Return open the menu only when no fade or scene change is running and it is
+		// not already open.
 		if(InputApp.isAllSelect(InputEx.Btn.START) && !ScreenManager.isFade && !Rensaren.Singleton<ScreenManager>.Instance.isSceneChange && !OptionMenu.Instance.gameObject.activeSelf)
         {
 			OptionMenu.Instance.Open();
         }
 
-		if (Input.GetKeyDown(KeyCode.Return) && !OptionMenu.Instance.gameObject.activeSelf)
+		if (Input.GetKeyDown(KeyCode.Return) && !ScreenManager.isFade && !Rensaren.Singleton<ScreenManager>.Instance.isSceneChange && !OptionMenu.Instance.gameObject.activeSelf)
 		{
 			OptionMenu.Instance.Open();
 		}

@@ -263,14 +263,14 @@ public class OptionSetting : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A null or empty string keeps the current field values and takes the console language as it
-	/// is, without the fallback that GetInitString applies.
+	/// A null or empty string keeps the current field values and takes the console language with
+	/// the fallback that GetInitString applies.
 	/// </summary>
 	public void Load(string json) {
         if (!string.IsNullOrEmpty(json)) {
 			JsonUtility.FromJsonOverwrite(json, this);
 		} else {
-			language = NXNativePlugins.GetLanguageID();
+			GetInitString();
 		}
 
 		// ロード時にSEやBGMの音量を再適用する

@@ -351,7 +351,7 @@ public class PauseManager : MonoBehaviour
 
             }
 
-            if (p_mainID != PauseMain.PauseMenu && p_menuID != PauseMenu.RESUME)
+            if (p_mainID != PauseMain.PauseMenu || p_menuID != PauseMenu.RESUME)
             {
                 SoundManager.CallSE("CURSOR_SELECT");
             }

@@ -11,10 +11,10 @@ public class SaveData{
 	const byte SAVE_KEY = 253;
 
 	/// <summary>
-	/// Starts as the data path, so getBasePassPersistentInternalAbsolute keeps it and only falls
-	/// back to the persistent path when it is empty.
+	/// Starts empty, so the first getBasePassPersistentInternalAbsolute sets it to the persistent
+	/// path.
 	/// </summary>
-	private static string basePass = Application.dataPath;
+	private static string basePass = "";
 
 	/// <summary>リストをもとにセーブファイルの新規作成を行う</summary>
 	/// <param name="file">セーブファイルを示す列挙</param>
@@ -44,18 +44,18 @@ public class SaveData{
 		Directory.CreateDirectory(saveFilePass);
 		saveFilePass = saveFilePass + "/" + saveFileName;
 
+		// The text is made before the file is opened, so a list that gives none leaves the old
+		// file whole.
+		string str = "";
+		if (convListToString(out str, list) == false) {
+			return bResult;
+		}
 		// セーブファイル作成
 		FileStream fs = null;
 		try {
 			// 新規作成
 			fs = new System.IO.FileStream(saveFilePass, FileMode.Create, FileAccess.Write);
 		} catch {
-			return bResult;
-		}
-		string str = "";
-		if (convListToString(out str, list) == false) {
-			fs.Close();
-			fs.Dispose();
 			return bResult;
 		}
 		// The same Unicode encoding must be used in readFile, or the text will not round-trip.

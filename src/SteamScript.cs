@@ -3,6 +3,10 @@ using Steamworks;
 
 public class SteamScript : MonoBehaviour
 {
+    /// <summary>
+    /// Held until the reply comes: a call result that nothing holds may be collected before it.
+    /// </summary>
+    private CallResult<LeaderboardFindResult_t> callResult;
 
     // Use this for initialization
     void Start()
@@ -28,7 +32,7 @@ public class SteamScript : MonoBehaviour
         Debug.Log("リーダーボードの検索開始");
         // The lookup is asynchronous, so OnFindLeaderboard runs later, when Steam callbacks are
         // dispatched.
-        CallResult<LeaderboardFindResult_t> callResult = CallResult<LeaderboardFindResult_t>.Create();
+        callResult = CallResult<LeaderboardFindResult_t>.Create();
         callResult.Set(SteamUserStats.FindLeaderboard("Score Attack"), OnFindLeaderboard);
     }
 

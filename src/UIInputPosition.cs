@@ -50,8 +50,8 @@ public class UIInputPosition : MonoBehaviour
     /// <returns></returns>
     public Vector2 ScreenToCanvasPosition(Vector2 posScreen)
     {
-        // The screen z is 0, so the world point lies on the camera's near side; worldCamera must
-        // be set even for an overlay canvas.
-        return WorldToCanvasPosition(canvas.worldCamera.ScreenToWorldPoint(posScreen));
+        // The world point is taken on the camera's near plane, so a perspective camera too maps
+        // it back to the same screen point; worldCamera must be set even for an overlay canvas.
+        return WorldToCanvasPosition(canvas.worldCamera.ScreenToWorldPoint(new Vector3(posScreen.x, posScreen.y, canvas.worldCamera.nearClipPlane)));
     }
 }

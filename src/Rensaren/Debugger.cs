@@ -56,7 +56,7 @@ namespace Rensaren {
 		/// </summary>
 		public static Debugger instance
 		{
-			// Set only in Awake, by the first Debugger to wake.
+			// Set in Awake by the first Debugger to wake, cleared when that one is destroyed.
 			get { return _instance; }
 		}
 
@@ -130,6 +130,11 @@ namespace Rensaren {
 		private Dictionary<int, Queue> logQueue = null;
 
 		/// <summary>
+		/// Set by the log handler, which may run off the main thread; Update resets the scroll.
+		/// </summary>
+		private volatile bool isLogAdded = false;
+
+		/// <summary>
 		/// 稼働・・・？
 		/// </summary>
 		private void Awake() {
@@ -157,9 +162,10 @@ namespace Rensaren {
 					Application.logMessageReceivedThreaded += Application_logMessageReceivedThreaded;
 					this.logQueue = new Dictionary<int, Queue>();
 					// One queue per ViewLogType value, keyed by its int so the handler and Update
-					// can index by cast.
+					// can index by cast. Synchronized, since the handler runs on any thread that
+					// logs.
 					foreach (var enumType in System.Enum.GetValues(typeof(ViewLogType))) {
-						this.logQueue.Add((int)enumType, new Queue());
+						this.logQueue.Add((int)enumType, Queue.Synchronized(new Queue()));
 					}
 
 					//その他FPS初期化
@@ -261,8 +267,7 @@ namespace Rensaren {
 				}
 			}
 
-			// Needs logScroll assigned whenever isOK is true, since every message reaches here.
-			this.logScroll.verticalScrollbar.value = 0;
+			this.isLogAdded = true;
 		}
 
 		// Update is called once per frame
@@ -348,12 +353,18 @@ namespace Rensaren {
 				}
 			}
 
+			// Needs logScroll assigned whenever isOK is true, since every message sets the flag.
+			if (this.isLogAdded) {
+				this.isLogAdded = false;
+				this.logScroll.verticalScrollbar.value = 0;
+			}
+
 			//ログ項目の更新
 			if (this.logLabel != null) {
-				// Rebuilt from scratch every frame. flg puts the newline between entries, so there
-				// is none before the first line.
+				// Rebuilt from scratch every frame, from a copy taken under the queue's lock. flg
+				// puts the newline between entries, so there is none before the first line.
 				this.logLabel.text = "";
-				var enumarator = this.logQueue[(int)this.viewLogType].GetEnumerator();
+				var enumarator = this.logQueue[(int)this.viewLogType].ToArray().GetEnumerator();
 				bool flg = false;
 				while (enumarator.MoveNext()) {
 					if (flg) {
@@ -450,6 +461,8 @@ namespace Rensaren {
 		void OnDestroy() {
 			//シングルトンで他のインスタンスが存在していない場合
 			if (Debugger.instance == this) {
+				Application.logMessageReceivedThreaded -= Application_logMessageReceivedThreaded;
+				_instance = null;
 			}
 		}
 

@@ -29,7 +29,7 @@ namespace UnityEngine
 			set { assets = value; }
 		}
 
-		// Where the game keeps its save folder; the host points it at its data folder.
+		// The game's own data folder (its shipped files here), as on an installed build.
 		public static string dataPath
 		{
 			get { return data ?? assetsPath; }

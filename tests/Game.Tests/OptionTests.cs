@@ -28,6 +28,15 @@ public class OptionTests
 		Assert.DoesNotContain("Exception", second);
 	}
 
+	[Fact]
+	public void TheSettingsAreSavedInThePersistentDataFolder()
+	{
+		// Closing the options saves them; the save lands under --data, not in the game's own folder.
+		string data = HostRun.NewDataFolder();
+		HostRun.RunIn(data, 10, "8 Return", "9 Z");
+		Assert.True(File.Exists(Path.Combine(data, "Preservation", "User.save")));
+	}
+
 }
 
 [CollectionDefinition("Engine alone", DisableParallelization = true)]
@@ -150,6 +159,14 @@ public class OptionRuleTests
 			"7 axis Horizontal_joy1s 1 0.1");
 		Assert.Contains("audio: SoundManager plays COIN_INSERT", output);
 		Assert.Contains("text: Label: VERY HARD", output);
+	}
+
+	[Fact]
+	public void WithAPadOfTheOtherTypeBesideItTheBoundPadKeepsItsOwnMapping()
+	{
+		// The second slot's pad reads buttons with another layout (OK is button 1 there).
+		string output = HostRun.Run(new[] { "--pads", "Xbox Controller,Wireless Controller" }, 7f, "6 Joystick1Button0");
+		Assert.Contains("audio: SoundManager plays COIN_INSERT", output);
 	}
 
 	[Fact]

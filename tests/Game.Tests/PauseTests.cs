@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 // Jobs 16, 17, 19 and 20: the pause screen, the touch joystick, the camera aspect, the debug
@@ -25,6 +26,20 @@ public class PauseTests
 		string output = HostRun.Run(2f, "1 touch 400 300 down", "1.2 touch 450 300 move", "1.4 touch 450 300 up");
 		int moved = output.IndexOf("axis: Horizontal 0.5"), centred = output.IndexOf("axis: Horizontal 0\n");
 		Assert.True(moved > 0 && centred > moved, output);
+	}
+
+	[Fact]
+	public void AScreenPointKeepsItsPlaceOnACanvasWithAPerspectiveCamera()
+	{
+		// As the HUD's canvas, where the score popups are placed: an overlay canvas, its camera a
+		// perspective one.
+		GameObject go = new GameObject("Canvas");
+		go.SetActive(false);
+		Canvas canvas = go.AddComponent<Canvas>();
+		canvas.worldCamera = go.AddComponent<Camera>();
+		UIInputPosition input = Build.Set(go.AddComponent<UIInputPosition>(), "canvas", canvas);
+		Vector2 point = input.ScreenToCanvasPosition(new Vector2(400f, 300f));
+		Assert.True((point - new Vector2(400f, 300f)).magnitude < 0.01f, point.ToString());
 	}
 
 	[Fact]

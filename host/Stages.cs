@@ -53,17 +53,22 @@ public static class Stages
 			"turnMarker", TurnMarker(root, "TurnMarker1"), "turnMarker2", TurnMarker(root, "TurnMarker2"),
 			"playerPath", new[] { "Prefab/Player/apache", "Prefab/Player/comanche", "Prefab/Player/hokum",
 				"Prefab/Player/apache_2P", "Prefab/Player/comanche_2P", "Prefab/Player/hokum_2P" },
-			"StageList", sections, "bgmInfo", Music(id == 11 ? new[] { 1, 1, 2, 3, 5 } : new[] { 6, 6, 7, 8, 9 }), "fogInfo", Fog());
+			"StageList", sections, "bgmInfo", Music(id == 11 ? new[] { 1, -1, 2, 3, 5 } : new[] { 6, 6, 7, 8, 9 }), "fogInfo", Fog());
 		Enemies.Build(stage, root);
 		Bosses.Build(stage, root, animator, id - 10);
 	}
 
-	/// <summary>The music of sections A, B, C and of the two bosses (indices of the BGM list).</summary>
+	/// <summary>
+	/// The music of sections A, B, C and of the two bosses (indices of the BGM list); -1 leaves a
+	/// section's music to the stage clip (its flag, the index left at 0), as stage 1's section B,
+	/// whose clip keeps section A's.
+	/// </summary>
 	static StageManager.StageBGMInfo[] Music(int[] ids)
 	{
 		string[] keys = { "A part", "B part", "C part", "BOSS 1st", "BOSS 2nd" };
 		StageManager.StageBGMInfo[] music = new StageManager.StageBGMInfo[keys.Length];
-		for (int i = 0; i < keys.Length; i++) music[i] = new StageManager.StageBGMInfo { inKey = keys[i], bgmID = ids[i] };
+		for (int i = 0; i < keys.Length; i++)
+			music[i] = new StageManager.StageBGMInfo { inKey = keys[i], bgmID = Mathf.Max(ids[i], 0), isBGMAnimatorCall = ids[i] < 0 };
 		return music;
 	}
 

@@ -34,6 +34,8 @@ public class CameraShake : MonoBehaviour
 		this.length = length;
 		this.time = time;
 		this.timeAxisCycle = timeAxisCycle;
+		timer = 0f;
+		limitCycleTimer = 0f;
 		base.enabled = true;
 		for (int i = 0; i < csChild.Length; i++)
 		{

@@ -136,14 +136,14 @@ public class LTweenOffset : MonoBehaviour
         addNode[0] = node[0];
         addNode[addNode.Length - 1] = node[node.Length - 1];
         for (int i = 0; i < node.Length; i++) addNode[i + 1] = node[i];
-        // If construction throws, lts keeps its previous value; Update retries and logs while it
-        // is null.
+        // If construction throws, lts is cleared; Update retries and logs while it is null.
         try
         {
             lts = new LTSpline(addNode);
         }
         catch
         {
+            lts = null;
         }
     }
 }

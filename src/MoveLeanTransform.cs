@@ -56,7 +56,7 @@ public class MoveLeanTransform : MonoBehaviour
         {
             // Movement since last frame expressed in local space; its sign is opposite to the
             // motion.
-            angle = trans.InverseTransformPoint(prevPos) - trans.localPosition;
+            angle = trans.InverseTransformPoint(prevPos);
             angle.x = Mathf.Clamp(angle.x / leanLengthMax, -1, 1);
             angle.y = Mathf.Clamp(angle.y / leanLengthMax, -1, 1);
             angle.z = 0;

@@ -24,7 +24,7 @@ public class MyGizmoSphere : MonoBehaviour
             Gizmos.color = color;
             // Position, rotation and scale all apply, so center and radius are in local units and
             // a non-uniform scale draws an ellipsoid.
-            Gizmos.matrix = Matrix4x4.TRS(transform.position, transform.rotation, transform.localScale);
+            Gizmos.matrix = Matrix4x4.TRS(transform.position, transform.rotation, transform.lossyScale);
             Gizmos.DrawSphere(center, radius);
         
     }

@@ -64,7 +64,8 @@ public class OpeningDemoPlayer : MonoBehaviour {
         }
         // Yielding the request resumes the coroutine once the async load has completed.
         yield return res;
-        if (res.isDone)
+        // A demo made before the player was turned off and on again is kept, not made twice.
+        if (res.isDone && obj == null)
         {
             // 指定したリソースをゲームオブジェクトとして生成する
             obj = Instantiate(res.asset) as GameObject;

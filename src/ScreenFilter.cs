@@ -39,7 +39,10 @@ public class ScreenFilter : MonoBehaviour
     /// </summary>
     private void OnValidate()
     {
-        SetFilter(isFilterOn);
+        if (filterObj != null)
+        {
+            SetFilter(isFilterOn);
+        }
     }
 
     public void SetFilter(bool flgOn)

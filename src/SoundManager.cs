@@ -64,6 +64,11 @@ public class SoundManager : Singleton<SoundManager>
     bool isInit;
     [SerializeField]
     private float fadespeed = 1.5f;
+    /// <summary>
+    /// The running fade change, and the mixer level it found, which it restores at its end.
+    /// </summary>
+    Coroutine fadeChange;
+    float fadeRestoreV;
 
     /// <summary>
     /// SEの音量
@@ -595,9 +600,17 @@ public class SoundManager : Singleton<SoundManager>
                     Instance.bgmSource1.clip = clip;
                     Instance.bgmSource1.loop = data.isLoop;
                 }
-                // Calls that overlap are not guarded against; each starts its own fade coroutine
-                // on the same mixer parameter.
-                Instance.StartCoroutine(Instance.FadeChangeBGM());
+                // A call during a running fade takes its place: the level to restore stays the one
+                // found before the first fade lowered it.
+                if (Instance.fadeChange != null)
+                {
+                    Instance.StopCoroutine(Instance.fadeChange);
+                }
+                else
+                {
+                    Instance.mixBgmGroup.audioMixer.GetFloat("BGMVolume", out Instance.fadeRestoreV);
+                }
+                Instance.fadeChange = Instance.StartCoroutine(Instance.FadeChangeBGM());
             }
             else
             {
@@ -670,7 +683,8 @@ public class SoundManager : Singleton<SoundManager>
 
         yield return new WaitForEndOfFrame();
         //音量を戻す
-        mixBgmGroup.audioMixer.SetFloat(volumeKey, bgmV);
+        mixBgmGroup.audioMixer.SetFloat(volumeKey, fadeRestoreV);
+        fadeChange = null;
         yield return null;
     }
 

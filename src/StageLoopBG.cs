@@ -69,8 +69,8 @@ public class StageLoopBG : MonoBehaviour
 
 		move += tmp.magnitude;
 		// The while loop recycles several blocks in one frame when a large step covers more than
-		// one cycle; a zero grid size makes the cycle zero, so this loop never ends.
-		while (move >= loopCycle)
+		// one cycle; a zero grid size gives no cycle, so nothing is recycled.
+		while (loopCycle > 0f && move >= loopCycle)
 		{
 			// The oldest block jumps past the last one, from 0 to 30 with 3 blocks and a step of
 			// 10, and the index wraps so blocks are recycled in order.

@@ -1004,14 +1004,12 @@ public class StageManager : ScreenBase
                 if(fogInfo != null && fogInfo.Length > 1)
                     fogInfo[1].Execution(this);
 
-                // When the animator starts section B's music, the light is also left to the
-                // animation.
+                stageLightInfo[1].Execution(lightTarget,this);
+
                 if(! bgmInfo[1].isBGMAnimatorCall)
                 {
-                    stageLightInfo[1].Execution(lightTarget,this);
+                    SoundManager.CallBGM(bgmInfo[1].bgmID,true);
                 }
-                
-                SoundManager.CallBGM(bgmInfo[1].bgmID,true);         
 
                 MBoss.CallEntry();
                 break;
@@ -1236,10 +1234,12 @@ public class StageManager : ScreenBase
         ScreenManager.CallFadeOut(spped, true, Color.black);
     }
 
+    /// <summary>
+    /// Unlike FadeOut this also runs during a boss explosion.
+    /// </summary>
     public void FadeOutEnforce(float spped)
     {
         if(isSkipEffect)    return;
-        if(isExplosion)     return;
         ScreenManager.CallFadeOut(spped, true, Color.black);
     }
 

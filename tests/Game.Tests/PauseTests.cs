@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // Jobs 16, 17, 19 and 20: the pause screen, the touch joystick, the camera aspect, the debug
@@ -75,5 +76,20 @@ public class PauseTests
 		int demo = output.IndexOf("OpeningDemo(Clone) enters Demo"), end = output.IndexOf("OpeningDemo(Clone) enters End");
 		Assert.True(demo > 0 && end > demo, output);
 		Assert.True(output.IndexOf("scene: load Init (Single)") > end, output);
+	}
+
+	[Fact]
+	public void OpeningDemoPlayerTurnedOffAndOnKeepsItsOneDemo()
+	{
+		// The demo player turned off and on while its demo plays: still one demo under it.
+		EngineLoop.Reset();
+		Scenes.Register();
+		SceneManager.LoadScene("OpeningDemo");
+		for (int i = 0; i < 5; i++) EngineLoop.Frame();
+		GameObject player = UnityEngine.Object.FindObjectOfType<OpeningDemoPlayer>().gameObject;
+		player.SetActive(false);
+		player.SetActive(true);
+		for (int i = 0; i < 5; i++) EngineLoop.Frame();
+		Assert.Single(player.GetComponentsInChildren<Animator>(true));
 	}
 }

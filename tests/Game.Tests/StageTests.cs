@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // Jobs 4 and 7: stage 1's enemy timeline, from the title through ship select into the stage
-// (which starts at frame 772, its data's clock at Load, about 1.8 s earlier).
+// (which starts at frame 772, its data's clock at Load, about 1.8 s earlier); the sections'
+// music and its fades.
 public class StageTests
 {
 	// The ship flies up out of the way, so it loses its third life after 32 s: the continue window stops the stage.
@@ -49,5 +53,45 @@ public class StageTests
 		// 45 units away fires (its OnShot state), the one 15 units away drops its cue.
 		Assert.Single(HostRun.Frames(output, "St3CannonA enters OnShot"));
 		Assert.Empty(HostRun.Frames(output, "St3CannonNear enters OnShot"));
+	}
+
+	[Fact]
+	public void SectionBsMusicIsLeftToTheClipWhenItsFlagSaysSo()
+	{
+		// Stage 1's section B leaves its music to the clip, which keeps section A's: the mid boss
+		// comes (after two continues) and no other track starts.
+		string output = HostRun.Run(46f, "6 X", "7.5 X", "11 X", "15.2 UpArrow 0.6", "26.5 X", "27.7 RightArrow 1.0", "38.5 X");
+		Assert.Contains("MidBoss1 enters Idle", output);
+		Assert.Single(HostRun.Frames(output, "plays BGM_"));
+	}
+
+	/// <summary>The first scene in this process (screens, sound), on a data folder of its own.</summary>
+	static void Boot()
+	{
+		Application.dataPath = Application.persistentDataPath = Directory.CreateDirectory(HostRun.NewDataFolder()).FullName;
+		EngineLoop.Reset();
+		Scenes.Register();
+		SceneManager.LoadScene(Scenes.First);
+		for (int i = 0; i < 20; i++) EngineLoop.Frame();
+	}
+
+	[Fact]
+	public void AFadeChangeAskedDuringAnotherEndsOnItsTrackAtTheLevelFromBefore()
+	{
+		// Section music as the stage changes it: a fade to one track, then to another before the
+		// first is done.
+		Boot();
+		SoundManager sound = UnityEngine.Object.FindObjectOfType<SoundManager>();
+		SoundManager.CallBGM(1, false);
+		SoundManager.CallBGM(2, true);
+		for (int i = 0; i < 20; i++) EngineLoop.Frame();
+		SoundManager.CallBGM(3, true);
+		for (int i = 0; i < 120; i++) EngineLoop.Frame();
+		// Only the last track plays, and the mixer is back at its level (0 dB).
+		Assert.Equal(new[] { "BGM_03" }, new[] { "bgmSource1", "bgmSource2" }.Select(f => (AudioSource)typeof(SoundManager)
+			.GetField(f, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(sound))
+			.Where(s => s.isPlaying).Select(s => s.clip.name));
+		sound.mixBgmGroup.audioMixer.GetFloat("BGMVolume", out float level);
+		Assert.Equal(0f, level);
 	}
 }

@@ -296,6 +296,7 @@ public class ObjectItem : ObjectBase
         transModel.localScale = Vector3.one * itemData.setData[arrayId].scaleModel;
 
         //描画初期化
+        drawObj = null;
         scaleOffset = 0;
         // Starts invisible; Update grows it back through scaleOffset.
         trans.localScale = Vector3.zero;

@@ -702,10 +702,10 @@ public class ObjectPlayer<T> : ObjectCharacter where T : ObjectCharacter, IObjec
     }
     public void OnDeleteOption(ObjectOption option)
     {
+        listOption.RemoveAll(a => a == option || a == null);
         if (optionData.setData.type == shooting.OPTION_OBJECT.Child)
         {
             // 子機
-            listOption.RemoveAll(a => a == option || a == null);
             if (listOption.Count <= 0)
             {
                 pointCash.Clear();

@@ -54,7 +54,8 @@ public class ObjectShot_ColliderLaser : ObjectBase
 			else if( isPlayer )
 			{
 				isShotHit = true;
-				player.HitShot( power, objShot.shotType );
+				// A player laser carries no side of its own; its damage counts as player 1's.
+				player.HitShot( power, ObjectShot.Parent.Player1 );
 			}
 		}
 

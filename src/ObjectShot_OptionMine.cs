@@ -88,6 +88,7 @@ public class ObjectShot_OptionMine : ObjectShot
 	void OnDisable()
 	{
 		rotateObj.transform.rotation = defQuaternion;
+		timeD = 0;
 	}
 
 	protected override void Update()

@@ -78,7 +78,7 @@ public class ObjectShot_Roter : ObjectBase
 		{
 			if (!chara.isInvincible)
 			{
-				if (collision.transform != parentChara)
+				if (chara.transform != parentChara)
 				{
 					effectRoter.gameObject.SetActive(true);
 					hitFrame = 3;

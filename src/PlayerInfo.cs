@@ -186,12 +186,11 @@ public class PlayerInfo : Rensaren.Singleton<PlayerInfo>
             {
                 return null;
             }
-            // The list stays null until AddStageScore first runs, so reading this before any stage
-            // is cleared throws even when a character is selected.
+            // Empty until AddStageScore adds the first cleared stage.
             return Instance._p1_clear_stage_list.ToArray();
         }
     }
-    List<SCORE> _p1_clear_stage_list = null;
+    List<SCORE> _p1_clear_stage_list = new List<SCORE>();
 
     /// <summary> 2Pプレイヤー累積スコア </summary>
     public static SCORE p2_stage_score { get { return (Instance == null) ? SCORE.initialize : Instance._p2_stage_score; } set { if (Instance != null) Instance._p2_stage_score = value; } }
@@ -205,11 +204,11 @@ public class PlayerInfo : Rensaren.Singleton<PlayerInfo>
             {
                 return null;
             }
-            // Same rule as player 1: this throws until AddStageScore has created the list.
+            // Same rule as player 1: empty until AddStageScore adds to it.
             return Instance._p2_clear_stage_list.ToArray();
         }
     }
-    List<SCORE> _p2_clear_stage_list = null;
+    List<SCORE> _p2_clear_stage_list = new List<SCORE>();
 
     /// <summary> ステージバラエティ </summary>
     public static int stageUnderWay = 0;

@@ -134,6 +134,14 @@ public class ShipTests
 	}
 
 	[Fact]
+	public void ComancheSendsItsStandingUnitAgainOnceTheFirstHasEnded()
+	{
+		// The unit stands 4 s; once it has ended (and the ship is back from a hit) the next one is sent.
+		string output = HostRun.Run(22f, "6 X", "7.5 X", "10 RightArrow", "11 X", "15.1 S", "15.5 LeftArrow 1.0", "20.5 S", "21 S");
+		Assert.Equal(2, HostRun.Frames(output, "plays OPTION_ATK").Count);
+	}
+
+	[Fact]
 	public void AStandingOptionUnitEndsByItsTimeLimit()
 	{
 		Player1 p = Ship();
@@ -163,6 +171,33 @@ public class ShipTests
 		Assert.Same(ahead, Field<ObjectBase>(shot, "target"));
 		Object.Destroy(aside.gameObject);
 		Object.Destroy(ahead.gameObject);
+	}
+
+	[Fact]
+	public void AnItemParkedOnACharacterAndPooledIsPickedUpWhenReused()
+	{
+		Player1 p = Ship();
+		// A character going away sends the item parked on it back to the pool.
+		ObjectItem parked = ObjectItem.CreateItemObject(PlayField.Instance.transform, p.transform.position + Vector3.up * 30f, shooting.ItemType.OptionEnergyS, Vector3.up);
+		parked.SetDrawTerget(p);
+		parked.Delete();
+		PlayerInfo.p1_bomb = 0;
+		Assert.Same(parked, ObjectItem.CreateItemObject(PlayField.Instance.transform, p.transform.position, shooting.ItemType.OptionEnergyS, Vector3.up));
+		Play(0.2f);
+		Assert.True(PlayerInfo.p1_bomb > 0);
+	}
+
+	[Fact]
+	public void TheEndingReadsNoClearedStagesForPlayersWhoHaveClearedNone()
+	{
+		Ship();
+		PlayerInfo.playChara_p2 = PlayerInfo.selectIDs.comanche; // a second player has joined
+		try
+		{
+			Assert.Empty(PlayerInfo.p1_clear_stage_list);
+			Assert.Empty(PlayerInfo.p2_clear_stage_list);
+		}
+		finally { PlayerInfo.playChara_p2 = PlayerInfo.selectIDs.NONE; }
 	}
 
 	[Fact]

@@ -65,22 +65,18 @@ public class StageTests
 		Assert.Single(HostRun.Frames(output, "plays BGM_"));
 	}
 
-	/// <summary>The first scene in this process (screens, sound), on a data folder of its own.</summary>
-	static void Boot()
-	{
-		Application.dataPath = Application.persistentDataPath = Directory.CreateDirectory(HostRun.NewDataFolder()).FullName;
-		EngineLoop.Reset();
-		Scenes.Register();
-		SceneManager.LoadScene(Scenes.First);
-		for (int i = 0; i < 20; i++) EngineLoop.Frame();
-	}
-
 	[Fact]
 	public void AFadeChangeAskedDuringAnotherEndsOnItsTrackAtTheLevelFromBefore()
 	{
 		// Section music as the stage changes it: a fade to one track, then to another before the
-		// first is done.
-		Boot();
+		// first is done. The first scene in this process, on a data folder of its own.
+		Application.persistentDataPath = Directory.CreateDirectory(HostRun.NewDataFolder()).FullName;
+		EngineLoop.Reset();
+		// A boot earlier in this process leaves the asset bundles marked as loaded.
+		typeof(CustomAssetBundle.AB_Manager).GetField("_isEndInit", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
+		Scenes.Register();
+		SceneManager.LoadScene(Scenes.First);
+		for (int i = 0; i < 20; i++) EngineLoop.Frame();
 		SoundManager sound = UnityEngine.Object.FindObjectOfType<SoundManager>();
 		SoundManager.CallBGM(1, false);
 		SoundManager.CallBGM(2, true);

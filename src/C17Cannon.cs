@@ -63,7 +63,8 @@ public class C17Cannon : MonoBehaviour
                 }
 
                 //撃てる角度の範囲外のプレイヤー向き補正
-                if (rot < cannonBaseMin || rot > cannonBaseMax)
+                // Measured from baseRotation by the shortest angle, which also holds for an arc across 180.
+                if (Mathf.Abs(Mathf.DeltaAngle(baseRotation, rot)) > rotationLimit)
                 {
                     // When the aim is out of range, it snaps to the nearer limit, measured by the
                     // shortest angle.

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using shooting;
+using System.Globalization;
 
 public class EnemyA10 : EnemyParameter
 {
@@ -13,9 +14,9 @@ public class EnemyA10 : EnemyParameter
         base.OnPlay();
         // とりあえずカスタムパラメータでどうにかさせる(小high用)
         if (param.animationParameter.Count == 3) {
-            rollStart = float.Parse(param.animationParameter[0]);
-            rollTime = float.Parse(param.animationParameter[1]);
-            rollRotation = float.Parse(param.animationParameter[2]);
+            rollStart = float.Parse(param.animationParameter[0], CultureInfo.InvariantCulture);
+            rollTime = float.Parse(param.animationParameter[1], CultureInfo.InvariantCulture);
+            rollRotation = float.Parse(param.animationParameter[2], CultureInfo.InvariantCulture);
         }
     }
 
@@ -32,9 +33,8 @@ public class EnemyA10 : EnemyParameter
             if (GetLookAtFrontAngle(out lookAngle)) {
                 angle = lookAngle;
             } else {
-                // Uses the quaternion's z component as an angle in degrees; this branch runs only
-                // when there was no movement.
-                angle = transform.localRotation.z;
+                // Keeps the current heading; this branch runs only when there was no movement.
+                angle = transform.localEulerAngles.z;
             }
         }
         else {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
+using System.Globalization;
 
 public class EnemyAV8 : EnemyParameter 
 {
@@ -22,9 +23,9 @@ public class EnemyAV8 : EnemyParameter
 		{
 			if (param.animationParameter.Count == 3)
 			{
-				this.rollStart = float.Parse(param.animationParameter[0]);
-				this.rollTime = float.Parse(param.animationParameter[1]);
-				this.rollRotation = float.Parse(param.animationParameter[2]);
+				this.rollStart = float.Parse(param.animationParameter[0], CultureInfo.InvariantCulture);
+				this.rollTime = float.Parse(param.animationParameter[1], CultureInfo.InvariantCulture);
+				this.rollRotation = float.Parse(param.animationParameter[2], CultureInfo.InvariantCulture);
 			}
 		}
 
@@ -58,8 +59,8 @@ public class EnemyAV8 : EnemyParameter
 	{
 		base.LateUpdate ();
 		// An animator-driven flight deletes itself once the current state reaches normalized time
-		// 1. This line assumes an Animator was found in OnPlay.
-		if (anim.speed != 0)
+		// 1. anim is only set in OnPlay, and only when the object has an Animator.
+		if (anim != null && anim.speed != 0)
 		{
 			var normalizedTime = anim.GetCurrentAnimatorStateInfo (0).normalizedTime;
 			if (normalizedTime >= 1.0f) {
@@ -109,7 +110,7 @@ public class EnemyAV8 : EnemyParameter
 			}
 			else
 			{
-				angle = transform.localRotation.z;
+				angle = transform.localEulerAngles.z;
 			}
 				
 		}

@@ -157,7 +157,7 @@ public class EnemyAnimationEdit : MonoBehaviour
             return stageData.pattern.list.First(a => (a.moveCurve == null) ? false : a.moveCurve.name == name);
         }
         // 移動経路がない場合のアニメーションパターンを探す
-        return stageData.pattern.list.First(a => (a.animation == null) ? false : a.animation.name == name);
+        return stageData.pattern.list.FirstOrDefault(a => (a.animation == null) ? false : a.animation.name == name) ?? stageData.pattern.list.First();
     }
     IEnumerator SpawnFormation(int startId, int num)
     {

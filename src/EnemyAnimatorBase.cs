@@ -178,7 +178,7 @@ public class EnemyAnimatorBase : MonoBehaviour
 
     protected void Play(int layer, string animationName, bool isEnforce)
     {
-        isReverse = true;
+        isReverse = false;
 
         bool isPlay = true;
 

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using System.Globalization;
 
 
 /// <summary>
@@ -82,7 +83,7 @@ public class EnemyC17 : EnemyParameter
                         // float.Parse throws on text that is not a number, which ends the
                         // coroutine. An index i past the end of cannonList fails only when that
                         // shot comes due.
-                        shotData.Add(new ShotDatas(float.Parse(time[j]),i));
+                        shotData.Add(new ShotDatas(float.Parse(time[j], CultureInfo.InvariantCulture),i));
                     }
                 }
             }
@@ -252,7 +253,9 @@ public class EnemyC17 : EnemyParameter
         {
             moveAnimator.speed = 0;
         }
-        StartCoroutine(IEDead());
+        // Without a dead animator the Delete at the end of Explosion removes the object.
+        if(deadAnimator != null)
+            StartCoroutine(IEDead());
     }
 
     IEnumerator IEDead()

@@ -37,8 +37,8 @@ public class EnemyCH47 : EnemyParameter
     protected override void LateUpdate()
     {
         base.LateUpdate();
-        // anim is only set in OnPlay; it must run before this or LateUpdate throws.
-        if (anim.speed != 0) {
+        // anim is only set in OnPlay, and only when the object has an Animator.
+        if (anim != null && anim.speed != 0) {
             if (anim.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1f) {
                 // Called every frame once the clip ends, not only once.
                 Delete(2f);

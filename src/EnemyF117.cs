@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// F-117の敵機クラス
@@ -30,9 +31,9 @@ public class EnemyF117 : EnemyParameter
 		// time, duration and total rotation in degrees. Any other count keeps the defaults, and
 		// float.Parse throws on an entry that is not a number.
 		if (param.animationParameter.Count == 3) {
-			this.rollStart = float.Parse (param.animationParameter [0]);
-			this.rollTime = float.Parse (param.animationParameter [1]);
-			this.rollRotation = float.Parse (param.animationParameter [2]);
+			this.rollStart = float.Parse (param.animationParameter [0], CultureInfo.InvariantCulture);
+			this.rollTime = float.Parse (param.animationParameter [1], CultureInfo.InvariantCulture);
+			this.rollRotation = float.Parse (param.animationParameter [2], CultureInfo.InvariantCulture);
 		}
 	}
 
@@ -59,7 +60,7 @@ public class EnemyF117 : EnemyParameter
 			}
 			else
 			{
-				angle = transform.localRotation.z;
+				angle = transform.localEulerAngles.z;
 			}
 		}
 		//回転方向をアニメーションカーブから取得

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class EnemyF16 : EnemyParameter 
 {
@@ -17,9 +18,9 @@ public class EnemyF16 : EnemyParameter
 		// The roll is set only from exactly three parameters: start, duration and total degrees.
 		// float.Parse throws on an entry that is not a number.
 		if (param.animationParameter.Count == 3) {
-			this.rollStart = float.Parse (param.animationParameter [0]);
-			this.rollTime = float.Parse (param.animationParameter [1]);
-			this.rollRotation = float.Parse (param.animationParameter [2]);
+			this.rollStart = float.Parse (param.animationParameter [0], CultureInfo.InvariantCulture);
+			this.rollTime = float.Parse (param.animationParameter [1], CultureInfo.InvariantCulture);
+			this.rollRotation = float.Parse (param.animationParameter [2], CultureInfo.InvariantCulture);
 		}
 	}
 
@@ -46,7 +47,7 @@ public class EnemyF16 : EnemyParameter
 			}
 			else
 			{
-				angle = transform.localRotation.z;
+				angle = transform.localEulerAngles.z;
 			}
 		}
 		//回転方向をアニメーションカーブから取得
@@ -90,6 +91,10 @@ public class EnemyF16 : EnemyParameter
 		// 0.5 seconds.
 		for (int i = 0; i < param.shotParam1; i++)
 		{
+			if(isEnd)
+			{
+				yield break;
+			}
 			ShotToPlayer();
 			yield return new WaitForSeconds(param.shotParam2 / param.shotParam1);
 		}

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Aircraft that follows the move curve and performs one timed barrel roll.
@@ -19,9 +20,9 @@ public class EnemyHawkeye : EnemyParameter
         // otherwise the roll defaults stay in place.
         if (param.animationParameter.Count == 3)
         {
-            rollStart = float.Parse(param.animationParameter[0]);
-            rollTime = float.Parse(param.animationParameter[1]);
-            rollRotation = float.Parse(param.animationParameter[2]);
+            rollStart = float.Parse(param.animationParameter[0], CultureInfo.InvariantCulture);
+            rollTime = float.Parse(param.animationParameter[1], CultureInfo.InvariantCulture);
+            rollRotation = float.Parse(param.animationParameter[2], CultureInfo.InvariantCulture);
         }
     }
 
@@ -44,8 +45,7 @@ public class EnemyHawkeye : EnemyParameter
             }
             else
             {
-                // Quaternion.z is a component, not an angle in degrees.
-                angle = transform.localRotation.z;
+                angle = transform.localEulerAngles.z;
             }
         }
         else

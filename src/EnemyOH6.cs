@@ -72,12 +72,12 @@ public class EnemyOH6 : EnemyParameter
 				turnTarget 	= turnFrom;
 			}
 
-			// The slerp factor rises linearly over rotationTime but is capped at maxTurnSpeed.
+			// The slerp factor rises linearly to maxTurnSpeed over rotationTime, then stays there.
 			// Each frame therefore closes at most 3 percent of the remaining angle.
 			float t		= (ElapsedTime - turnStartTime) / rotationTime;
 			float speed;
 
-			if(t > maxTurnSpeed)
+			if(t > 1)
 			{
 				speed 		= maxTurnSpeed;
 			}

@@ -510,8 +510,11 @@ public class EnemyParameter : ObjectCharacter {
             if (shotObj == null) {
                 shotObj = obj.AddComponent<ObjectShot>();
             }
-            // Throws when no target player exists, as GetTargetPlayerTransform then returns null.
-            obj.transform.SetParent(GetTargetPlayerTransform().transform.parent, true);
+            // Without a target player the shot stays under this enemy's parent.
+            Transform target = GetTargetPlayerTransform();
+            if (target != null) {
+                obj.transform.SetParent(target.parent, true);
+            }
             obj.transform.localScale = Vector3.one;
             shotObj.Init(shotData, false, ObjectShot.Parent.Enemy);
         }

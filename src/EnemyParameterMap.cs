@@ -92,9 +92,11 @@ public class EnemyParameterMap : ObjectCharacter
 
     protected void ShotToPlayer()
     {
-        // Always aims at Player1 and throws if it is missing; the shared target switch is not used
-        // here.
+        // Always aims at Player1 and holds its fire while it is missing; the shared target switch
+        // is not used here.
         var target = ObjectPlayer<Player1>.instance;
+        if (target == null)
+            return;
         GameObject obj;
         if (ObjectPoolManager.Instance != null)
         {
@@ -129,7 +131,7 @@ public class EnemyParameterMap : ObjectCharacter
         }
 
         // Enemy position is converted into the player parent's space to match target.pos.
-        Vector2 diff = ((target.pos - tr.InverseTransformPoint(this.trans.position)).normalized);
+        Vector2 diff = ((target.pos - tr.parent.InverseTransformPoint(this.trans.position)).normalized);
         // -90 because shots travel along +Y while Atan2 counts from +X.
         float direction = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg - 90f;
         shotObj.angle = Vector3.forward * direction;

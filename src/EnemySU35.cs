@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Same flight and roll as EnemyHawkeye.
@@ -17,9 +18,9 @@ public class EnemySU35 : EnemyParameter
         base.OnPlay();
         if (param.animationParameter.Count == 3)
         {
-            rollStart = float.Parse(param.animationParameter[0]);
-            rollTime = float.Parse(param.animationParameter[1]);
-            rollRotation = float.Parse(param.animationParameter[2]);
+            rollStart = float.Parse(param.animationParameter[0], CultureInfo.InvariantCulture);
+            rollTime = float.Parse(param.animationParameter[1], CultureInfo.InvariantCulture);
+            rollRotation = float.Parse(param.animationParameter[2], CultureInfo.InvariantCulture);
         }
     }
 
@@ -42,7 +43,7 @@ public class EnemySU35 : EnemyParameter
             }
             else
             {
-                angle = transform.localRotation.z;
+                angle = transform.localEulerAngles.z;
             }
         }
         else
@@ -72,10 +73,11 @@ public class EnemySU35 : EnemyParameter
 
     IEnumerator IEShot()
     {
-        // Unlike EnemyHawkeye, this loop does not check isEnd, so it keeps firing after the enemy
-        // has ended.
         for (int i = 0; i < param.shotParam1; i++)
         {
+            if (isEnd)
+                yield break;
+
             ShotToPlayer();
             yield return new WaitForSeconds(param.shotParam2 / param.shotParam1);
         }

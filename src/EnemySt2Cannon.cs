@@ -34,6 +34,9 @@ public class EnemySt2Cannon :  EnemySt5Cannon
     protected override void ShotToPlayer()
     {
         Transform target					= EnemyParameter.GetTargetPlayerTransform();
+        // With no target player there is nothing to aim at, so the cannon holds its fire.
+        if (target == null)
+            return;
         List<Transform> shotPositionList	= GetShotPositionList();
 
         GameObject enemyShot;

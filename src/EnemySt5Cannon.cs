@@ -34,6 +34,9 @@ public class EnemySt5Cannon : StageEnemyParameter
     {
         Transform targetTransform = GetTargetPlayerTransform();
         Vector3 targetPos = GetTargetPlayerPos();
+        // With no target player there is nothing to aim at, so the cannon holds its fire.
+        if (targetTransform == null)
+            return;
 
         List<Transform> shotList = GetShotPositionList();
         GameObject obj;
@@ -46,7 +49,6 @@ public class EnemySt5Cannon : StageEnemyParameter
             obj = Instantiate(shotData.commons.prefab);
         }
         obj.SetActive(true);
-        // targetTransform is used without a null check.
         obj.transform.SetParent(targetTransform.parent, false);
 
         if(shotList.Count >0 && shotList[0] != null)

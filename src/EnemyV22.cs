@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 public class EnemyV22 : EnemyParameter 
 {
@@ -56,8 +57,8 @@ public class EnemyV22 : EnemyParameter
 		// start time of 0 or less turns the rend off.
 		if (param.animationParameter.Count == 5) 
 		{
-			rendStartTime = float.Parse (param.animationParameter [3]);
-			rendEndTime = float.Parse (param.animationParameter [4]);
+			rendStartTime = float.Parse (param.animationParameter [3], CultureInfo.InvariantCulture);
+			rendEndTime = float.Parse (param.animationParameter [4], CultureInfo.InvariantCulture);
 			if (rendStartTime > 0) 
 			{
 				isDoRend = true;
@@ -108,7 +109,7 @@ public class EnemyV22 : EnemyParameter
 				}
 				else
 				{
-					angle = transform.localRotation.z;
+					angle = transform.localEulerAngles.z;
 				}
 
 			}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Aircraft with a propeller that follows a curve and performs a timed barrel roll.
@@ -26,9 +27,9 @@ public class EnemyWRotor : EnemyParameter
         base.OnPlay();
         if (param.animationParameter != null && param.animationParameter.Count == 3)
         {
-            rollStart = float.Parse(param.animationParameter[0]);
-            rollTime = float.Parse(param.animationParameter[1]);
-            rollRotation = float.Parse(param.animationParameter[2]);
+            rollStart = float.Parse(param.animationParameter[0], CultureInfo.InvariantCulture);
+            rollTime = float.Parse(param.animationParameter[1], CultureInfo.InvariantCulture);
+            rollRotation = float.Parse(param.animationParameter[2], CultureInfo.InvariantCulture);
         }
 
         isMoveCurve = false;
@@ -78,7 +79,7 @@ public class EnemyWRotor : EnemyParameter
             }
             else
             {
-                angle = transform.localRotation.z;
+                angle = transform.localEulerAngles.z;
             }
         }
         else

@@ -52,6 +52,9 @@ public class StageEnemyParameter : EnemyParameter
     protected override void ShotToPlayer()
     {
         Transform targetTransform = GetTargetPlayerTransform();
+        // With no target player there is nothing to aim at, so the enemy holds its fire.
+        if (targetTransform == null)
+            return;
 
         List<Transform> shotList = GetShotPositionList();
         GameObject obj;
@@ -64,7 +67,6 @@ public class StageEnemyParameter : EnemyParameter
             obj = Instantiate(shotData.commons.prefab);
         }
         obj.SetActive(true);
-        // targetTransform is used without a null check.
         obj.transform.SetParent(targetTransform.parent, false);
 
         if (shotList.Count > 0 && shotList[0] != null)
@@ -83,9 +85,8 @@ public class StageEnemyParameter : EnemyParameter
         if (objectShot == null)
             objectShot = obj.AddComponent<ObjectShot>();
 
-        // This converts into targetTransform's own space, whereas EnemySt5Cannon uses its parent's
-        // space.
-        var tmp = (GetTargetPlayerPos() - targetTransform.InverseTransformPoint(trans.position));
+        // The enemy's position is converted into the target's parent space, the space of its pos.
+        var tmp = (GetTargetPlayerPos() - targetTransform.parent.InverseTransformPoint(trans.position));
         Vector2 directionA = tmp.normalized;
         float rotationA = (Mathf.Atan2(directionA.y, directionA.x) * Mathf.Rad2Deg) - 90;
         objectShot.angle = Vector3.forward * rotationA;

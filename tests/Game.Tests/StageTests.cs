@@ -5,10 +5,11 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Build;
 
 // Jobs 4 and 7: stage 1's enemy timeline, from the title through ship select into the stage
 // (which starts at frame 772, its data's clock at Load, about 1.8 s earlier); the sections'
-// music and its fades.
+// music and its fades, the stage cannons' aim, the planes' data in any locale.
 public class StageTests
 {
 	// The ship flies up out of the way, so it loses its third life after 32 s: the continue window stops the stage.
@@ -89,5 +90,39 @@ public class StageTests
 			.Where(s => s.isPlaying).Select(s => s.clip.name));
 		sound.mixBgmGroup.audioMixer.GetFloat("BGMVolume", out float level);
 		Assert.Equal(0f, level);
+	}
+
+	[Fact]
+	public void AStageCannonAimsAtTheShipWhereItStands()
+	{
+		// The ship stops up right, at about (19, 3), before St3CannonA's second shot (0.5 s after its
+		// cue): that shot, aimed from (0, 45), hits it first, before the F16's aimed shot arrives.
+		string output = HostRun.Run(20f, "6 X", "7.5 X", "11 X", "15 RightArrow 0.875", "15 UpArrow 0.5");
+		int cue = HostRun.Frames(output, "St3CannonA enters OnShot")[0];
+		Assert.InRange(HostRun.Frames(output, "plays JIKI_EXPL")[0] - cue, 95, 105);
+	}
+
+	[Fact]
+	public void ThePlanesReadTheirRollFromTheDataInACommaDecimalLocale()
+	{
+		// French writes 1.2 as 1,2 and groups digits with a space: the data's "1.2" is still read.
+		string output = HostRun.Run(new string[0], null, 21f, new[] { "6 X", "7.5 X", "11 X" }, ("LANG", "fr_FR.UTF-8"));
+		foreach (string plane in new[] { "F16", "A10", "F117", "SU35", "Hawkeye" })
+			Assert.Single(HostRun.Frames(output, plane + "Body enters Fly"));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void AStageCannonWithNoPlayerToAimAtHoldsItsFire()
+	{
+		// A cue's volley runs on after its start; with no player left, no bullet is taken out.
+		EngineLoop.Reset();
+		GameObject bullet = EngineLoop.BuildAsset(() => { GameObject b = new GameObject("EnemyBullet"); Add<ObjectShot>(b); return b; });
+		Resources.Register("Prefab/EnemyShot/Bullet", bullet);
+		shooting.SHOT shot = Data<Scriptableobject_Shot>("Data/SHOT_DATA_ENEMY").setData[0];
+		foreach (StageEnemyParameter cannon in new[] { Add<StageEnemyParameter>(Obj("Cannon")), Add<EnemySt2Cannon>(Obj("St2Cannon")), Add<EnemySt5Cannon>(Obj("St5Cannon")) })
+			cannon.Shot(1, 1f, shot);
+		EngineLoop.Frame();
+		Assert.Null(UnityEngine.Object.FindObjectOfType<ObjectShot>());
 	}
 }

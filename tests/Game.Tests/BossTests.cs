@@ -151,23 +151,16 @@ public class BossTests
 	static int RingBullets(int difficulty)
 	{
 		EngineLoop.Reset();
-		Add<PlayerInfo>(Obj("PlayerInfo"));
-		PlayerInfo.difficulty = difficulty;
-		GameObject bullet = EngineLoop.BuildAsset(() => { GameObject b = new GameObject("BossBullet"); Add<ObjectShot>(b); return b; });
-		Resources.Register("Prefab/Shot/BossBullet", bullet);
-		Scriptableobject_Shot shots = Data<Scriptableobject_Shot>("Data/Boss/SHOT_DATA_BOSS");
-		GameObject area = Obj("BulletArea");
-		GameObject turretObj = Obj("Turret");
-		BossTurret turret = Add<BossTurret>(turretObj);
 		BossTurret.Data ring = new BossTurret.Data
 		{
 			id = 2, isCircle = true, circleSpan = new[] { 45f, 45f, 30f, 30f, 20f, 20f, 15f }, shotNum = new[] { 2, 2, 2, 2, 2, 2, 2 },
 			shotSpan = new float[7], injectionTiming = new float[7], isShotRotate = new bool[7], probNoShot = new float[0]
 		};
-		Set(turret, "bulletShot", new[] { Obj("Muzzle", turretObj) }, "data", new System.Collections.Generic.List<BossTurret.Data> { ring });
-		EngineLoop.Frame();
-		turret.CallShot(2, shots, 0, area, null);
-		for (int i = 0; i < 30; i++) EngineLoop.Frame();
+		BossTurret turret = TestTurret(ring);
+		PlayerInfo.difficulty = difficulty;
+		GameObject area = Obj("BulletArea");
+		turret.CallShot(2, Shots(), 0, area, null);
+		Frames(30);
 		return area.GetComponentsInChildren<ObjectShot>(true).Length;
 	}
 

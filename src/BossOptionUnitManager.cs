@@ -178,7 +178,8 @@ public class BossOptionUnitManager : MonoBehaviour {
                 }
             }        
         }
-        _LaserWait_S = seek;
+        // The last of cnt units starts one span before seek.
+        _LaserWait_S = Mathf.Max(0f, seek - span);
         _LaserWait_T = Time.time;
     }
 

@@ -46,9 +46,10 @@ public class BossRotateLookAt : MonoBehaviour {
 
     }else{
       if(isSet){
-				// delta is reset to zero but never increased here, so this branch keeps easing
-				// back while isSet stays true.
+				// Eases back for one second from the end of tracking, then snaps to the rest
+				// rotation and clears isSet.
 				if(delta < 1.0f){
+					delta += Time.deltaTime;
 					Quaternion to;
 					to = target.transform.localRotation;
 					to.eulerAngles = resetQuaternion_eulerAngles;

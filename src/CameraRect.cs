@@ -75,7 +75,8 @@ public class CameraRect : Singleton<CameraRect>
 	}
 
 	/// <summary>
-	/// The runtime-created rectangle mesh is not owned by any asset, so it must be destroyed here.
+	/// The runtime-created rectangle mesh is not owned by any asset, so it must be destroyed here,
+	/// with the corner objects made in Start and the collider on the centre one.
 	/// </summary>
 	protected override void OnDestroy()
 	{
@@ -83,6 +84,13 @@ public class CameraRect : Singleton<CameraRect>
 		if (meshRect != null)
 		{
 			Object.Destroy(meshRect);
+		}
+		foreach (Transform corner in new Transform[] { transC, transTL, transTR, transBL, transBR })
+		{
+			if (corner != null)
+			{
+				Object.Destroy(corner.gameObject);
+			}
 		}
 	}
 

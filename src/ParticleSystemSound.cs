@@ -66,5 +66,12 @@ public class ParticleSystemSound : MonoBehaviour
                 seList[i].source.Play();
             }
         }
+        // Once this start is left, waits again for the next, so a loop or a restart plays the list
+        // again.
+        while (sys.isPlaying && sys.time <= 0.1f)
+        {
+            yield return null;
+        }
+        StartCoroutine("IEPlaySE");
     }
 }

@@ -272,8 +272,8 @@ public class PlayerInfo : Rensaren.Singleton<PlayerInfo>
     }
 
     /// <summary>
-    /// Reapplies credit, stamina and bomb from the option settings without touching the character,
-    /// score or stage order.
+    /// Reapplies credit and stamina from the option settings and empties both players' bombs, as
+    /// Initialize does, without touching the character, score or stage order.
     /// </summary>
     public static void InitOptionSetting()
     {
@@ -290,13 +290,11 @@ public class PlayerInfo : Rensaren.Singleton<PlayerInfo>
         Instance._p2_stamina = OptionSetting.Instance.ownMachine - 1;
         if (scoreAttack) Instance._p2_stamina = 2;                  //プレイ残機数を２にする。
 
-        // Unlike Initialize, player 2 bombs come from optionAttack here while player 1 bombs are
-        // set to 0.
-        Instance._p2_bomb = OptionSetting.Instance.optionAttack;
+        Instance._p2_bomb = 0;
 
         if (scoreAttack)            //スコアアタック専用クレジット２になるように。
         {
-            Instance._p2_bomb = 2;
+            Instance._credit = 2;
         }
     }
 

@@ -884,16 +884,8 @@ public class BossTurret : MonoBehaviour
                     }
                     delta += Mathf.Clamp01(Time.deltaTime * swingTime);
                     float rotateValue = Mathf.Lerp(startRotate, endRotate, delta);
-                    float value = 0;
                     // value is the change in lerped angle since the last frame, on either side of 0.
-                    if (rotateValue >= 0)
-                    {
-                        value = rotateValue - oldRotateValue;
-                    }
-                    else
-                    {
-                        value = rotateValue - oldRotateValue;
-                    }
+                    float value = rotateValue - oldRotateValue;
 
                     bool isflg = Mathf.Abs(waitTime - Time.time) >= shotSpan[PlayerInfo.difficulty];
 
@@ -1098,15 +1090,7 @@ public class BossTurret : MonoBehaviour
 
                         delta += Mathf.Clamp01(Time.deltaTime * swingTime);
                         float rotateValue = Mathf.Lerp(endRotate, startRotate, delta);
-                        float value = 0;
-                        if (rotateValue >= 0)
-                        {
-                            value = rotateValue - oldRotateValue;
-                        }
-                        else
-                        {
-                            value = rotateValue - oldRotateValue;
-                        }
+                        float value = rotateValue - oldRotateValue;
 
                         bool isflg = Mathf.Abs(waitTime - Time.time) >= shotSpan[PlayerInfo.difficulty];
 

@@ -368,36 +368,36 @@ public class BossTurret : MonoBehaviour
             float range = 2f;
             while (Mathf.Abs(Time.timeSinceLevelLoad - startTime) < swingTime)
             {
-                bool isflg = false;
+                bool isTurning = false;
                 for (int j = 0; j < bulletRotate.Length; j++)
                 {
                     if (isQua[j] == false)
                     {
-                        isflg = true;
+                        isTurning = true;
                         Quaternion quaternion = bulletRotate[j].transform.localRotation;
                         Vector3 angle = quaternion.eulerAngles;
-                        bool flg1 = true;
-                        bool flg2 = true;
-                        bool flg3 = true;
+                        bool isXReached = true;
+                        bool isYReached = true;
+                        bool isZReached = true;
                         if (lockMove.x != 0)
                         {
-                            flg1 = NormalizeRange(ref angle.x, nextQua[j].eulerAngles.x, rate, range);
+                            isXReached = NormalizeRange(ref angle.x, nextQua[j].eulerAngles.x, rate, range);
                         }
                         if (lockMove.y != 0)
                         {
-                            flg2 = NormalizeRange(ref angle.y, nextQua[j].eulerAngles.y, rate, range);
+                            isYReached = NormalizeRange(ref angle.y, nextQua[j].eulerAngles.y, rate, range);
                         }
                         if (lockMove.z != 0)
                         {
-                            flg3 = NormalizeRange(ref angle.z, nextQua[j].eulerAngles.z, rate, range);
+                            isZReached = NormalizeRange(ref angle.z, nextQua[j].eulerAngles.z, rate, range);
                         }
-                        isQua[j] = flg1 && flg2 && flg3;
+                        isQua[j] = isXReached && isYReached && isZReached;
 
                         quaternion.eulerAngles = angle;
                         bulletRotate[j].transform.localRotation = quaternion;
                     }
                 }
-                if (!isflg)
+                if (!isTurning)
                 {
                     break;
                 }
@@ -837,25 +837,25 @@ public class BossTurret : MonoBehaviour
                 // ends once the distance falls within twice the rate.
                 if (angleNumber != tempAngle)
                 {//ターゲットへのアングル決定
-                    bool isflg = false;
-                    while (!isflg)
+                    bool isReached = false;
+                    while (!isReached)
                     {
                         delta += Mathf.Clamp01(Time.deltaTime);
                         if (lockMove.x != 0)
                         {
-                            isflg = NormalizeRange(ref tempAngle.x, angleNumber.x, rate * 2, isSwingEnforce ? startRotatePlus : angleNumber.x - startRotatePlus);
+                            isReached = NormalizeRange(ref tempAngle.x, angleNumber.x, rate * 2, isSwingEnforce ? startRotatePlus : angleNumber.x - startRotatePlus);
                         }
                         else if (lockMove.y != 0)
                         {
-                            isflg = NormalizeRange(ref tempAngle.y, angleNumber.y, rate * 2, isSwingEnforce ? startRotatePlus : angleNumber.y - startRotatePlus);
+                            isReached = NormalizeRange(ref tempAngle.y, angleNumber.y, rate * 2, isSwingEnforce ? startRotatePlus : angleNumber.y - startRotatePlus);
                         }
                         else if (lockMove.z != 0)
                         {
-                            isflg = NormalizeRange(ref tempAngle.z, angleNumber.z, rate * 2, isSwingEnforce ? startRotatePlus : angleNumber.z - startRotatePlus);
+                            isReached = NormalizeRange(ref tempAngle.z, angleNumber.z, rate * 2, isSwingEnforce ? startRotatePlus : angleNumber.z - startRotatePlus);
                         }
                         if (Vector3.Distance(tempAngle, angleNumber) <= rate * 2)
                         {
-                            isflg = true;
+                            isReached = true;
                         }
                         oldQuaternion[i].eulerAngles = tempAngle;
                         bulletRotate[i].transform.rotation = oldQuaternion[i];
@@ -887,7 +887,7 @@ public class BossTurret : MonoBehaviour
                     // value is the change in lerped angle since the last frame, on either side of 0.
                     float value = rotateValue - oldRotateValue;
 
-                    bool isflg = Mathf.Abs(waitTime - Time.time) >= shotSpan[PlayerInfo.difficulty];
+                    bool isShot = Mathf.Abs(waitTime - Time.time) >= shotSpan[PlayerInfo.difficulty];
 
                     if (actionAnim != null)
                     {
@@ -917,7 +917,7 @@ public class BossTurret : MonoBehaviour
                             quaternion.eulerAngles = angleNumber;
                             bulletRotate[j].transform.rotation = quaternion;
                         }
-                        if (isflg)
+                        if (isShot)
                         {
                             if (isBulletShotWait)
                             {
@@ -934,7 +934,7 @@ public class BossTurret : MonoBehaviour
                         }
                     }
                     oldRotateValue = rotateValue;
-                    if (isflg)
+                    if (isShot)
                     {
                         waitTime = Time.time;
                     }
@@ -943,8 +943,8 @@ public class BossTurret : MonoBehaviour
             }
             else
             {//固定回転
-                bool isflg = false;
-                while (!isflg)
+                bool isReached = false;
+                while (!isReached)
                 {//始めから終わりまでの回転度
                     if (!CallObject.gameObject.activeInHierarchy)
                     {
@@ -966,15 +966,15 @@ public class BossTurret : MonoBehaviour
                             if (lockMove.x != 0)
                             {
                                 // The step snaps to the goal once it reaches it, within one step.
-                                isflg = NormalizeRange(ref angleNumber.x, endRotatePlus, rate, rate);
+                                isReached = NormalizeRange(ref angleNumber.x, endRotatePlus, rate, rate);
                             }
                             else if (lockMove.y != 0)
                             {
-                                isflg = NormalizeRange(ref angleNumber.y, endRotatePlus, rate, rate);
+                                isReached = NormalizeRange(ref angleNumber.y, endRotatePlus, rate, rate);
                             }
                             else if (lockMove.z != 0)
                             {
-                                isflg = NormalizeRange(ref angleNumber.z, endRotatePlus, rate, rate);
+                                isReached = NormalizeRange(ref angleNumber.z, endRotatePlus, rate, rate);
                             }
                             quaternion.eulerAngles = angleNumber;
                             bulletRotate[j].transform.rotation = quaternion;
@@ -1045,26 +1045,26 @@ public class BossTurret : MonoBehaviour
 
                     if (tempAngle != angleNumber)
                     {//ターゲットへのアングル決定
-                        bool isflg = false;
-                        while (!isflg)
+                        bool isReached = false;
+                        while (!isReached)
                         {
                             delta += Mathf.Clamp01(Time.deltaTime);
                             if (lockMove.x != 0)
                             {
-                                isflg = NormalizeRange(ref angleNumber.x, tempAngle.x, rate * 2, isSwingEnforce ? startRotatePlus : tempAngle.x - startRotatePlus);
+                                isReached = NormalizeRange(ref angleNumber.x, tempAngle.x, rate * 2, isSwingEnforce ? startRotatePlus : tempAngle.x - startRotatePlus);
                             }
                             else if (lockMove.y != 0)
                             {
-                                isflg = NormalizeRange(ref angleNumber.y, tempAngle.y, rate * 2, isSwingEnforce ? startRotatePlus : tempAngle.y - startRotatePlus);
+                                isReached = NormalizeRange(ref angleNumber.y, tempAngle.y, rate * 2, isSwingEnforce ? startRotatePlus : tempAngle.y - startRotatePlus);
                             }
                             else if (lockMove.z != 0)
                             {
-                                isflg = NormalizeRange(ref angleNumber.z, tempAngle.z, rate * 2, isSwingEnforce ? startRotatePlus : tempAngle.z - startRotatePlus);
+                                isReached = NormalizeRange(ref angleNumber.z, tempAngle.z, rate * 2, isSwingEnforce ? startRotatePlus : tempAngle.z - startRotatePlus);
                             }
 
                             if (Vector3.Distance(angleNumber, tempAngle) <= rate*2)
                             {
-                                isflg = true;
+                                isReached = true;
                             }
                             oldQuaternion[i].eulerAngles = angleNumber;
                             bulletRotate[i].transform.rotation = oldQuaternion[i];
@@ -1092,7 +1092,7 @@ public class BossTurret : MonoBehaviour
                         float rotateValue = Mathf.Lerp(endRotate, startRotate, delta);
                         float value = rotateValue - oldRotateValue;
 
-                        bool isflg = Mathf.Abs(waitTime - Time.time) >= shotSpan[PlayerInfo.difficulty];
+                        bool isShot = Mathf.Abs(waitTime - Time.time) >= shotSpan[PlayerInfo.difficulty];
 
                         if (actionAnim != null)
                         {
@@ -1122,7 +1122,7 @@ public class BossTurret : MonoBehaviour
                                 quaternion.eulerAngles = angleNumber;
                                 bulletRotate[j].transform.rotation = quaternion;
                             }
-                            if (isflg)
+                            if (isShot)
                             {
                                 if (isBulletShotWait)
                                 {
@@ -1139,7 +1139,7 @@ public class BossTurret : MonoBehaviour
                             }
                         }
                         oldRotateValue = rotateValue;
-                        if (isflg)
+                        if (isShot)
                         {
                             waitTime = Time.time;
                         }
@@ -1148,8 +1148,8 @@ public class BossTurret : MonoBehaviour
                 }
                 else
                 {//固定回転
-                    bool isflg = false;
-                    while (!isflg)
+                    bool isReached = false;
+                    while (!isReached)
                     {//始めから終わりまでの回転度
                         if (!CallObject.gameObject.activeInHierarchy)
                         {
@@ -1168,15 +1168,15 @@ public class BossTurret : MonoBehaviour
                                 Vector3 angleNumber = quaternion.eulerAngles;
                                 if (lockMove.x != 0)
                                 {
-                                    isflg = NormalizeRange(ref angleNumber.x, startRotatePlus, rate, rate);
+                                    isReached = NormalizeRange(ref angleNumber.x, startRotatePlus, rate, rate);
                                 }
                                 else if (lockMove.y != 0)
                                 {
-                                    isflg = NormalizeRange(ref angleNumber.y, startRotatePlus, rate, rate);
+                                    isReached = NormalizeRange(ref angleNumber.y, startRotatePlus, rate, rate);
                                 }
                                 else if (lockMove.z != 0)
                                 {
-                                    isflg = NormalizeRange(ref angleNumber.z, startRotatePlus, rate, rate);
+                                    isReached = NormalizeRange(ref angleNumber.z, startRotatePlus, rate, rate);
                                 }
                                 quaternion.eulerAngles = angleNumber;
                                 bulletRotate[j].transform.rotation = quaternion;
@@ -1624,16 +1624,16 @@ public class BossTurret : MonoBehaviour
     {
         get
         {
-            bool flg = false;
+            bool isPlaying = false;
             for (int i = 0; i < data.Count; i++)
             {
                 if (data[i].isPlaying)
                 {
-                    flg = true;
+                    isPlaying = true;
                 }
             }
 
-            return flg;
+            return isPlaying;
         }
     }
 
@@ -1696,9 +1696,9 @@ public class BossTurret : MonoBehaviour
         {
             return;
         }
-        int _defDataID = this.defDataID == 0 ? 1 : this.defDataID;
+        int dataID = this.defDataID == 0 ? 1 : this.defDataID;
         var list = from p in data
-                   where p.id == _defDataID
+                   where p.id == dataID
                    select p;
 
         if (list.Count() <= 0)

@@ -266,7 +266,7 @@ public class BossTurret : MonoBehaviour
             GameObject setShot = null;
             if (ObjectPoolManager.Instance == null)
             {
-                setShot = GameObject.Instantiate(shotData.setData[shotID].commons.prefab) as GameObject;
+                setShot = GameObject.Instantiate(shotData.setData[shotID].commons.prefab);
             }
             else
             {
@@ -648,7 +648,7 @@ public class BossTurret : MonoBehaviour
             GameObject[] bulletList = (bulletShot != null) ? new GameObject[] { bulletShot } : bullet;
 
             float delta = 0;
-            System.Single waitTime = 0f;
+            float waitTime = 0f;
             Vector3[] oldQuaternion = new Vector3[bulletRotate.Length];
             for (int i = 0; i < oldQuaternion.Length; i++)
             {
@@ -671,7 +671,7 @@ public class BossTurret : MonoBehaviour
                     }
                     tempeulerAngleList[i] = eulerAngleList[i];
                     eulerAngleList[i] = oldQuaternion[i];
-                    switch ((int)id)
+                    switch (id)
                     {
                         case 0:
                             if (lockMove.x != 0)
@@ -785,7 +785,7 @@ public class BossTurret : MonoBehaviour
             GameObject[] bulletList = (bulletShot != null) ? new GameObject[] { bulletShot } : bullet;
 
             float delta = 0;
-            System.Single waitTime = 0f;
+            float waitTime = 0f;
             float oldRotateValue = 0;
             float rate = swingTime;
 
@@ -1407,9 +1407,7 @@ public class BossTurret : MonoBehaviour
         /// </summary>
         public void Update(GameObject target, bool isMove, GameObject bulletShot = null)
         {
-            GameObject[] targetTurret;
-
-            targetTurret = bulletRotate;
+            GameObject[] targetTurret = bulletRotate;
 
             if (isLockTarget && targetTurret != null)
             {

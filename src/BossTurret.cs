@@ -649,29 +649,28 @@ public class BossTurret : MonoBehaviour
 
             float delta = 0;
             float waitTime = 0f;
-            Vector3[] oldQuaternion = new Vector3[bulletRotate.Length];
-            for (int i = 0; i < oldQuaternion.Length; i++)
+            Vector3[] startAngles = new Vector3[bulletRotate.Length];
+            for (int i = 0; i < startAngles.Length; i++)
             {
-                Vector3 tempAngle = bulletRotate[i].transform.localEulerAngles;
-                oldQuaternion[i] = tempAngle;
+                startAngles[i] = bulletRotate[i].transform.localEulerAngles;
             }
             yield return null;
-            Vector3[] eulerAngleList = new Vector3[oldQuaternion.Length];
-            for (int id = 0; id < 3; id++)
+            Vector3[] eulerAngleList = new Vector3[startAngles.Length];
+            for (int phase = 0; phase < 3; phase++)
             {
                 Vector3[] tempeulerAngleList = new Vector3[bulletRotate.Length];
-                for (int i = 0; i < oldQuaternion.Length; i++)
+                for (int i = 0; i < startAngles.Length; i++)
                 {
                     // A zero vector means no phase has run yet, so the start angle is used as the
                     // lerp origin. A turret whose real start angle is all zeros is treated the
                     // same way.
                     if (eulerAngleList[i] == Vector3.zero)
                     {
-                        eulerAngleList[i] = oldQuaternion[i];
+                        eulerAngleList[i] = startAngles[i];
                     }
                     tempeulerAngleList[i] = eulerAngleList[i];
-                    eulerAngleList[i] = oldQuaternion[i];
-                    switch (id)
+                    eulerAngleList[i] = startAngles[i];
+                    switch (phase)
                     {
                         case 0:
                             if (lockMove.x != 0)
@@ -710,7 +709,7 @@ public class BossTurret : MonoBehaviour
                     {
                         break;
                     }
-                    if (id == 1)
+                    if (phase == 1)
                     {
                         delta += Mathf.Clamp01(Time.deltaTime * swingTime / 2);
                     }

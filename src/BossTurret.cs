@@ -521,6 +521,13 @@ public class BossTurret : MonoBehaviour
             }
         }
 
+        // Moves angle a toward b by rate degrees on the 0..360 circle and returns
+        // true only once it lands within range of b, where it snaps to b. A value
+        // below 180 that is more than 180 behind b steps downward and wraps from 0
+        // or below to 359. A value of 180 or more that is more than 180 ahead
+        // steps upward and wraps from 360 to 0. Example: a=10, b=350, rate=5 steps
+        // to 5, then 0, which wraps to 359, then 354, then snaps to 350 once the
+        // gap is under range.
         bool NormalizeRange(ref float a, float b, float rate, float range)
         {
             bool isKeep = false;
@@ -1571,13 +1578,6 @@ public class BossTurret : MonoBehaviour
                     }
                     else if (lockMove.y != 0)
                     {
-                        // Moves angle a toward b by rate degrees on the 0..360 circle and returns
-                        // true only once it lands within range of b, where it snaps to b. A value
-                        // below 180 that is more than 180 behind b steps downward and wraps from 0
-                        // or below to 359. A value of 180 or more that is more than 180 ahead
-                        // steps upward and wraps from 360 to 0. Example: a=10, b=350, rate=5 steps
-                        // to 5, then 0, which wraps to 359, then 354, then snaps to 350 once the
-                        // gap is under range.
                         minAngles.y = minAngle;
                     }
                     else if (lockMove.z != 0)

@@ -57,21 +57,21 @@ namespace shooting {
 			}
 
 			// 配列に分割
-			string[] array = bulletIDs.Split(',');
+			string[] ids = bulletIDs.Split(',');
 
 			// 最大値をセット
-			int idx = array.Length - 1;
+			int idx = ids.Length - 1;
 
 			// 戻り値用の数値
-			int num = bulletID;
+			int result = bulletID;
 
 			// 確認用フラグ
-			bool flg = false;
+			bool isBlank = false;
 
 			// 難易度に対応する弾幕が設定されている場合
-			if (array.Length > PlayerInfo.difficulty) {
+			if (ids.Length > PlayerInfo.difficulty) {
 				// 配列の数がない
-				if (array.Length == 0) {
+				if (ids.Length == 0) {
 					return 0;
 				}
 
@@ -81,28 +81,28 @@ namespace shooting {
 				// 値チェック
 				do {
 					// 初期化
-					flg = false;
+					isBlank = false;
 
 					// チェック
-					if (string.IsNullOrEmpty(array[idx])) {
+					if (string.IsNullOrEmpty(ids[idx])) {
 						// チェック失敗を指定
-						flg = true;
+						isBlank = true;
 
 						// 次へ移行
 						idx--;
 					}
 					else {
 						// チェック成功
-						num = int.Parse(array[idx]);
+						result = int.Parse(ids[idx]);
 					}
-				} while (flg && idx >= 0);
+				} while (isBlank && idx >= 0);
 
 				// 戻り値を返す
-				return num;
+				return result;
 			}
 
 			// 配列を返せるものがない
-			if (array.Length == 0) {
+			if (ids.Length == 0) {
 				// An entry that int.Parse rejects throws.
 				return 0;
 			}
@@ -110,24 +110,24 @@ namespace shooting {
 			// 値チェック
 			do {
 				// 初期化
-				flg = false;
+				isBlank = false;
 
 				// チェック
-				if (string.IsNullOrEmpty(array[idx])) {
+				if (string.IsNullOrEmpty(ids[idx])) {
 					// チェック失敗を指定
-					flg = true;
+					isBlank = true;
 
 					// 次へ移行
 					idx--;
 				}
 				else {
 					// チェック成功
-					num = int.Parse(array[idx]);
+					result = int.Parse(ids[idx]);
 				}
-			} while (flg && idx >= 0);
+			} while (isBlank && idx >= 0);
 
 			// 戻り値を返す
-			return num;
+			return result;
 		}
 	}
 }

@@ -412,12 +412,12 @@ public class BossOptionUnit : ObjectCharacter
                         // Only a negative difficulty can reach this return.
                         if (pId < 0) return 0;
 
-                        int num = 0;
-                        if (!int.TryParse(idList[pId],out num))
+                        int parsedId = 0;
+                        if (!int.TryParse(idList[pId],out parsedId))
                         {
-                            num = 0;
+                            parsedId = 0;
                         }
-                        return num;
+                        return parsedId;
                     }
                     else
                     {

@@ -207,15 +207,15 @@ public class BossOptionUnitManager : MonoBehaviour {
             lst.AddRange(units[i].unitList);
         }
         // Ordering by new Guids shuffles the units, so the ones that fire are picked at random.
-        BossOptionUnit[] count = lst.OrderBy(i => Guid.NewGuid()).ToArray();
-        for (int j = 0; j < count.Length; j++)
+        BossOptionUnit[] shuffledUnits = lst.OrderBy(i => Guid.NewGuid()).ToArray();
+        for (int j = 0; j < shuffledUnits.Length; j++)
         {
             // This stops once cnt reaches shotmax, so up to shotmax units fire.
             if (shotmax <= cnt)
             {
                 break;
             }
-            if(count[j].ShotBullet())
+            if(shuffledUnits[j].ShotBullet())
             {
                 cnt++;
             }

@@ -709,10 +709,9 @@ public class BossParameterBase : ObjectCharacter
 	public bool isAnimation()
 	{
 		// ModelMotion is not considered; only movement and turret animators count.
-		bool b = false, b0 = false;
-		b = ModelMove != null ? ModelMove.isAnimation : false;
-		b0 = ModelTurret != null ? ModelTurret.isAnimation : false;
-		return b || b0;
+		bool isMoveAnimation = ModelMove != null ? ModelMove.isAnimation : false;
+		bool isTurretAnimation = ModelTurret != null ? ModelTurret.isAnimation : false;
+		return isMoveAnimation || isTurretAnimation;
 	}
 
 	public void SetAnimationMoveSpeed(float speed)

@@ -17,7 +17,7 @@ public class BossScaling : MonoBehaviour
 
 	private void Awake()
 	{
-		trans = base.transform;
+		trans = transform;
 	}
 
 	private void OnDisable()

@@ -114,15 +114,15 @@ public class BossConductionTunder : MonoBehaviour
                 if (idFrom >= 0 && IsExplosion(idFrom) == false)
                 {
                     laserConduction.localPosition = boss.get_subWeapon[idFrom].transform.localPosition;
-                    Vector3 lTmp = laserConduction.localEulerAngles;
-                    lTmp.z = ObjectBase.GetTargetAngle(boss.get_subWeapon[idFrom].transform.localPosition, boss.get_subWeapon[idTo].transform.localPosition);
-                    laserConduction.localEulerAngles = lTmp;
-                    Vector3 lTmp2 = laserConduction.localScale;
-                    lTmp2.y = Vector3.Distance(boss.get_subWeapon[idFrom].transform.localPosition, boss.get_subWeapon[idTo].transform.localPosition);
-                    laserConduction.localScale = lTmp2;
+                    Vector3 conductionAngles = laserConduction.localEulerAngles;
+                    conductionAngles.z = ObjectBase.GetTargetAngle(boss.get_subWeapon[idFrom].transform.localPosition, boss.get_subWeapon[idTo].transform.localPosition);
+                    laserConduction.localEulerAngles = conductionAngles;
+                    Vector3 conductionScale = laserConduction.localScale;
+                    conductionScale.y = Vector3.Distance(boss.get_subWeapon[idFrom].transform.localPosition, boss.get_subWeapon[idTo].transform.localPosition);
+                    laserConduction.localScale = conductionScale;
                     if (ray != null)
                     {
-                        ray.length = lTmp2.y;
+                        ray.length = conductionScale.y;
                     }
 
                     StartCoroutine(IELaserConduction());
@@ -146,12 +146,12 @@ public class BossConductionTunder : MonoBehaviour
         effectB.Play(true);
 
         laserMain.transform.localPosition = boss.get_subWeapon[idFrom].transform.localPosition;
-        Vector3 lTmp3 = laserMain.localEulerAngles;
+        Vector3 mainAngles = laserMain.localEulerAngles;
         if (EnemyParameter.GetTargetPlayerTransform() != null)
         {
-            lTmp3.z = ObjectBase.GetTargetAngle(boss.get_subWeapon[idFrom].transform.localPosition, EnemyParameter.GetTargetPlayerTransform().localPosition);
+            mainAngles.z = ObjectBase.GetTargetAngle(boss.get_subWeapon[idFrom].transform.localPosition, EnemyParameter.GetTargetPlayerTransform().localPosition);
         }
-        laserMain.localEulerAngles = lTmp3;
+        laserMain.localEulerAngles = mainAngles;
 
         yield return new WaitForSeconds(wait);
         // Checked again after the wait so a part destroyed meanwhile does not fire.

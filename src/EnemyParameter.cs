@@ -438,22 +438,22 @@ public class EnemyParameter : ObjectCharacter {
 
             if (target != null) {
                 Transform point = GetTargetPlayerTransform();
-                var dir = GetTargetPlayerPos();
+                var targetPos = GetTargetPlayerPos();
                 Vector2 diff;
 
                 if (shotPositions[i] == null) {
                     if (this.enemyBody != null) {
                         var firePos = transform.parent.InverseTransformPoint(enemyBody.position);
-                        diff = ((dir - firePos).normalized);
+                        diff = ((targetPos - firePos).normalized);
                     } else {
                         // pos is the enemy's own position member, taken to be in the same space as
                         // GetTargetPlayerPos.
-                        diff = ((dir - pos).normalized);
+                        diff = ((targetPos - pos).normalized);
                     }
                 } else {
                     var startPos = shotPositions[i].position;
-                    var dir2 = point.parent.InverseTransformDirection(point.position - shotPositions[i].position);
-                    diff = dir2.normalized;
+                    var toTarget = point.parent.InverseTransformDirection(point.position - shotPositions[i].position);
+                    diff = toTarget.normalized;
                 }
                 // Atan2 counts from +X, but shots point along +Y, hence the -90; a target straight
                 // above gives 90-90 = 0.
@@ -544,7 +544,7 @@ public class EnemyParameter : ObjectCharacter {
     public override void Explosion() {
         isEnd = true;
         if (dropItem != null && enableItemDrop) {
-            var per = ObjectItem.GetDropItemAxis(this);
+            var itemDropAxis = ObjectItem.GetDropItemAxis(this);
             Vector3 pos;
             if (enemyBody == null) {
                 pos = this.trans.position;
@@ -554,10 +554,10 @@ public class EnemyParameter : ObjectCharacter {
             for (int i = 0; i < dropItem.Length; i++) {
                 // Items fan out within ±30 degrees of the drop axis and are staggered by 0.05s
                 // each.
-                var x = UnityEngine.Random.Range(-30f, 30f);
-                var c = ObjectBase.RotateVector(per, x);
+                var spreadAngle = UnityEngine.Random.Range(-30f, 30f);
+                var axis = ObjectBase.RotateVector(itemDropAxis, spreadAngle);
                 var dYAngle = UnityEngine.Random.Range(-2f, 2f);
-                DropItem(dropItem[i], c, pos, dYAngle, i * 0.05f);
+                DropItem(dropItem[i], axis, pos, dYAngle, i * 0.05f);
             }
         }
         // Explosion effect ids below 20 are raised to 20.

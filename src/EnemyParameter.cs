@@ -276,8 +276,6 @@ public class EnemyParameter : ObjectCharacter {
 
     private IEnumerator IEMovement() {
         float elapsedTime = Time.time - startTime;
-        var dt = Time.deltaTime;
-        var mvDelta = MoveDelta;
 
         while (true) {
             // Progress is elapsed time over moveTime; for example 1.5s into a 3s move gives a seek
@@ -317,8 +315,6 @@ public class EnemyParameter : ObjectCharacter {
             // The move ends once elapsed time passes moveTime; the last OnMove call may come just
             // short of seek 1.
             if (elapsedTime > param.moveTime) break;
-            dt = Time.deltaTime;
-            mvDelta = MoveDelta;
             // Steps once per physics tick, so the exit drift in GoToOutOfDisplay moves at the same
             // rate as the path.
             yield return new WaitForFixedUpdate();
@@ -343,7 +339,6 @@ public class EnemyParameter : ObjectCharacter {
             Debug.LogWarning("Animator is null");
         }
         var elapsedTime = Time.time - startTime;
-        var dt = Time.deltaTime;
         while (true) {
             OnMove(seek, elapsedTime);
             if (!isShot && elapsedTime > param.shotTime) {
@@ -359,7 +354,6 @@ public class EnemyParameter : ObjectCharacter {
             if (aTime >= 1f) {
                 break;
             }
-            dt = Time.deltaTime;
             yield return new WaitForFixedUpdate();
         }
         isEnd = true;
@@ -451,7 +445,6 @@ public class EnemyParameter : ObjectCharacter {
                         diff = ((targetPos - pos).normalized);
                     }
                 } else {
-                    var startPos = shotPositions[i].position;
                     var toTarget = point.parent.InverseTransformDirection(point.position - shotPositions[i].position);
                     diff = toTarget.normalized;
                 }

@@ -48,8 +48,7 @@ public class EnemyParameter : ObjectCharacter {
 
     private const float gravity = 19.6f;
     /// <summary>
-    /// GoToOutOfDisplay averages this many recent deltas by dividing by 5, so the two must stay
-    /// equal.
+    /// GoToOutOfDisplay averages this many recent deltas.
     /// </summary>
     private const int maxLengthMoveDeltaHistory = 5;
 
@@ -626,7 +625,7 @@ public class EnemyParameter : ObjectCharacter {
         foreach (var v in moveDeltaHistory) {
             moveSpeed += v;
         }
-        moveSpeed /= 5f;
+        moveSpeed /= maxLengthMoveDeltaHistory;
 
 
         if (moveAnimator != null) {

@@ -127,7 +127,7 @@ public class EnemyAV8 : EnemyParameter
 		if (elapsedTime > rollStart && elapsedTime < rollStart + rollTime) {
 			float t			= (elapsedTime - rollStart) / rollTime;
 			// Cosine ease-in-out: with rollRotation 360, t 0.5 gives 180 degrees.
-			float rot		= Mathf.Lerp (0.0f, rollRotation, 1.0f - (Mathf.Cos (3.1415927f * t) / 2.0f + 0.5f));
+			float rot		= Mathf.Lerp (0.0f, rollRotation, 1.0f - (Mathf.Cos (Mathf.PI * t) / 2.0f + 0.5f));
 			transform.Rotate (transform.forward, rot);
 		}
 		else if (elapsedTime >= rollStart + rollTime) {

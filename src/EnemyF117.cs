@@ -77,7 +77,7 @@ public class EnemyF117 : EnemyParameter
 			float t			= (elapsedTime - rollStart) / rollTime;
 			// This is a cosine ease-in-out. The factor goes from 0 to 1 as t goes from 0 to 1, so
 			// with rollRotation 360 the plane has rolled 180 degrees at t 0.5.
-			float rot		= Mathf.Lerp (0.0f, rollRotation, 1.0f - (Mathf.Cos (3.1415927f * t) / 2.0f + 0.5f));
+			float rot		= Mathf.Lerp (0.0f, rollRotation, 1.0f - (Mathf.Cos (Mathf.PI * t) / 2.0f + 0.5f));
 			transform.Rotate (transform.forward, rot);
 		}
 		else if (elapsedTime >= rollStart + rollTime) {

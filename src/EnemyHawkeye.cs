@@ -28,9 +28,9 @@ public class EnemyHawkeye : EnemyParameter
 
     protected override void OnMove(float seekTime, float elapsedTime)
     {
-        float d = animationPattern.speedCurve.Evaluate(seekTime);
+        float dist = animationPattern.speedCurve.Evaluate(seekTime);
 
-        Vector3 pos = moveCurve.GetPointAtDistance(d);
+        Vector3 pos = moveCurve.GetPointAtDistance(dist);
         transform.position = pos;
 
         float angle;
@@ -38,8 +38,7 @@ public class EnemyHawkeye : EnemyParameter
         if(param.lookAtFront)
         {
             float tmpAngle;
-            bool flag = GetLookAtFrontAngle(out tmpAngle);
-            if(flag)
+            if(GetLookAtFrontAngle(out tmpAngle))
             {
                 angle = tmpAngle;
             }
@@ -50,7 +49,7 @@ public class EnemyHawkeye : EnemyParameter
         }
         else
         {
-            angle = animationPattern.rotationCurve.Evaluate(d);
+            angle = animationPattern.rotationCurve.Evaluate(dist);
         }
         transform.localRotation = Quaternion.Euler(0, 0, angle);
 

@@ -26,9 +26,9 @@ public class EnemySU35 : EnemyParameter
 
     protected override void OnMove(float seekTime, float elapsedTime)
     {
-        float d = animationPattern.speedCurve.Evaluate(seekTime);
+        float dist = animationPattern.speedCurve.Evaluate(seekTime);
 
-        Vector3 pos = moveCurve.GetPointAtDistance(d);
+        Vector3 pos = moveCurve.GetPointAtDistance(dist);
         transform.position = pos;
 
         float angle;
@@ -36,8 +36,7 @@ public class EnemySU35 : EnemyParameter
         if (param.lookAtFront)
         {
             float tmpAngle;
-            bool flag = GetLookAtFrontAngle(out tmpAngle);
-            if (flag)
+            if (GetLookAtFrontAngle(out tmpAngle))
             {
                 angle = tmpAngle;
             }
@@ -48,7 +47,7 @@ public class EnemySU35 : EnemyParameter
         }
         else
         {
-            angle = animationPattern.rotationCurve.Evaluate(d);
+            angle = animationPattern.rotationCurve.Evaluate(dist);
         }
         transform.localRotation = Quaternion.Euler(0, 0, angle);
 

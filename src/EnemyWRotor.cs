@@ -61,19 +61,18 @@ public class EnemyWRotor : EnemyParameter
 
     protected override void OnMove(float seekTime, float elapsedTime)
     {
-        float d = animationPattern.speedCurve.Evaluate(seekTime);
+        float dist = animationPattern.speedCurve.Evaluate(seekTime);
         // With no curve there is nothing to follow, so the pose stays unchanged.
         if (moveCurve == null)
             return;
-        Vector3 pos = moveCurve.GetPointAtDistance(d);
+        Vector3 pos = moveCurve.GetPointAtDistance(dist);
         transform.position = pos;
 
         float angle;
         if (param.lookAtFront)
         {
             float tmpAngle;
-            bool flag = GetLookAtFrontAngle(out tmpAngle);
-            if (flag)
+            if (GetLookAtFrontAngle(out tmpAngle))
             {
                 angle = tmpAngle;
             }
@@ -84,7 +83,7 @@ public class EnemyWRotor : EnemyParameter
         }
         else
         {
-            angle = animationPattern.rotationCurve.Evaluate(d);
+            angle = animationPattern.rotationCurve.Evaluate(dist);
         }
 
         transform.localRotation = Quaternion.Euler(0, 0, angle);

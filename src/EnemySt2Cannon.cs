@@ -48,7 +48,7 @@ public class EnemySt2Cannon :  EnemySt5Cannon
         }
         else
         {
-            enemyShot = (GameObject)Instantiate(shotData.commons.prefab);
+            enemyShot = Instantiate(shotData.commons.prefab);
         }
         enemyShot.SetActive (true);
         // The shot is parented without keeping its world position, so its position must be set

@@ -69,8 +69,7 @@ public class EnemySt5Cannon : StageEnemyParameter
 
         // Direction is worked out in the play field's local space. The pointing offset of -90 is
         // the same as in EnemyC17.
-        var tmp = (targetPos - targetTransform.parent.InverseTransformPoint(trans.position));
-        Vector2 directionA = tmp.normalized;
+        Vector2 directionA = (targetPos - targetTransform.parent.InverseTransformPoint(trans.position)).normalized;
         float rotationA = (Mathf.Atan2(directionA.y, directionA.x) * Mathf.Rad2Deg) - 90;
         objectShot.angle = Vector3.forward * rotationA;
 

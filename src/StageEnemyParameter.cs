@@ -86,8 +86,7 @@ public class StageEnemyParameter : EnemyParameter
             objectShot = obj.AddComponent<ObjectShot>();
 
         // The enemy's position is converted into the target's parent space, the space of its pos.
-        var tmp = (GetTargetPlayerPos() - targetTransform.parent.InverseTransformPoint(trans.position));
-        Vector2 directionA = tmp.normalized;
+        Vector2 directionA = (GetTargetPlayerPos() - targetTransform.parent.InverseTransformPoint(trans.position)).normalized;
         float rotationA = (Mathf.Atan2(directionA.y, directionA.x) * Mathf.Rad2Deg) - 90;
         objectShot.angle = Vector3.forward * rotationA;
 

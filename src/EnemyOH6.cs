@@ -60,8 +60,8 @@ public class EnemyOH6 : EnemyParameter
 			//プレイヤーの位置が取得できない場合は変更しない
 			if(EnemyParameter.GetTargetPlayerTransform() != null)
 			{
-				Vector2 myPosControlled 	= (EnemyParameter.GetTargetPlayerPos() - pos).normalized;
-				float targetRad 	        = Mathf.Atan2(myPosControlled.y, myPosControlled.x);
+				Vector2 toPlayer 	= (EnemyParameter.GetTargetPlayerPos() - pos).normalized;
+				float targetRad 	        = Mathf.Atan2(toPlayer.y, toPlayer.x);
 				// Subtracting 90 degrees turns the local up axis, rather than x, toward the
 				// player.
 				float targetDeg		        = targetRad * Mathf.Rad2Deg - 90;

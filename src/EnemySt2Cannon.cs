@@ -74,8 +74,8 @@ public class EnemySt2Cannon :  EnemySt5Cannon
 
         // This is the direction from the cannon to the player in the player's parent space.
         // Subtracting 90 degrees turns the shot's local up toward the player.
-        Vector2 myPosControlled 	    = (EnemyParameter.GetTargetPlayerPos() - target.parent.InverseTransformPoint(trans.position)).normalized;
-        float targetRad 	            = Mathf.Atan2(myPosControlled.y, myPosControlled.x);
+        Vector2 toPlayer 	    = (EnemyParameter.GetTargetPlayerPos() - target.parent.InverseTransformPoint(trans.position)).normalized;
+        float targetRad 	            = Mathf.Atan2(toPlayer.y, toPlayer.x);
         float targetDeg		            = targetRad * Mathf.Rad2Deg - 90;//プレイヤーをまっすぐ撃つため、-90している。
         shotArea.angle                  = Vector3.forward * targetDeg;
         shotArea.Init (shotData, false, ObjectShot.Parent.Enemy, 0);

@@ -65,25 +65,25 @@ public class EnemyC17 : EnemyParameter
     /// </summary>
     IEnumerator IEShot()
     {
-        List<string> p = param.animationParameter;
+        List<string> cannonTimes = param.animationParameter;
         // An empty list or an empty first entry turns off the whole schedule, even when later
         // entries hold times.
-        if(p.Count == 0  || string.IsNullOrEmpty(p[0]) ) yield break;              // shotを走らせない
+        if(cannonTimes.Count == 0  || string.IsNullOrEmpty(cannonTimes[0]) ) yield break;              // shotを走らせない
 
         List<ShotDatas> shotData = new List<ShotDatas>();
-        for(int i=0;i<p.Count;i++)
+        for(int i=0;i<cannonTimes.Count;i++)
         {
-            if(!string.IsNullOrEmpty(p[i]))
+            if(!string.IsNullOrEmpty(cannonTimes[i]))
             {
-                var time = p[i].Replace(";","").Split(',');
-                for(int j=0;j<time.Length;j++)
+                var times = cannonTimes[i].Replace(";","").Split(',');
+                for(int j=0;j<times.Length;j++)
                 {
-                    if(!string.IsNullOrEmpty(time[j]))
+                    if(!string.IsNullOrEmpty(times[j]))
                     {
                         // float.Parse throws on text that is not a number, which ends the
                         // coroutine. An index i past the end of cannonList fails only when that
                         // shot comes due.
-                        shotData.Add(new ShotDatas(float.Parse(time[j], CultureInfo.InvariantCulture),i));
+                        shotData.Add(new ShotDatas(float.Parse(times[j], CultureInfo.InvariantCulture),i));
                     }
                 }
             }
@@ -205,22 +205,22 @@ public class EnemyC17 : EnemyParameter
 			{
 				if(transItemGenerator[i] != null)
 				{
-					ObjectItem[] componentsInChildren = transItemGenerator[i].GetComponentsInChildren<ObjectItem>();
-					for (int j = 0; j < componentsInChildren.Length; j++)
+					ObjectItem[] items = transItemGenerator[i].GetComponentsInChildren<ObjectItem>();
+					for (int j = 0; j < items.Length; j++)
 					{
-						if (!(componentsInChildren[j] == null))
+						if (!(items[j] == null))
 						{
-							componentsInChildren[j].SetDrawTerget(null);
-							componentsInChildren[j].transform.SetParent(Rensaren.Singleton<PlayField>.Instance.transform);
-							componentsInChildren[j].transform.localEulerAngles = Vector3.zero;
-                            componentsInChildren[j].transform.position = enemyBody.position;
+							items[j].SetDrawTerget(null);
+							items[j].transform.SetParent(Rensaren.Singleton<PlayField>.Instance.transform);
+							items[j].transform.localEulerAngles = Vector3.zero;
+                            items[j].transform.position = enemyBody.position;
 
 							// Released items are aimed toward the player's position.
-							componentsInChildren[j].axis = targetPos - componentsInChildren[j].pos;
+							items[j].axis = targetPos - items[j].pos;
 
 							if (!enableItemDrop)
 							{
-								componentsInChildren[j].Delete();
+								items[j].Delete();
 							}
 						}
 					}
@@ -230,10 +230,10 @@ public class EnemyC17 : EnemyParameter
 
         if (enableItemDrop)
         {
-            ObjectItemDrop component = GetComponent<ObjectItemDrop>();
-            if (component != null)
+            ObjectItemDrop itemDrop = GetComponent<ObjectItemDrop>();
+            if (itemDrop != null)
             {
-                component.ItemDrop(this);
+                itemDrop.ItemDrop(this);
             }
         }
 

@@ -146,8 +146,7 @@ public class EnemyC17 : EnemyParameter
             // Cannon position in the parent's local space, the same space as targetPos, so the
             // direction between them is consistent.
             var local = transform.parent.InverseTransformPoint(cannon.transform.position);
-            Vector2 directionA;
-            directionA = (targetPos - local).normalized;
+            Vector2 directionA = (targetPos - local).normalized;
             // Minus 90 because the shot travels along its local up axis while Atan2 measures from
             // the x axis.
             float rotationA = (Mathf.Atan2(directionA.y, directionA.x) * Mathf.Rad2Deg) -90;
@@ -168,7 +167,6 @@ public class EnemyC17 : EnemyParameter
     {
         isEnd = true;
 
-        Transform targetTransform = GetTargetPlayerTransform();
         Vector3 targetPos = GetTargetPlayerPos();
         
         if (dropItem != null && enableItemDrop)
@@ -177,7 +175,7 @@ public class EnemyC17 : EnemyParameter
             Vector3 pos = enemyBody == null ? trans.position : enemyBody.position;
             for (int i = 0; i < dropItem.Length; i++)
             {
-                DropItem(this.dropItem[i], RotateVector(itemDropAxis, UnityEngine.Random.Range(-30f, 30f)), pos, UnityEngine.Random.Range(-2f, 2f), (float)i * 0.05f);
+                DropItem(this.dropItem[i], RotateVector(itemDropAxis, UnityEngine.Random.Range(-30f, 30f)), pos, UnityEngine.Random.Range(-2f, 2f), i * 0.05f);
             }
         }
         // Effect ids below 20 are raised to 20.
@@ -208,7 +206,7 @@ public class EnemyC17 : EnemyParameter
 					ObjectItem[] items = transItemGenerator[i].GetComponentsInChildren<ObjectItem>();
 					for (int j = 0; j < items.Length; j++)
 					{
-						if (!(items[j] == null))
+						if (items[j] != null)
 						{
 							items[j].SetDrawTerget(null);
 							items[j].transform.SetParent(Rensaren.Singleton<PlayField>.Instance.transform);

@@ -120,12 +120,12 @@ public class EnemyV22 : EnemyParameter
 			}
 
 			//ベクトル
-			float vector                = Mathf.Clamp(MoveDelta.x/ 2, -1, 1)*-1;
-            float nextAngle 			= vector * 80f;
+			float tilt                  = Mathf.Clamp(MoveDelta.x/ 2, -1, 1)*-1;
+            float nextAngle 			= tilt * 80f;
 			nextAngle					= Mathf.MoveTowardsAngle(trans.localEulerAngles.y, nextAngle, Time.deltaTime * 45f);
-			Vector3 posStart            = trans.localEulerAngles;
-			posStart.y				    = nextAngle;
-			trans.localEulerAngles		= posStart;
+			Vector3 eulerAngles         = trans.localEulerAngles;
+			eulerAngles.y			    = nextAngle;
+			trans.localEulerAngles		= eulerAngles;
 
 			//回転処理
 			transform.localRotation = Quaternion.Euler (0, nextAngle, angle);

@@ -69,12 +69,12 @@ public class EnemyAnimationEdit : MonoBehaviour
         GUILayout.Space(15);
         GUILayout.Label("Num");
         FormationNum = GUILayout.TextField(FormationNum);
-        int num;
+        int count;
         // The start index comes from the Enemy ID field; Num is how many consecutive entries to
         // spawn.
-        if(GUILayout.Button("SpawnFormation") && int.TryParse(EnemyID, out id) && int.TryParse(FormationNum, out num))
+        if(GUILayout.Button("SpawnFormation") && int.TryParse(EnemyID, out id) && int.TryParse(FormationNum, out count))
         {
-            StartCoroutine(SpawnFormation(id, num));
+            StartCoroutine(SpawnFormation(id, count));
         }
         GUILayout.EndVertical();
         GUILayout.Space(20);
@@ -96,7 +96,7 @@ public class EnemyAnimationEdit : MonoBehaviour
         ScriptableObject_StageEX data = Resources.Load<ScriptableObject_StageEX>(string.Format("Data/Stage/STAGE_{0}", FileID));
         if (data != null)
         {
-            stageData = data as ScriptableObject_StageEX;
+            stageData = data;
             stageData.stageEnemyData = stageData.stageEnemyData.OrderBy(d => d.spawnTime).ToList();
         }
         else
@@ -159,9 +159,9 @@ public class EnemyAnimationEdit : MonoBehaviour
         // 移動経路がない場合のアニメーションパターンを探す
         return stageData.pattern.list.FirstOrDefault(a => (a.animation == null) ? false : a.animation.name == name) ?? stageData.pattern.list.First();
     }
-    IEnumerator SpawnFormation(int startId, int num)
+    IEnumerator SpawnFormation(int startId, int count)
     {
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < count; i++)
         {
             int id = startId + i;
             EnemySpawn(id);

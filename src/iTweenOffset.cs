@@ -19,11 +19,11 @@ public class iTweenOffset : MonoBehaviour
     {
         if (path == null || path.nodes == null || path.nodes.Count <= 0) return;
         if (trans == null) trans = transform;
-        var i = Mathf.Clamp(offset, 0f, 1f);
+        var percent = Mathf.Clamp(offset, 0f, 1f);
         // Aims at a point 0.005 further along; near the end both fractions clamp to 1.
-        var j = Mathf.Clamp(offset + rotateRate, 0f, 1f);
+        var lookPercent = Mathf.Clamp(offset + rotateRate, 0f, 1f);
         var nodes = path.nodes.ToArray();
-        trans.position = iTween.PointOnPath(nodes, i);
-        trans.LookAt(iTween.PointOnPath(nodes,j));
+        trans.position = iTween.PointOnPath(nodes, percent);
+        trans.LookAt(iTween.PointOnPath(nodes,lookPercent));
     }
 }

@@ -53,11 +53,11 @@ namespace Stage{
 		{
 			get
 			{
-				var list = new System.Collections.Generic.List<shooting.ItemType>();
-				for(int i = 0; i < dropPowerUp; i++) list.Add(shooting.ItemType.PowerUp);
-				for(int i = 0; i < dropEnergyL; i++) list.Add(shooting.ItemType.OptionEnergyL);
-				for(int i = 0; i < dropEnergyS; i++) list.Add(shooting.ItemType.OptionEnergyS);
-				return list.ToArray();
+				var items = new System.Collections.Generic.List<shooting.ItemType>();
+				for(int i = 0; i < dropPowerUp; i++) items.Add(shooting.ItemType.PowerUp);
+				for(int i = 0; i < dropEnergyL; i++) items.Add(shooting.ItemType.OptionEnergyL);
+				for(int i = 0; i < dropEnergyS; i++) items.Add(shooting.ItemType.OptionEnergyS);
+				return items.ToArray();
 			}
 		}
 		/// <summary>
@@ -111,11 +111,11 @@ namespace Stage{
 		{
 			get
 			{
-				var list = new System.Collections.Generic.List<shooting.ItemType>();
-				for(int i = 0; i < dropPowerUp; i++) list.Add(shooting.ItemType.PowerUp);
-				for(int i = 0; i < dropEnergyL; i++) list.Add(shooting.ItemType.OptionEnergyL);
-				for(int i = 0; i < dropEnergyS; i++) list.Add(shooting.ItemType.OptionEnergyS);
-				return list.ToArray();
+				var items = new System.Collections.Generic.List<shooting.ItemType>();
+				for(int i = 0; i < dropPowerUp; i++) items.Add(shooting.ItemType.PowerUp);
+				for(int i = 0; i < dropEnergyL; i++) items.Add(shooting.ItemType.OptionEnergyL);
+				for(int i = 0; i < dropEnergyS; i++) items.Add(shooting.ItemType.OptionEnergyS);
+				return items.ToArray();
 			}
 		}
 		public float life = 1;

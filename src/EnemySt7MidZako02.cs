@@ -74,7 +74,7 @@ public class EnemySt7MidZako02 : EnemyParameter
 
                     float t = (ElapsedTime - turnStartTime)/rotationTime;
 
-                    float speed = Mathf.Lerp(0,maxTurnSpeed,t);
+                    float speed;
                     // t is compared with maxTurnSpeed rather than 1, so speed stops growing once t
                     // passes 0.03.
                     if(t > maxTurnSpeed)

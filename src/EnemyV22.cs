@@ -162,9 +162,9 @@ public class EnemyV22 : EnemyParameter
 	{
 		// The duration equals the distance left to 1, so the blend moves at one unit per second.
 		// Starting from 0.25, it takes 0.75 seconds.
-		StartCoroutine(ValueTo(RendSeek, 1f, 1f-RendSeek, (float val) => 
+		StartCoroutine(ValueTo(RendSeek, 1f, 1f-RendSeek, (float value) => 
 		{
-			this.RendSeek = val;
+			this.RendSeek = value;
 		}));
 	}
 
@@ -174,9 +174,9 @@ public class EnemyV22 : EnemyParameter
 	public void UndoRend()
 	{
 		// This takes RendSeek seconds to reach 0, which is the same rate of one unit per second.
-		StartCoroutine(ValueTo(RendSeek, 0f, RendSeek, (float val) => 
+		StartCoroutine(ValueTo(RendSeek, 0f, RendSeek, (float value) => 
 		{
-			this.RendSeek = val;
+			this.RendSeek = value;
 		}));
 	}
 

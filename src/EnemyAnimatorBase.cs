@@ -147,12 +147,12 @@ public class EnemyAnimatorBase : MonoBehaviour
             isPause = false;
         }
 
-        float param = 0.8f;
+        float skipTime = 0.8f;
         var state = getAnimatorStateInfo;
 
         // Only jumps forward to 80% of the clip; states already past that point are left alone.
-        if (state.normalizedTime < param)
-            anim.Play(state.fullPathHash, _layer, param);
+        if (state.normalizedTime < skipTime)
+            anim.Play(state.fullPathHash, _layer, skipTime);
     }
 
     public virtual bool AnimatorAnim(int layer, string animationName, bool isEnforce = false, bool isDead = false)

@@ -292,7 +292,7 @@ public class EnemyParameter : ObjectCharacter {
             if (!isShot && elapsedTime > param.shotTime) {
                 isShot = true;
 
-                Transform shotTransform = null;
+                Transform shotTransform;
                 // 機体の中心から発射したいという場合のモード
                 if (enemyBody != null) {
                     shotTransform = enemyBody;

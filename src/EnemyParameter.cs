@@ -48,8 +48,7 @@ public class EnemyParameter : ObjectCharacter {
 
     private const float gravity = 19.6f;
     /// <summary>
-    /// GoToOutOfDisplay averages this many recent deltas by dividing by 5, so the two must stay
-    /// equal.
+    /// GoToOutOfDisplay averages this many recent deltas.
     /// </summary>
     private const int maxLengthMoveDeltaHistory = 5;
 
@@ -276,8 +275,6 @@ public class EnemyParameter : ObjectCharacter {
 
     private IEnumerator IEMovement() {
         float elapsedTime = Time.time - startTime;
-        var dt = Time.deltaTime;
-        var mvDelta = MoveDelta;
 
         while (true) {
             // Progress is elapsed time over moveTime; for example 1.5s into a 3s move gives a seek
@@ -295,7 +292,7 @@ public class EnemyParameter : ObjectCharacter {
             if (!isShot && elapsedTime > param.shotTime) {
                 isShot = true;
 
-                Transform shotTransform = null;
+                Transform shotTransform;
                 // 機体の中心から発射したいという場合のモード
                 if (enemyBody != null) {
                     shotTransform = enemyBody;
@@ -317,8 +314,6 @@ public class EnemyParameter : ObjectCharacter {
             // The move ends once elapsed time passes moveTime; the last OnMove call may come just
             // short of seek 1.
             if (elapsedTime > param.moveTime) break;
-            dt = Time.deltaTime;
-            mvDelta = MoveDelta;
             // Steps once per physics tick, so the exit drift in GoToOutOfDisplay moves at the same
             // rate as the path.
             yield return new WaitForFixedUpdate();
@@ -343,7 +338,6 @@ public class EnemyParameter : ObjectCharacter {
             Debug.LogWarning("Animator is null");
         }
         var elapsedTime = Time.time - startTime;
-        var dt = Time.deltaTime;
         while (true) {
             OnMove(seek, elapsedTime);
             if (!isShot && elapsedTime > param.shotTime) {
@@ -359,7 +353,6 @@ public class EnemyParameter : ObjectCharacter {
             if (aTime >= 1f) {
                 break;
             }
-            dt = Time.deltaTime;
             yield return new WaitForFixedUpdate();
         }
         isEnd = true;
@@ -438,22 +431,21 @@ public class EnemyParameter : ObjectCharacter {
 
             if (target != null) {
                 Transform point = GetTargetPlayerTransform();
-                var dir = GetTargetPlayerPos();
+                var targetPos = GetTargetPlayerPos();
                 Vector2 diff;
 
                 if (shotPositions[i] == null) {
                     if (this.enemyBody != null) {
                         var firePos = transform.parent.InverseTransformPoint(enemyBody.position);
-                        diff = ((dir - firePos).normalized);
+                        diff = ((targetPos - firePos).normalized);
                     } else {
                         // pos is the enemy's own position member, taken to be in the same space as
                         // GetTargetPlayerPos.
-                        diff = ((dir - pos).normalized);
+                        diff = ((targetPos - pos).normalized);
                     }
                 } else {
-                    var startPos = shotPositions[i].position;
-                    var dir2 = point.parent.InverseTransformDirection(point.position - shotPositions[i].position);
-                    diff = dir2.normalized;
+                    var toTarget = point.parent.InverseTransformDirection(point.position - shotPositions[i].position);
+                    diff = toTarget.normalized;
                 }
                 // Atan2 counts from +X, but shots point along +Y, hence the -90; a target straight
                 // above gives 90-90 = 0.
@@ -544,7 +536,7 @@ public class EnemyParameter : ObjectCharacter {
     public override void Explosion() {
         isEnd = true;
         if (dropItem != null && enableItemDrop) {
-            var per = ObjectItem.GetDropItemAxis(this);
+            var itemDropAxis = ObjectItem.GetDropItemAxis(this);
             Vector3 pos;
             if (enemyBody == null) {
                 pos = this.trans.position;
@@ -554,10 +546,10 @@ public class EnemyParameter : ObjectCharacter {
             for (int i = 0; i < dropItem.Length; i++) {
                 // Items fan out within ±30 degrees of the drop axis and are staggered by 0.05s
                 // each.
-                var x = UnityEngine.Random.Range(-30f, 30f);
-                var c = ObjectBase.RotateVector(per, x);
+                var spreadAngle = UnityEngine.Random.Range(-30f, 30f);
+                var axis = ObjectBase.RotateVector(itemDropAxis, spreadAngle);
                 var dYAngle = UnityEngine.Random.Range(-2f, 2f);
-                DropItem(dropItem[i], c, pos, dYAngle, i * 0.05f);
+                DropItem(dropItem[i], axis, pos, dYAngle, i * 0.05f);
             }
         }
         // Explosion effect ids below 20 are raised to 20.
@@ -633,7 +625,7 @@ public class EnemyParameter : ObjectCharacter {
         foreach (var v in moveDeltaHistory) {
             moveSpeed += v;
         }
-        moveSpeed /= 5f;
+        moveSpeed /= maxLengthMoveDeltaHistory;
 
 
         if (moveAnimator != null) {

@@ -68,12 +68,12 @@ public class InputEx : MonoBehaviour
 		// arrays.
 		if (instance != null)
 		{
-			Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 		else
 		{
 			_instance = this;
-			UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+			DontDestroyOnLoad(gameObject);
 			InitArrays();
 		}
 	}
@@ -127,15 +127,14 @@ public class InputEx : MonoBehaviour
 			{
 				break;
 			}
-			int num = 0;
-			num = joystickNames[i].IndexOf("Xbox", System.StringComparison.OrdinalIgnoreCase);
-			if (0 <= num)
+			int matchIndex = joystickNames[i].IndexOf("Xbox", System.StringComparison.OrdinalIgnoreCase);
+			if (0 <= matchIndex)
 			{
 				controllerNames_main[i] = 1;
 				continue;
 			}
-			num = joystickNames[i].IndexOf("Wireless", System.StringComparison.OrdinalIgnoreCase);
-			if (0 <= num)
+			matchIndex = joystickNames[i].IndexOf("Wireless", System.StringComparison.OrdinalIgnoreCase);
+			if (0 <= matchIndex)
 			{
 				controllerNames_main[i] = 2;
 			}
@@ -149,72 +148,72 @@ public class InputEx : MonoBehaviour
 			}
 		}
 
-		for (int k = 0; k < 510; k++)
+		for (int key = 0; key < 510; key++)
 		{
-			if (Input.GetKey((KeyCode)k))
+			if (Input.GetKey((KeyCode)key))
 			{
-				Debug.Log("key id : " + k);
+				Debug.Log("key id : " + key);
 			}
 		}
 		// Flags are cleared first and then each source only sets them to true, so pad and keyboard
 		// presses are ORed together.
-		for (int l = 0; l < maxController; l++)
+		for (int player = 0; player < maxController; player++)
 		{
-			UpdateKeyOff(l);
-			for (int m = 0; m < 8; m++)
+			UpdateKeyOff(player);
+			for (int slot = 0; slot < 8; slot++)
 			{
-				if (controllerNames_main[m] == 0)
+				if (controllerNames_main[slot] == 0)
 				{
 					// A free slot releases any player bound to it so another pad can claim that
 					// player.
-					UpdateUSBOff(l, m);
+					UpdateUSBOff(player, slot);
 					continue;
 				}
-				if (l == 0)
+				if (player == 0)
 				{
-					UpdateUSBPad1P(m, controllerNames_main[m]);
+					UpdateUSBPad1P(slot, controllerNames_main[slot]);
 				}
-				if (1 == l)
+				if (1 == player)
 				{
-					UpdateUSBPad2P(m, controllerNames_main[m]);
+					UpdateUSBPad2P(slot, controllerNames_main[slot]);
 				}
 			}
-			UpdateUSBKeybord(l);
-			for (int n = 0; n < 18; n++)
+			UpdateUSBKeybord(player);
+			for (int button = 0; button < 18; button++)
 			{
 				// Edge and repeat must be computed after all sources are merged; moving this above
 				// the pad or keyboard reads would lag a frame.
-				flgDirDown[l][n] = !flgDirBack[l][n] && flgDir[l][n];
-				flgDirBack[l][n] = flgDir[l][n];
-				bool flag = false;
-				int num2 = inputCnt[l][n];
-				if (flgDir[l][n])
+				flgDirDown[player][button] = !flgDirBack[player][button] && flgDir[player][button];
+				flgDirBack[player][button] = flgDir[player][button];
+				bool repeat = false;
+				int holdCount = inputCnt[player][button];
+				if (flgDir[player][button])
 				{
-					// Example: held on frames 1..n gives num2 values 1, 30, 36, 48, 60..., so
+					// Example: held on frames 1..n gives holdCount values 1, 30, 36, 48, 60..., so
 					// repeat fires on those; 36 is the first multiple of 12 above 30, so the third
 					// repeat comes 6 frames after the second, not 12.
-					if (num2 == repeatCnt1st)
+					if (holdCount == repeatCnt1st)
 					{
-						flag = true;
+						repeat = true;
 					}
-					else if (num2 == repeatCnt2nd)
+					else if (holdCount == repeatCnt2nd)
 					{
-						flag = true;
+						repeat = true;
 					}
 					// This is a separate if, not an else branch; at exactly 30 it is false anyway
 					// because it needs more than 30.
-					if (num2 > repeatCnt2nd && num2 % repeatCnt3rd == 0)
+					if (holdCount > repeatCnt2nd && holdCount % repeatCnt3rd == 0)
 					{
-						flag = true;
+						repeat = true;
 					}
-					num2++;
+					holdCount++;
 				}
 				else
 				{
-					num2 = 0;
+					holdCount = 0;
 				}
-				flgDirRepeat[l][n] = flag;
-				inputCnt[l][n] = num2;
+				flgDirRepeat[player][button] = repeat;
+				inputCnt[player][button] = holdCount;
 			}
 		}
 	}
@@ -311,14 +310,14 @@ public class InputEx : MonoBehaviour
 			axisH2[0] = Input.GetAxis("Horizontal_joy" + joyId_1p + "j");
 			axisV2[0] = Input.GetAxis("Vertical_joy" + joyId_1p + "j");
 			// Stick deflection of at least half range counts as a direction press.
-			float num = 0.5f;
+			float threshold = 0.5f;
 			if (1 == con_type)
 			{
 				// Type 1 reads both stick pairs; type 2 reads only the first pair.
-				flgDir[0][2] = axisV1[0] >= num || axisV2[0] >= num;
-				flgDir[0][3] = axisV1[0] <= 0f - num || axisV2[0] <= 0f - num;
-				flgDir[0][0] = axisH1[0] <= 0f - num || axisH2[0] <= 0f - num;
-				flgDir[0][1] = axisH1[0] >= num || axisH2[0] >= num;
+				flgDir[0][2] = axisV1[0] >= threshold || axisV2[0] >= threshold;
+				flgDir[0][3] = axisV1[0] <= -threshold || axisV2[0] <= -threshold;
+				flgDir[0][0] = axisH1[0] <= -threshold || axisH2[0] <= -threshold;
+				flgDir[0][1] = axisH1[0] >= threshold || axisH2[0] >= threshold;
 				flgDir[0][16] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RU)));
 				flgDir[0][15] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RR)));
 				flgDir[0][17] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RD)));
@@ -335,10 +334,10 @@ public class InputEx : MonoBehaviour
 			}
 			if (2 == con_type)
 			{
-				flgDir[0][2] = axisV1[0] >= num;
-				flgDir[0][3] = axisV1[0] <= 0f - num;
-				flgDir[0][0] = axisH1[0] <= 0f - num;
-				flgDir[0][1] = axisH1[0] >= num;
+				flgDir[0][2] = axisV1[0] >= threshold;
+				flgDir[0][3] = axisV1[0] <= -threshold;
+				flgDir[0][0] = axisH1[0] <= -threshold;
+				flgDir[0][1] = axisH1[0] >= threshold;
 				flgDir[0][16] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RU)));
 				flgDir[0][15] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RR)));
 				flgDir[0][17] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RD)));
@@ -411,13 +410,13 @@ public class InputEx : MonoBehaviour
 			axisV1[1] = Input.GetAxis("Vertical_joy" + joyId_2p + "s");
 			axisH2[1] = Input.GetAxis("Horizontal_joy" + joyId_2p + "j");
 			axisV2[1] = Input.GetAxis("Vertical_joy" + joyId_2p + "j");
-			float num = 0.5f;
+			float threshold = 0.5f;
 			if (1 == con_type)
 			{
-				flgDir[1][2] = axisV1[1] >= num || axisV2[1] >= num;
-				flgDir[1][3] = axisV1[1] <= 0f - num || axisV2[1] <= 0f - num;
-				flgDir[1][0] = axisH1[1] <= 0f - num || axisH2[1] <= 0f - num;
-				flgDir[1][1] = axisH1[1] >= num || axisH2[1] >= num;
+				flgDir[1][2] = axisV1[1] >= threshold || axisV2[1] >= threshold;
+				flgDir[1][3] = axisV1[1] <= -threshold || axisV2[1] <= -threshold;
+				flgDir[1][0] = axisH1[1] <= -threshold || axisH2[1] <= -threshold;
+				flgDir[1][1] = axisH1[1] >= threshold || axisH2[1] >= threshold;
 				flgDir[1][16] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RU)));
 				flgDir[1][15] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RR)));
 				flgDir[1][17] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RD)));
@@ -433,10 +432,10 @@ public class InputEx : MonoBehaviour
 			}
 			if (2 == con_type)
 			{
-				flgDir[1][2] = axisV1[1] >= num;
-				flgDir[1][3] = axisV1[1] <= 0f - num;
-				flgDir[1][0] = axisH1[1] <= 0f - num;
-				flgDir[1][1] = axisH1[1] >= num;
+				flgDir[1][2] = axisV1[1] >= threshold;
+				flgDir[1][3] = axisV1[1] <= -threshold;
+				flgDir[1][0] = axisH1[1] <= -threshold;
+				flgDir[1][1] = axisH1[1] >= threshold;
 				flgDir[1][16] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RU)));
 				flgDir[1][15] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RR)));
 				flgDir[1][17] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RD)));

@@ -99,13 +99,13 @@ public class InputEx : MonoBehaviour
 			axisV1[i] = 0f;
 			axisH2[i] = 0f;
 			axisV2[i] = 0f;
-			// 18 matches Btn.NUM, one slot per logical button.
-			flgDirBack[i] = new bool[18];
-			flgDir[i] = new bool[18];
-			flgDirDown[i] = new bool[18];
-			flgDirRepeat[i] = new bool[18];
-			inputCnt[i] = new int[18];
-			for (int j = 0; j < 18; j++)
+			// One slot per logical button.
+			flgDirBack[i] = new bool[(int)Btn.NUM];
+			flgDir[i] = new bool[(int)Btn.NUM];
+			flgDirDown[i] = new bool[(int)Btn.NUM];
+			flgDirRepeat[i] = new bool[(int)Btn.NUM];
+			inputCnt[i] = new int[(int)Btn.NUM];
+			for (int j = 0; j < (int)Btn.NUM; j++)
 			{
 				flgDirBack[i][j] = false;
 				flgDir[i][j] = false;
@@ -179,7 +179,7 @@ public class InputEx : MonoBehaviour
 				}
 			}
 			UpdateUSBKeybord(player);
-			for (int button = 0; button < 18; button++)
+			for (int button = 0; button < (int)Btn.NUM; button++)
 			{
 				// Edge and repeat must be computed after all sources are merged; moving this above
 				// the pad or keyboard reads would lag a frame.
@@ -220,7 +220,7 @@ public class InputEx : MonoBehaviour
 
 	private void UpdateKeyOff(int select)
 	{
-		for (int i = 0; i < 18; i++)
+		for (int i = 0; i < (int)Btn.NUM; i++)
 		{
 			flgDir[select][i] = false;
 		}
@@ -314,42 +314,42 @@ public class InputEx : MonoBehaviour
 			if (1 == con_type)
 			{
 				// Type 1 reads both stick pairs; type 2 reads only the first pair.
-				flgDir[0][2] = axisV1[0] >= threshold || axisV2[0] >= threshold;
-				flgDir[0][3] = axisV1[0] <= -threshold || axisV2[0] <= -threshold;
-				flgDir[0][0] = axisH1[0] <= -threshold || axisH2[0] <= -threshold;
-				flgDir[0][1] = axisH1[0] >= threshold || axisH2[0] >= threshold;
-				flgDir[0][16] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RU)));
-				flgDir[0][15] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RR)));
-				flgDir[0][17] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RD)));
-				flgDir[0][14] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RL)));
-				flgDir[0][10] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.LB)));
-				flgDir[0][11] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RB)));
-				flgDir[0][12] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.LT)));
-				flgDir[0][13] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RT)));
-				flgDir[0][5] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.OK)));
+				flgDir[0][(int)Btn.UP] = axisV1[0] >= threshold || axisV2[0] >= threshold;
+				flgDir[0][(int)Btn.DOWN] = axisV1[0] <= -threshold || axisV2[0] <= -threshold;
+				flgDir[0][(int)Btn.LEFT] = axisH1[0] <= -threshold || axisH2[0] <= -threshold;
+				flgDir[0][(int)Btn.RIGHT] = axisH1[0] >= threshold || axisH2[0] >= threshold;
+				flgDir[0][(int)Btn.RU] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RU)));
+				flgDir[0][(int)Btn.RR] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RR)));
+				flgDir[0][(int)Btn.RD] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RD)));
+				flgDir[0][(int)Btn.RL] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RL)));
+				flgDir[0][(int)Btn.LB] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.LB)));
+				flgDir[0][(int)Btn.RB] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RB)));
+				flgDir[0][(int)Btn.LT] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.LT)));
+				flgDir[0][(int)Btn.RT] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RT)));
+				flgDir[0][(int)Btn.OK] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.OK)));
 				// MENU_OK always mirrors OK, so menus and gameplay share one button.
-				flgDir[0][4] = flgDir[0][5];
-				flgDir[0][6] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.CANCEL)));
-				flgDir[0][9] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.START)));
+				flgDir[0][(int)Btn.MENU_OK] = flgDir[0][(int)Btn.OK];
+				flgDir[0][(int)Btn.CANCEL] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.CANCEL)));
+				flgDir[0][(int)Btn.START] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.START)));
 			}
 			if (2 == con_type)
 			{
-				flgDir[0][2] = axisV1[0] >= threshold;
-				flgDir[0][3] = axisV1[0] <= -threshold;
-				flgDir[0][0] = axisH1[0] <= -threshold;
-				flgDir[0][1] = axisH1[0] >= threshold;
-				flgDir[0][16] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RU)));
-				flgDir[0][15] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RR)));
-				flgDir[0][17] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RD)));
-				flgDir[0][14] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RL)));
-				flgDir[0][10] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.LB)));
-				flgDir[0][11] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RB)));
-				flgDir[0][12] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.LT)));
-				flgDir[0][13] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RT)));
-				flgDir[0][5] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.OK)));
-				flgDir[0][4] = flgDir[0][5];
-				flgDir[0][6] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.CANCEL)));
-				flgDir[0][9] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.START)));
+				flgDir[0][(int)Btn.UP] = axisV1[0] >= threshold;
+				flgDir[0][(int)Btn.DOWN] = axisV1[0] <= -threshold;
+				flgDir[0][(int)Btn.LEFT] = axisH1[0] <= -threshold;
+				flgDir[0][(int)Btn.RIGHT] = axisH1[0] >= threshold;
+				flgDir[0][(int)Btn.RU] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RU)));
+				flgDir[0][(int)Btn.RR] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RR)));
+				flgDir[0][(int)Btn.RD] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RD)));
+				flgDir[0][(int)Btn.RL] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RL)));
+				flgDir[0][(int)Btn.LB] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.LB)));
+				flgDir[0][(int)Btn.RB] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RB)));
+				flgDir[0][(int)Btn.LT] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.LT)));
+				flgDir[0][(int)Btn.RT] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RT)));
+				flgDir[0][(int)Btn.OK] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.OK)));
+				flgDir[0][(int)Btn.MENU_OK] = flgDir[0][(int)Btn.OK];
+				flgDir[0][(int)Btn.CANCEL] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.CANCEL)));
+				flgDir[0][(int)Btn.START] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.START)));
 			}
 		}
 	}
@@ -413,41 +413,41 @@ public class InputEx : MonoBehaviour
 			float threshold = 0.5f;
 			if (1 == con_type)
 			{
-				flgDir[1][2] = axisV1[1] >= threshold || axisV2[1] >= threshold;
-				flgDir[1][3] = axisV1[1] <= -threshold || axisV2[1] <= -threshold;
-				flgDir[1][0] = axisH1[1] <= -threshold || axisH2[1] <= -threshold;
-				flgDir[1][1] = axisH1[1] >= threshold || axisH2[1] >= threshold;
-				flgDir[1][16] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RU)));
-				flgDir[1][15] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RR)));
-				flgDir[1][17] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RD)));
-				flgDir[1][14] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RL)));
-				flgDir[1][10] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.LB)));
-				flgDir[1][11] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RB)));
-				flgDir[1][12] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.LT)));
-				flgDir[1][13] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RT)));
-				flgDir[1][5] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.OK)));
-				flgDir[1][4] = flgDir[1][5];
-				flgDir[1][6] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.CANCEL)));
-				flgDir[1][9] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.START)));
+				flgDir[1][(int)Btn.UP] = axisV1[1] >= threshold || axisV2[1] >= threshold;
+				flgDir[1][(int)Btn.DOWN] = axisV1[1] <= -threshold || axisV2[1] <= -threshold;
+				flgDir[1][(int)Btn.LEFT] = axisH1[1] <= -threshold || axisH2[1] <= -threshold;
+				flgDir[1][(int)Btn.RIGHT] = axisH1[1] >= threshold || axisH2[1] >= threshold;
+				flgDir[1][(int)Btn.RU] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RU)));
+				flgDir[1][(int)Btn.RR] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RR)));
+				flgDir[1][(int)Btn.RD] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RD)));
+				flgDir[1][(int)Btn.RL] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RL)));
+				flgDir[1][(int)Btn.LB] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.LB)));
+				flgDir[1][(int)Btn.RB] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RB)));
+				flgDir[1][(int)Btn.LT] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.LT)));
+				flgDir[1][(int)Btn.RT] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RT)));
+				flgDir[1][(int)Btn.OK] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.OK)));
+				flgDir[1][(int)Btn.MENU_OK] = flgDir[1][(int)Btn.OK];
+				flgDir[1][(int)Btn.CANCEL] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.CANCEL)));
+				flgDir[1][(int)Btn.START] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.START)));
 			}
 			if (2 == con_type)
 			{
-				flgDir[1][2] = axisV1[1] >= threshold;
-				flgDir[1][3] = axisV1[1] <= -threshold;
-				flgDir[1][0] = axisH1[1] <= -threshold;
-				flgDir[1][1] = axisH1[1] >= threshold;
-				flgDir[1][16] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RU)));
-				flgDir[1][15] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RR)));
-				flgDir[1][17] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RD)));
-				flgDir[1][14] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RL)));
-				flgDir[1][10] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.LB)));
-				flgDir[1][11] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RB)));
-				flgDir[1][12] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.LT)));
-				flgDir[1][13] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RT)));
-				flgDir[1][5] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.OK)));
-				flgDir[1][4] = flgDir[1][5];
-				flgDir[1][6] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.CANCEL)));
-				flgDir[1][9] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.START)));
+				flgDir[1][(int)Btn.UP] = axisV1[1] >= threshold;
+				flgDir[1][(int)Btn.DOWN] = axisV1[1] <= -threshold;
+				flgDir[1][(int)Btn.LEFT] = axisH1[1] <= -threshold;
+				flgDir[1][(int)Btn.RIGHT] = axisH1[1] >= threshold;
+				flgDir[1][(int)Btn.RU] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RU)));
+				flgDir[1][(int)Btn.RR] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RR)));
+				flgDir[1][(int)Btn.RD] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RD)));
+				flgDir[1][(int)Btn.RL] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RL)));
+				flgDir[1][(int)Btn.LB] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.LB)));
+				flgDir[1][(int)Btn.RB] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RB)));
+				flgDir[1][(int)Btn.LT] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.LT)));
+				flgDir[1][(int)Btn.RT] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RT)));
+				flgDir[1][(int)Btn.OK] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.OK)));
+				flgDir[1][(int)Btn.MENU_OK] = flgDir[1][(int)Btn.OK];
+				flgDir[1][(int)Btn.CANCEL] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.CANCEL)));
+				flgDir[1][(int)Btn.START] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.START)));
 			}
 		}
 	}
@@ -461,65 +461,65 @@ public class InputEx : MonoBehaviour
 		{
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.UP)))
 			{
-				flgDir[select][2] = true;
+				flgDir[select][(int)Btn.UP] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.DOWN)))
 			{
-				flgDir[select][3] = true;
+				flgDir[select][(int)Btn.DOWN] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.LEFT)))
 			{
-				flgDir[select][0] = true;
+				flgDir[select][(int)Btn.LEFT] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RIGHT)))
 			{
-				flgDir[select][1] = true;
+				flgDir[select][(int)Btn.RIGHT] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RU)))
 			{
-				flgDir[select][16] = true;
+				flgDir[select][(int)Btn.RU] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RR)))
 			{
-				flgDir[select][15] = true;
+				flgDir[select][(int)Btn.RR] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RD)))
 			{
-				flgDir[select][17] = true;
+				flgDir[select][(int)Btn.RD] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RL)))
 			{
-				flgDir[select][14] = true;
+				flgDir[select][(int)Btn.RL] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.LB)))
 			{
-				flgDir[select][10] = true;
+				flgDir[select][(int)Btn.LB] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RB)))
 			{
-				flgDir[select][11] = true;
+				flgDir[select][(int)Btn.RB] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.LT)))
 			{
-				flgDir[select][12] = true;
+				flgDir[select][(int)Btn.LT] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RT)))
 			{
-				flgDir[select][13] = true;
+				flgDir[select][(int)Btn.RT] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.OK)))
 			{
-				flgDir[select][5] = true;
+				flgDir[select][(int)Btn.OK] = true;
 			}
 			// Taken after the pad read, so OK from either pad or keyboard reaches MENU_OK.
-			flgDir[select][4] = flgDir[select][5];
+			flgDir[select][(int)Btn.MENU_OK] = flgDir[select][(int)Btn.OK];
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.CANCEL)))
 			{
-				flgDir[select][6] = true;
+				flgDir[select][(int)Btn.CANCEL] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.START)))
 			{
-				flgDir[select][9] = true;
+				flgDir[select][(int)Btn.START] = true;
 			}
 		}
 		else
@@ -530,64 +530,64 @@ public class InputEx : MonoBehaviour
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.UP)))
 			{
-				flgDir[select][2] = true;
+				flgDir[select][(int)Btn.UP] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.DOWN)))
 			{
-				flgDir[select][3] = true;
+				flgDir[select][(int)Btn.DOWN] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.LEFT)))
 			{
-				flgDir[select][0] = true;
+				flgDir[select][(int)Btn.LEFT] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RIGHT)))
 			{
-				flgDir[select][1] = true;
+				flgDir[select][(int)Btn.RIGHT] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RU)))
 			{
-				flgDir[select][16] = true;
+				flgDir[select][(int)Btn.RU] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RR)))
 			{
-				flgDir[select][15] = true;
+				flgDir[select][(int)Btn.RR] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RD)))
 			{
-				flgDir[select][17] = true;
+				flgDir[select][(int)Btn.RD] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RL)))
 			{
-				flgDir[select][14] = true;
+				flgDir[select][(int)Btn.RL] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.LB)))
 			{
-				flgDir[select][10] = true;
+				flgDir[select][(int)Btn.LB] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RB)))
 			{
-				flgDir[select][11] = true;
+				flgDir[select][(int)Btn.RB] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.LT)))
 			{
-				flgDir[select][12] = true;
+				flgDir[select][(int)Btn.LT] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RT)))
 			{
-				flgDir[select][13] = true;
+				flgDir[select][(int)Btn.RT] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.OK)))
 			{
-				flgDir[select][5] = true;
+				flgDir[select][(int)Btn.OK] = true;
 			}
-			flgDir[select][4] = flgDir[select][5];
+			flgDir[select][(int)Btn.MENU_OK] = flgDir[select][(int)Btn.OK];
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.CANCEL)))
 			{
-				flgDir[select][6] = true;
+				flgDir[select][(int)Btn.CANCEL] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.START)))
 			{
-				flgDir[select][9] = true;
+				flgDir[select][(int)Btn.START] = true;
 			}
 		}
 	}
@@ -651,7 +651,7 @@ public class InputEx : MonoBehaviour
 		{
 			select = 0;
 		}
-		return flgDir[select][5];
+		return flgDir[select][(int)Btn.OK];
 	}
 
 	private static bool isCancel(int select = 1)
@@ -665,7 +665,7 @@ public class InputEx : MonoBehaviour
 		{
 			select = 0;
 		}
-		return flgDir[select][6];
+		return flgDir[select][(int)Btn.CANCEL];
 	}
 
 	/// <summary>
@@ -783,7 +783,7 @@ public class InputEx : MonoBehaviour
 		{
 			select = 0;
 		}
-		return flgDir[select][5];
+		return flgDir[select][(int)Btn.OK];
 	}
 
 	private static bool isCancelPause(int select = 1)
@@ -797,7 +797,7 @@ public class InputEx : MonoBehaviour
 		{
 			select = 0;
 		}
-		return flgDir[select][6];
+		return flgDir[select][(int)Btn.CANCEL];
 	}
 
 	public static void SetPause(bool flgPause)

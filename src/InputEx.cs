@@ -255,35 +255,35 @@ public class InputEx : MonoBehaviour
 			// slot n starts at 350 + 20n.
 			if (con_id == 0)
 			{
-				joyKey_1p = 350;
+				joyKey_1p = (int)KeyCode.Joystick1Button0;
 			}
 			if (1 == con_id)
 			{
-				joyKey_1p = 370;
+				joyKey_1p = (int)KeyCode.Joystick2Button0;
 			}
 			if (2 == con_id)
 			{
-				joyKey_1p = 390;
+				joyKey_1p = (int)KeyCode.Joystick3Button0;
 			}
 			if (3 == con_id)
 			{
-				joyKey_1p = 410;
+				joyKey_1p = (int)KeyCode.Joystick4Button0;
 			}
 			if (4 == con_id)
 			{
-				joyKey_1p = 430;
+				joyKey_1p = (int)KeyCode.Joystick5Button0;
 			}
 			if (5 == con_id)
 			{
-				joyKey_1p = 450;
+				joyKey_1p = (int)KeyCode.Joystick6Button0;
 			}
 			if (6 == con_id)
 			{
-				joyKey_1p = 470;
+				joyKey_1p = (int)KeyCode.Joystick7Button0;
 			}
 			if (7 == con_id)
 			{
-				joyKey_1p = 490;
+				joyKey_1p = (int)KeyCode.Joystick8Button0;
 			}
 			// Pressing any of the slot's 20 buttons claims it; the claim is undone if 2P holds the
 			// same pad.
@@ -361,35 +361,35 @@ public class InputEx : MonoBehaviour
 		{
 			if (con_id == 0)
 			{
-				joyKey_2p = 350;
+				joyKey_2p = (int)KeyCode.Joystick1Button0;
 			}
 			if (1 == con_id)
 			{
-				joyKey_2p = 370;
+				joyKey_2p = (int)KeyCode.Joystick2Button0;
 			}
 			if (2 == con_id)
 			{
-				joyKey_2p = 390;
+				joyKey_2p = (int)KeyCode.Joystick3Button0;
 			}
 			if (3 == con_id)
 			{
-				joyKey_2p = 410;
+				joyKey_2p = (int)KeyCode.Joystick4Button0;
 			}
 			if (4 == con_id)
 			{
-				joyKey_2p = 430;
+				joyKey_2p = (int)KeyCode.Joystick5Button0;
 			}
 			if (5 == con_id)
 			{
-				joyKey_2p = 450;
+				joyKey_2p = (int)KeyCode.Joystick6Button0;
 			}
 			if (6 == con_id)
 			{
-				joyKey_2p = 470;
+				joyKey_2p = (int)KeyCode.Joystick7Button0;
 			}
 			if (7 == con_id)
 			{
-				joyKey_2p = 490;
+				joyKey_2p = (int)KeyCode.Joystick8Button0;
 			}
 			for (int i = 0; i < 20; i++)
 			{

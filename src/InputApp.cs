@@ -126,9 +126,7 @@ public class InputApp
     // 下請け
     public static float GetPCMoveH(int select = 1)
     {
-        float h = 0.0f;
-
-        h = InputEx.GetAxisH1(select) * moveAxisScale;
+        float h = InputEx.GetAxisH1(select) * moveAxisScale;
         // D-pad buttons replace the analog value. When both are held, the later check wins: RIGHT
         // over LEFT, DOWN over UP.
         if (isController(select))
@@ -144,9 +142,7 @@ public class InputApp
     // 下請け
     public static float GetPCMoveV(int select = 1)
     {
-        float v = 0.0f;
-
-        v = InputEx.GetAxisV1(select) * moveAxisScale;
+        float v = InputEx.GetAxisV1(select) * moveAxisScale;
 
         if (isController(select))
         {

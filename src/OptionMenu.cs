@@ -215,7 +215,7 @@ public class OptionMenu : MonoBehaviour
 					gameObject.SetActive(false);
 					InputEx.SetPause(true);
 					Time.timeScale = 1;
-					ScreenManager.ChangeScreen(2);
+					ScreenManager.ChangeScreen(ScreenData.Screen.Main);
 				}
 				else
                 {
@@ -265,7 +265,7 @@ public class OptionMenu : MonoBehaviour
 					gameObject.SetActive(false);
 					InputEx.SetPause(true);
 					Time.timeScale = 1;
-					ScreenManager.ChangeScreen(2);
+					ScreenManager.ChangeScreen(ScreenData.Screen.Main);
 				}
 				else
 				{
@@ -279,7 +279,7 @@ public class OptionMenu : MonoBehaviour
 							gameObject.SetActive(false);
 							InputEx.SetPause(true);
 							Time.timeScale = 1;
-							ScreenManager.ChangeScreen(2);
+							ScreenManager.ChangeScreen(ScreenData.Screen.Main);
 						}
 						else
 						{
@@ -297,7 +297,7 @@ public class OptionMenu : MonoBehaviour
 			gameObject.SetActive(false);
 			InputEx.SetPause(true);
 			Time.timeScale = 1;
-			ScreenManager.ChangeScreen(2);
+			ScreenManager.ChangeScreen(ScreenData.Screen.Main);
 		}
 	}
 
@@ -310,7 +310,7 @@ public class OptionMenu : MonoBehaviour
 				gameObject.SetActive(false);
 				InputEx.SetPause(true);
 				Time.timeScale = 1;
-				ScreenManager.ChangeScreen(2);
+				ScreenManager.ChangeScreen(ScreenData.Screen.Main);
 			}
 			else
 			{
@@ -400,7 +400,7 @@ public class OptionMenu : MonoBehaviour
 				Localize.Instance.Load();
 				InputEx.SetPause(true);
 				Time.timeScale = 1;
-				ScreenManager.ChangeScreen(2);
+				ScreenManager.ChangeScreen(ScreenData.Screen.Main);
 			}
 			ChangeGroup(currentGroup);
 		});
@@ -440,7 +440,7 @@ public class OptionMenu : MonoBehaviour
 				gameObject.SetActive(false);
 				InputEx.SetPause(true);
 				Time.timeScale = 1;
-				ScreenManager.ChangeScreen(2);
+				ScreenManager.ChangeScreen(ScreenData.Screen.Main);
 			}
 			ChangeGroup(currentGroup);
 		});

@@ -365,8 +365,8 @@ public class OptionMenu : MonoBehaviour
 		{
 			if (flg)
 			{
-				se.Value = 10;
-				bgm.Value = 10;
+				se.Value = OptionSetting.DefaultSeVolume;
+				bgm.Value = OptionSetting.DefaultBgmVolume;
 			}
 			ChangeGroup(currentGroup);
 		});
@@ -378,9 +378,9 @@ public class OptionMenu : MonoBehaviour
 		{
 			if (flg)
 			{
-				ownMachine.Value = 3;
-				optionAttack.Value = 2;
-				continueNum.Value = 2;
+				ownMachine.Value = OptionSetting.DefaultOwnMachine;
+				optionAttack.Value = OptionSetting.DefaultOptionAttack;
+				continueNum.Value = OptionSetting.DefaultContinueNum;
 				language.Index = DefaultLanguageIndex;
 			}
 			ChangeGroup(currentGroup);
@@ -427,11 +427,11 @@ public class OptionMenu : MonoBehaviour
 			{
 				filter.Index = 0;
 				ScreenFilter.instance.SetFilter(false);
-				se.Value = 10;
-				bgm.Value = 10;
-				ownMachine.Value = 3;
-				optionAttack.Value = 2;
-				continueNum.Value = 2;
+				se.Value = OptionSetting.DefaultSeVolume;
+				bgm.Value = OptionSetting.DefaultBgmVolume;
+				ownMachine.Value = OptionSetting.DefaultOwnMachine;
+				optionAttack.Value = OptionSetting.DefaultOptionAttack;
+				continueNum.Value = OptionSetting.DefaultContinueNum;
 				language.Index = DefaultLanguageIndex;
 				InitContrillerSetting();
 				SaveConfigData();

@@ -254,7 +254,7 @@ public class OptionSetting : MonoBehaviour {
 			break;
 
 		default:
-            language = 1;
+            language = DefaultLanguage;
 		
 			break;
 		}

@@ -68,12 +68,12 @@ public class InputEx : MonoBehaviour
 		// arrays.
 		if (instance != null)
 		{
-			Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 		else
 		{
 			_instance = this;
-			UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+			DontDestroyOnLoad(gameObject);
 			InitArrays();
 		}
 	}
@@ -99,13 +99,13 @@ public class InputEx : MonoBehaviour
 			axisV1[i] = 0f;
 			axisH2[i] = 0f;
 			axisV2[i] = 0f;
-			// 18 matches Btn.NUM, one slot per logical button.
-			flgDirBack[i] = new bool[18];
-			flgDir[i] = new bool[18];
-			flgDirDown[i] = new bool[18];
-			flgDirRepeat[i] = new bool[18];
-			inputCnt[i] = new int[18];
-			for (int j = 0; j < 18; j++)
+			// One slot per logical button.
+			flgDirBack[i] = new bool[(int)Btn.NUM];
+			flgDir[i] = new bool[(int)Btn.NUM];
+			flgDirDown[i] = new bool[(int)Btn.NUM];
+			flgDirRepeat[i] = new bool[(int)Btn.NUM];
+			inputCnt[i] = new int[(int)Btn.NUM];
+			for (int j = 0; j < (int)Btn.NUM; j++)
 			{
 				flgDirBack[i][j] = false;
 				flgDir[i][j] = false;
@@ -127,15 +127,14 @@ public class InputEx : MonoBehaviour
 			{
 				break;
 			}
-			int num = 0;
-			num = joystickNames[i].IndexOf("Xbox", System.StringComparison.OrdinalIgnoreCase);
-			if (0 <= num)
+			int matchIndex = joystickNames[i].IndexOf("Xbox", System.StringComparison.OrdinalIgnoreCase);
+			if (0 <= matchIndex)
 			{
 				controllerNames_main[i] = 1;
 				continue;
 			}
-			num = joystickNames[i].IndexOf("Wireless", System.StringComparison.OrdinalIgnoreCase);
-			if (0 <= num)
+			matchIndex = joystickNames[i].IndexOf("Wireless", System.StringComparison.OrdinalIgnoreCase);
+			if (0 <= matchIndex)
 			{
 				controllerNames_main[i] = 2;
 			}
@@ -149,79 +148,79 @@ public class InputEx : MonoBehaviour
 			}
 		}
 
-		for (int k = 0; k < 510; k++)
+		for (int key = 0; key < 510; key++)
 		{
-			if (Input.GetKey((KeyCode)k))
+			if (Input.GetKey((KeyCode)key))
 			{
-				Debug.Log("key id : " + k);
+				Debug.Log("key id : " + key);
 			}
 		}
 		// Flags are cleared first and then each source only sets them to true, so pad and keyboard
 		// presses are ORed together.
-		for (int l = 0; l < maxController; l++)
+		for (int player = 0; player < maxController; player++)
 		{
-			UpdateKeyOff(l);
-			for (int m = 0; m < 8; m++)
+			UpdateKeyOff(player);
+			for (int slot = 0; slot < 8; slot++)
 			{
-				if (controllerNames_main[m] == 0)
+				if (controllerNames_main[slot] == 0)
 				{
 					// A free slot releases any player bound to it so another pad can claim that
 					// player.
-					UpdateUSBOff(l, m);
+					UpdateUSBOff(player, slot);
 					continue;
 				}
-				if (l == 0)
+				if (player == 0)
 				{
-					UpdateUSBPad1P(m, controllerNames_main[m]);
+					UpdateUSBPad1P(slot, controllerNames_main[slot]);
 				}
-				if (1 == l)
+				if (1 == player)
 				{
-					UpdateUSBPad2P(m, controllerNames_main[m]);
+					UpdateUSBPad2P(slot, controllerNames_main[slot]);
 				}
 			}
-			UpdateUSBKeybord(l);
-			for (int n = 0; n < 18; n++)
+			UpdateUSBKeybord(player);
+			for (int button = 0; button < (int)Btn.NUM; button++)
 			{
 				// Edge and repeat must be computed after all sources are merged; moving this above
 				// the pad or keyboard reads would lag a frame.
-				flgDirDown[l][n] = !flgDirBack[l][n] && flgDir[l][n];
-				flgDirBack[l][n] = flgDir[l][n];
-				bool flag = false;
-				int num2 = inputCnt[l][n];
-				if (flgDir[l][n])
+				flgDirDown[player][button] = !flgDirBack[player][button] && flgDir[player][button];
+				flgDirBack[player][button] = flgDir[player][button];
+				bool repeat = false;
+				int holdCount = inputCnt[player][button];
+				if (flgDir[player][button])
 				{
-					// Example: held on frames 1..n gives num2 values 1, 30, 36, 48, 60..., so
+					// Example: held on frames 1..n gives holdCount values 1, 30, 36, 48, 60..., so
 					// repeat fires on those; 36 is the first multiple of 12 above 30, so the third
 					// repeat comes 6 frames after the second, not 12.
-					if (num2 == repeatCnt1st)
+					if (holdCount == repeatCnt1st)
 					{
-						flag = true;
+						repeat = true;
 					}
-					else if (num2 == repeatCnt2nd)
+					else if (holdCount == repeatCnt2nd)
 					{
-						flag = true;
+						repeat = true;
 					}
 					// This is a separate if, not an else branch; at exactly 30 it is false anyway
 					// because it needs more than 30.
-					if (num2 > repeatCnt2nd && num2 % repeatCnt3rd == 0)
+					if (holdCount > repeatCnt2nd && holdCount % repeatCnt3rd == 0)
 					{
-						flag = true;
+						repeat = true;
 					}
-					num2++;
+					holdCount++;
 				}
 				else
 				{
-					num2 = 0;
+					holdCount = 0;
 				}
-				flgDirRepeat[l][n] = flag;
-				inputCnt[l][n] = num2;
+				flgDirRepeat[player][button] = repeat;
+				inputCnt[player][button] = holdCount;
 			}
 		}
 	}
 
 	private void UpdateKeyOff(int select)
 	{
-		for (int i = 0; i < 18; i++)
+		for (int i = 0; i < (int)Btn.NUM; i++)
 		{
 			flgDir[select][i] = false;
 		}
@@ -256,35 +255,35 @@ public class InputEx : MonoBehaviour
 			// slot n starts at 350 + 20n.
 			if (con_id == 0)
 			{
-				joyKey_1p = 350;
+				joyKey_1p = (int)KeyCode.Joystick1Button0;
 			}
 			if (1 == con_id)
 			{
-				joyKey_1p = 370;
+				joyKey_1p = (int)KeyCode.Joystick2Button0;
 			}
 			if (2 == con_id)
 			{
-				joyKey_1p = 390;
+				joyKey_1p = (int)KeyCode.Joystick3Button0;
 			}
 			if (3 == con_id)
 			{
-				joyKey_1p = 410;
+				joyKey_1p = (int)KeyCode.Joystick4Button0;
 			}
 			if (4 == con_id)
 			{
-				joyKey_1p = 430;
+				joyKey_1p = (int)KeyCode.Joystick5Button0;
 			}
 			if (5 == con_id)
 			{
-				joyKey_1p = 450;
+				joyKey_1p = (int)KeyCode.Joystick6Button0;
 			}
 			if (6 == con_id)
 			{
-				joyKey_1p = 470;
+				joyKey_1p = (int)KeyCode.Joystick7Button0;
 			}
 			if (7 == con_id)
 			{
-				joyKey_1p = 490;
+				joyKey_1p = (int)KeyCode.Joystick8Button0;
 			}
 			// Pressing any of the slot's 20 buttons claims it; the claim is undone if 2P holds the
 			// same pad.
@@ -311,46 +310,46 @@ public class InputEx : MonoBehaviour
 			axisH2[0] = Input.GetAxis("Horizontal_joy" + joyId_1p + "j");
 			axisV2[0] = Input.GetAxis("Vertical_joy" + joyId_1p + "j");
 			// Stick deflection of at least half range counts as a direction press.
-			float num = 0.5f;
+			float threshold = 0.5f;
 			if (1 == con_type)
 			{
 				// Type 1 reads both stick pairs; type 2 reads only the first pair.
-				flgDir[0][2] = axisV1[0] >= num || axisV2[0] >= num;
-				flgDir[0][3] = axisV1[0] <= 0f - num || axisV2[0] <= 0f - num;
-				flgDir[0][0] = axisH1[0] <= 0f - num || axisH2[0] <= 0f - num;
-				flgDir[0][1] = axisH1[0] >= num || axisH2[0] >= num;
-				flgDir[0][16] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RU)));
-				flgDir[0][15] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RR)));
-				flgDir[0][17] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RD)));
-				flgDir[0][14] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RL)));
-				flgDir[0][10] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.LB)));
-				flgDir[0][11] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RB)));
-				flgDir[0][12] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.LT)));
-				flgDir[0][13] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RT)));
-				flgDir[0][5] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.OK)));
+				flgDir[0][(int)Btn.UP] = axisV1[0] >= threshold || axisV2[0] >= threshold;
+				flgDir[0][(int)Btn.DOWN] = axisV1[0] <= -threshold || axisV2[0] <= -threshold;
+				flgDir[0][(int)Btn.LEFT] = axisH1[0] <= -threshold || axisH2[0] <= -threshold;
+				flgDir[0][(int)Btn.RIGHT] = axisH1[0] >= threshold || axisH2[0] >= threshold;
+				flgDir[0][(int)Btn.RU] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RU)));
+				flgDir[0][(int)Btn.RR] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RR)));
+				flgDir[0][(int)Btn.RD] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RD)));
+				flgDir[0][(int)Btn.RL] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RL)));
+				flgDir[0][(int)Btn.LB] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.LB)));
+				flgDir[0][(int)Btn.RB] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RB)));
+				flgDir[0][(int)Btn.LT] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.LT)));
+				flgDir[0][(int)Btn.RT] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.RT)));
+				flgDir[0][(int)Btn.OK] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.OK)));
 				// MENU_OK always mirrors OK, so menus and gameplay share one button.
-				flgDir[0][4] = flgDir[0][5];
-				flgDir[0][6] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.CANCEL)));
-				flgDir[0][9] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.START)));
+				flgDir[0][(int)Btn.MENU_OK] = flgDir[0][(int)Btn.OK];
+				flgDir[0][(int)Btn.CANCEL] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.CANCEL)));
+				flgDir[0][(int)Btn.START] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKey(0, Btn.START)));
 			}
 			if (2 == con_type)
 			{
-				flgDir[0][2] = axisV1[0] >= num;
-				flgDir[0][3] = axisV1[0] <= 0f - num;
-				flgDir[0][0] = axisH1[0] <= 0f - num;
-				flgDir[0][1] = axisH1[0] >= num;
-				flgDir[0][16] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RU)));
-				flgDir[0][15] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RR)));
-				flgDir[0][17] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RD)));
-				flgDir[0][14] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RL)));
-				flgDir[0][10] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.LB)));
-				flgDir[0][11] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RB)));
-				flgDir[0][12] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.LT)));
-				flgDir[0][13] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RT)));
-				flgDir[0][5] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.OK)));
-				flgDir[0][4] = flgDir[0][5];
-				flgDir[0][6] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.CANCEL)));
-				flgDir[0][9] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.START)));
+				flgDir[0][(int)Btn.UP] = axisV1[0] >= threshold;
+				flgDir[0][(int)Btn.DOWN] = axisV1[0] <= -threshold;
+				flgDir[0][(int)Btn.LEFT] = axisH1[0] <= -threshold;
+				flgDir[0][(int)Btn.RIGHT] = axisH1[0] >= threshold;
+				flgDir[0][(int)Btn.RU] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RU)));
+				flgDir[0][(int)Btn.RR] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RR)));
+				flgDir[0][(int)Btn.RD] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RD)));
+				flgDir[0][(int)Btn.RL] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RL)));
+				flgDir[0][(int)Btn.LB] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.LB)));
+				flgDir[0][(int)Btn.RB] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RB)));
+				flgDir[0][(int)Btn.LT] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.LT)));
+				flgDir[0][(int)Btn.RT] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.RT)));
+				flgDir[0][(int)Btn.OK] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.OK)));
+				flgDir[0][(int)Btn.MENU_OK] = flgDir[0][(int)Btn.OK];
+				flgDir[0][(int)Btn.CANCEL] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.CANCEL)));
+				flgDir[0][(int)Btn.START] = Input.GetKey((KeyCode)(joyKey_1p + SettingManager.getJoyKeyPs(0, Btn.START)));
 			}
 		}
 	}
@@ -362,35 +361,35 @@ public class InputEx : MonoBehaviour
 		{
 			if (con_id == 0)
 			{
-				joyKey_2p = 350;
+				joyKey_2p = (int)KeyCode.Joystick1Button0;
 			}
 			if (1 == con_id)
 			{
-				joyKey_2p = 370;
+				joyKey_2p = (int)KeyCode.Joystick2Button0;
 			}
 			if (2 == con_id)
 			{
-				joyKey_2p = 390;
+				joyKey_2p = (int)KeyCode.Joystick3Button0;
 			}
 			if (3 == con_id)
 			{
-				joyKey_2p = 410;
+				joyKey_2p = (int)KeyCode.Joystick4Button0;
 			}
 			if (4 == con_id)
 			{
-				joyKey_2p = 430;
+				joyKey_2p = (int)KeyCode.Joystick5Button0;
 			}
 			if (5 == con_id)
 			{
-				joyKey_2p = 450;
+				joyKey_2p = (int)KeyCode.Joystick6Button0;
 			}
 			if (6 == con_id)
 			{
-				joyKey_2p = 470;
+				joyKey_2p = (int)KeyCode.Joystick7Button0;
 			}
 			if (7 == con_id)
 			{
-				joyKey_2p = 490;
+				joyKey_2p = (int)KeyCode.Joystick8Button0;
 			}
 			for (int i = 0; i < 20; i++)
 			{
@@ -411,44 +410,44 @@ public class InputEx : MonoBehaviour
 			axisV1[1] = Input.GetAxis("Vertical_joy" + joyId_2p + "s");
 			axisH2[1] = Input.GetAxis("Horizontal_joy" + joyId_2p + "j");
 			axisV2[1] = Input.GetAxis("Vertical_joy" + joyId_2p + "j");
-			float num = 0.5f;
+			float threshold = 0.5f;
 			if (1 == con_type)
 			{
-				flgDir[1][2] = axisV1[1] >= num || axisV2[1] >= num;
-				flgDir[1][3] = axisV1[1] <= 0f - num || axisV2[1] <= 0f - num;
-				flgDir[1][0] = axisH1[1] <= 0f - num || axisH2[1] <= 0f - num;
-				flgDir[1][1] = axisH1[1] >= num || axisH2[1] >= num;
-				flgDir[1][16] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RU)));
-				flgDir[1][15] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RR)));
-				flgDir[1][17] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RD)));
-				flgDir[1][14] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RL)));
-				flgDir[1][10] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.LB)));
-				flgDir[1][11] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RB)));
-				flgDir[1][12] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.LT)));
-				flgDir[1][13] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RT)));
-				flgDir[1][5] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.OK)));
-				flgDir[1][4] = flgDir[1][5];
-				flgDir[1][6] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.CANCEL)));
-				flgDir[1][9] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.START)));
+				flgDir[1][(int)Btn.UP] = axisV1[1] >= threshold || axisV2[1] >= threshold;
+				flgDir[1][(int)Btn.DOWN] = axisV1[1] <= -threshold || axisV2[1] <= -threshold;
+				flgDir[1][(int)Btn.LEFT] = axisH1[1] <= -threshold || axisH2[1] <= -threshold;
+				flgDir[1][(int)Btn.RIGHT] = axisH1[1] >= threshold || axisH2[1] >= threshold;
+				flgDir[1][(int)Btn.RU] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RU)));
+				flgDir[1][(int)Btn.RR] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RR)));
+				flgDir[1][(int)Btn.RD] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RD)));
+				flgDir[1][(int)Btn.RL] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RL)));
+				flgDir[1][(int)Btn.LB] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.LB)));
+				flgDir[1][(int)Btn.RB] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RB)));
+				flgDir[1][(int)Btn.LT] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.LT)));
+				flgDir[1][(int)Btn.RT] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.RT)));
+				flgDir[1][(int)Btn.OK] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.OK)));
+				flgDir[1][(int)Btn.MENU_OK] = flgDir[1][(int)Btn.OK];
+				flgDir[1][(int)Btn.CANCEL] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.CANCEL)));
+				flgDir[1][(int)Btn.START] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKey(1, Btn.START)));
 			}
 			if (2 == con_type)
 			{
-				flgDir[1][2] = axisV1[1] >= num;
-				flgDir[1][3] = axisV1[1] <= 0f - num;
-				flgDir[1][0] = axisH1[1] <= 0f - num;
-				flgDir[1][1] = axisH1[1] >= num;
-				flgDir[1][16] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RU)));
-				flgDir[1][15] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RR)));
-				flgDir[1][17] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RD)));
-				flgDir[1][14] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RL)));
-				flgDir[1][10] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.LB)));
-				flgDir[1][11] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RB)));
-				flgDir[1][12] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.LT)));
-				flgDir[1][13] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RT)));
-				flgDir[1][5] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.OK)));
-				flgDir[1][4] = flgDir[1][5];
-				flgDir[1][6] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.CANCEL)));
-				flgDir[1][9] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.START)));
+				flgDir[1][(int)Btn.UP] = axisV1[1] >= threshold;
+				flgDir[1][(int)Btn.DOWN] = axisV1[1] <= -threshold;
+				flgDir[1][(int)Btn.LEFT] = axisH1[1] <= -threshold;
+				flgDir[1][(int)Btn.RIGHT] = axisH1[1] >= threshold;
+				flgDir[1][(int)Btn.RU] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RU)));
+				flgDir[1][(int)Btn.RR] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RR)));
+				flgDir[1][(int)Btn.RD] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RD)));
+				flgDir[1][(int)Btn.RL] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RL)));
+				flgDir[1][(int)Btn.LB] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.LB)));
+				flgDir[1][(int)Btn.RB] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RB)));
+				flgDir[1][(int)Btn.LT] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.LT)));
+				flgDir[1][(int)Btn.RT] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.RT)));
+				flgDir[1][(int)Btn.OK] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.OK)));
+				flgDir[1][(int)Btn.MENU_OK] = flgDir[1][(int)Btn.OK];
+				flgDir[1][(int)Btn.CANCEL] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.CANCEL)));
+				flgDir[1][(int)Btn.START] = Input.GetKey((KeyCode)(joyKey_2p + SettingManager.getJoyKeyPs(1, Btn.START)));
 			}
 		}
 	}
@@ -462,65 +461,65 @@ public class InputEx : MonoBehaviour
 		{
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.UP)))
 			{
-				flgDir[select][2] = true;
+				flgDir[select][(int)Btn.UP] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.DOWN)))
 			{
-				flgDir[select][3] = true;
+				flgDir[select][(int)Btn.DOWN] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.LEFT)))
 			{
-				flgDir[select][0] = true;
+				flgDir[select][(int)Btn.LEFT] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RIGHT)))
 			{
-				flgDir[select][1] = true;
+				flgDir[select][(int)Btn.RIGHT] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RU)))
 			{
-				flgDir[select][16] = true;
+				flgDir[select][(int)Btn.RU] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RR)))
 			{
-				flgDir[select][15] = true;
+				flgDir[select][(int)Btn.RR] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RD)))
 			{
-				flgDir[select][17] = true;
+				flgDir[select][(int)Btn.RD] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RL)))
 			{
-				flgDir[select][14] = true;
+				flgDir[select][(int)Btn.RL] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.LB)))
 			{
-				flgDir[select][10] = true;
+				flgDir[select][(int)Btn.LB] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RB)))
 			{
-				flgDir[select][11] = true;
+				flgDir[select][(int)Btn.RB] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.LT)))
 			{
-				flgDir[select][12] = true;
+				flgDir[select][(int)Btn.LT] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RT)))
 			{
-				flgDir[select][13] = true;
+				flgDir[select][(int)Btn.RT] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.OK)))
 			{
-				flgDir[select][5] = true;
+				flgDir[select][(int)Btn.OK] = true;
 			}
 			// Taken after the pad read, so OK from either pad or keyboard reaches MENU_OK.
-			flgDir[select][4] = flgDir[select][5];
+			flgDir[select][(int)Btn.MENU_OK] = flgDir[select][(int)Btn.OK];
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.CANCEL)))
 			{
-				flgDir[select][6] = true;
+				flgDir[select][(int)Btn.CANCEL] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.START)))
 			{
-				flgDir[select][9] = true;
+				flgDir[select][(int)Btn.START] = true;
 			}
 		}
 		else
@@ -531,64 +530,64 @@ public class InputEx : MonoBehaviour
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.UP)))
 			{
-				flgDir[select][2] = true;
+				flgDir[select][(int)Btn.UP] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.DOWN)))
 			{
-				flgDir[select][3] = true;
+				flgDir[select][(int)Btn.DOWN] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.LEFT)))
 			{
-				flgDir[select][0] = true;
+				flgDir[select][(int)Btn.LEFT] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RIGHT)))
 			{
-				flgDir[select][1] = true;
+				flgDir[select][(int)Btn.RIGHT] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RU)))
 			{
-				flgDir[select][16] = true;
+				flgDir[select][(int)Btn.RU] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RR)))
 			{
-				flgDir[select][15] = true;
+				flgDir[select][(int)Btn.RR] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RD)))
 			{
-				flgDir[select][17] = true;
+				flgDir[select][(int)Btn.RD] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RL)))
 			{
-				flgDir[select][14] = true;
+				flgDir[select][(int)Btn.RL] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.LB)))
 			{
-				flgDir[select][10] = true;
+				flgDir[select][(int)Btn.LB] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RB)))
 			{
-				flgDir[select][11] = true;
+				flgDir[select][(int)Btn.RB] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.LT)))
 			{
-				flgDir[select][12] = true;
+				flgDir[select][(int)Btn.LT] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.RT)))
 			{
-				flgDir[select][13] = true;
+				flgDir[select][(int)Btn.RT] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.OK)))
 			{
-				flgDir[select][5] = true;
+				flgDir[select][(int)Btn.OK] = true;
 			}
-			flgDir[select][4] = flgDir[select][5];
+			flgDir[select][(int)Btn.MENU_OK] = flgDir[select][(int)Btn.OK];
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.CANCEL)))
 			{
-				flgDir[select][6] = true;
+				flgDir[select][(int)Btn.CANCEL] = true;
 			}
 			if (Input.GetKey(SettingManager.getKeyCode(select, Btn.START)))
 			{
-				flgDir[select][9] = true;
+				flgDir[select][(int)Btn.START] = true;
 			}
 		}
 	}
@@ -652,7 +651,7 @@ public class InputEx : MonoBehaviour
 		{
 			select = 0;
 		}
-		return flgDir[select][5];
+		return flgDir[select][(int)Btn.OK];
 	}
 
 	private static bool isCancel(int select = 1)
@@ -666,7 +665,7 @@ public class InputEx : MonoBehaviour
 		{
 			select = 0;
 		}
-		return flgDir[select][6];
+		return flgDir[select][(int)Btn.CANCEL];
 	}
 
 	/// <summary>
@@ -784,7 +783,7 @@ public class InputEx : MonoBehaviour
 		{
 			select = 0;
 		}
-		return flgDir[select][5];
+		return flgDir[select][(int)Btn.OK];
 	}
 
 	private static bool isCancelPause(int select = 1)
@@ -798,7 +797,7 @@ public class InputEx : MonoBehaviour
 		{
 			select = 0;
 		}
-		return flgDir[select][6];
+		return flgDir[select][(int)Btn.CANCEL];
 	}
 
 	public static void SetPause(bool flgPause)

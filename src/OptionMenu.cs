@@ -215,7 +215,7 @@ public class OptionMenu : MonoBehaviour
 					gameObject.SetActive(false);
 					InputEx.SetPause(true);
 					Time.timeScale = 1;
-					ScreenManager.ChangeScreen(2);
+					ScreenManager.ChangeScreen(ScreenData.Screen.Main);
 				}
 				else
                 {
@@ -265,7 +265,7 @@ public class OptionMenu : MonoBehaviour
 					gameObject.SetActive(false);
 					InputEx.SetPause(true);
 					Time.timeScale = 1;
-					ScreenManager.ChangeScreen(2);
+					ScreenManager.ChangeScreen(ScreenData.Screen.Main);
 				}
 				else
 				{
@@ -279,7 +279,7 @@ public class OptionMenu : MonoBehaviour
 							gameObject.SetActive(false);
 							InputEx.SetPause(true);
 							Time.timeScale = 1;
-							ScreenManager.ChangeScreen(2);
+							ScreenManager.ChangeScreen(ScreenData.Screen.Main);
 						}
 						else
 						{
@@ -297,7 +297,7 @@ public class OptionMenu : MonoBehaviour
 			gameObject.SetActive(false);
 			InputEx.SetPause(true);
 			Time.timeScale = 1;
-			ScreenManager.ChangeScreen(2);
+			ScreenManager.ChangeScreen(ScreenData.Screen.Main);
 		}
 	}
 
@@ -310,7 +310,7 @@ public class OptionMenu : MonoBehaviour
 				gameObject.SetActive(false);
 				InputEx.SetPause(true);
 				Time.timeScale = 1;
-				ScreenManager.ChangeScreen(2);
+				ScreenManager.ChangeScreen(ScreenData.Screen.Main);
 			}
 			else
 			{
@@ -365,8 +365,8 @@ public class OptionMenu : MonoBehaviour
 		{
 			if (flg)
 			{
-				se.Value = 10;
-				bgm.Value = 10;
+				se.Value = OptionSetting.DefaultSeVolume;
+				bgm.Value = OptionSetting.DefaultBgmVolume;
 			}
 			ChangeGroup(currentGroup);
 		});
@@ -378,9 +378,9 @@ public class OptionMenu : MonoBehaviour
 		{
 			if (flg)
 			{
-				ownMachine.Value = 3;
-				optionAttack.Value = 2;
-				continueNum.Value = 2;
+				ownMachine.Value = OptionSetting.DefaultOwnMachine;
+				optionAttack.Value = OptionSetting.DefaultOptionAttack;
+				continueNum.Value = OptionSetting.DefaultContinueNum;
 				language.Index = DefaultLanguageIndex;
 			}
 			ChangeGroup(currentGroup);
@@ -400,7 +400,7 @@ public class OptionMenu : MonoBehaviour
 				Localize.Instance.Load();
 				InputEx.SetPause(true);
 				Time.timeScale = 1;
-				ScreenManager.ChangeScreen(2);
+				ScreenManager.ChangeScreen(ScreenData.Screen.Main);
 			}
 			ChangeGroup(currentGroup);
 		});
@@ -427,11 +427,11 @@ public class OptionMenu : MonoBehaviour
 			{
 				filter.Index = 0;
 				ScreenFilter.instance.SetFilter(false);
-				se.Value = 10;
-				bgm.Value = 10;
-				ownMachine.Value = 3;
-				optionAttack.Value = 2;
-				continueNum.Value = 2;
+				se.Value = OptionSetting.DefaultSeVolume;
+				bgm.Value = OptionSetting.DefaultBgmVolume;
+				ownMachine.Value = OptionSetting.DefaultOwnMachine;
+				optionAttack.Value = OptionSetting.DefaultOptionAttack;
+				continueNum.Value = OptionSetting.DefaultContinueNum;
 				language.Index = DefaultLanguageIndex;
 				InitContrillerSetting();
 				SaveConfigData();
@@ -440,7 +440,7 @@ public class OptionMenu : MonoBehaviour
 				gameObject.SetActive(false);
 				InputEx.SetPause(true);
 				Time.timeScale = 1;
-				ScreenManager.ChangeScreen(2);
+				ScreenManager.ChangeScreen(ScreenData.Screen.Main);
 			}
 			ChangeGroup(currentGroup);
 		});

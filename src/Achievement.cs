@@ -143,12 +143,12 @@ public class Achievement : MonoBehaviour
         // Without Steam nothing is unlocked or queued; the request is simply dropped.
         if (!SteamManager.Initialized) { return; }
 
-        bool achievement1 = false;
+        bool isAchieved = false;
         // Checks the current state first, so an earned achievement is not set, stored or counted
         // toward the full set again.
-        SteamUserStats.GetAchievement(api_id, out achievement1);
+        SteamUserStats.GetAchievement(api_id, out isAchieved);
 
-        if (!achievement1)
+        if (!isAchieved)
         {
             Debug.Log(api_id + " の実績開放 直前の状態");
 

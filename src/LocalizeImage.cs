@@ -26,10 +26,9 @@ public class LocalizeImage : MonoBehaviour {
             float width = image.sprite.bounds.size.x;
             float height = image.sprite.bounds.size.y;
 
-            Vector2 size = GetComponent<RectTransform>().sizeDelta;
             // Sprite bounds are in world units, so times 100 gives pixels at 100 pixels per unit:
             // bounds of 2.56 by 1.28 give a 256 by 128 rect.
-            size = new Vector2(width * 100, height * 100);
+            Vector2 size = new Vector2(width * 100, height * 100);
             GetComponent<RectTransform>().sizeDelta = size;
         }
     }

@@ -332,10 +332,9 @@ public class RankingInput : MonoBehaviour
             name2_id = nameSheet.GetReelID("S");
             name3_id = nameSheet.GetReelID("I");
         }
-        int stage = 1;
         // Equals maxStage * (stageLNumber - 1) + stageRNumber. With maxStage 5, left 2 and right
-        // 3, stage is 8. The initial 1 is always overwritten.
-        stage = PlayerInfo.maxStage * (PlayerUI.stageLNumber) - PlayerInfo.maxStage + PlayerUI.stageRNumber;
+        // 3, stage is 8.
+        int stage = PlayerInfo.maxStage * PlayerUI.stageLNumber - PlayerInfo.maxStage + PlayerUI.stageRNumber;
         // Rankings store the numbers from GetNameID, not reel ids.
         int nameNumber_1 = nameSheet.GetNameID(name1_id);
         int nameNumber_2 = nameSheet.GetNameID(name2_id);

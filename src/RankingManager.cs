@@ -79,9 +79,7 @@ public class RankingManager : ScreenBase
                 name_3 = int.Parse(nameTarget[2]);
                 jiki = int.Parse(target[1]);
                 around = int.Parse(target[2]);
-                int stage = int.Parse(target[3]);
-
-                this.stage = stage;
+                stage = int.Parse(target[3]);
                 score = int.Parse(target[4]);
 
                 return true;

@@ -56,7 +56,7 @@ public class JikiSelectManager : ScreenBase
             PlayerInfo.playChara_p1 = PlayerInfo.isStartClickPlayer2 ? PlayerInfo.selectIDs.NONE : selectid;
             PlayerInfo.playChara_p2 = PlayerInfo.isStartClickPlayer2 ? selectid : PlayerInfo.selectIDs.NONE;
             SoundManager.CallSE("CURSOR_SELECT");
-            isSelect = !ScreenManager.ChangeScreen(4);
+            isSelect = !ScreenManager.ChangeScreen(ScreenData.Screen.Stage);
         }
     }
 

@@ -137,7 +137,7 @@ public class TitleMenu : SelectMenuSystemMessageTarget {
 		}
 		// If screen 3 cannot be opened, the screen is faded back in; isNextScene stays true, so
 		// the menu remains locked.
-		if(!ScreenManager.ChangeScreen(3)) {
+		if(!ScreenManager.ChangeScreen(ScreenData.Screen.jiki_select)) {
 			// 移動したいBlocksが未設定
 			Debug.Log("Error! Don't select [Empty] scene!");
 			Debug.Log("       Now select [jiki_select] scene.");

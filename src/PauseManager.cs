@@ -4,10 +4,10 @@ using System.Collections.Generic;
 
 public class PauseManager : MonoBehaviour
 {
-    private PauseManager.PauseMain p_mainID;
-    private PauseManager.PauseMenu p_menuID;
-    private PauseManager.Configration c_menuID;
-    private PauseManager.Titleback t_backID;
+    private PauseMain p_mainID;
+    private PauseMenu p_menuID;
+    private Configration c_menuID;
+    private Titleback t_backID;
 
     /// <summary>
     /// MIN and MAX are sentinels one step outside the valid range. They let stepping past either
@@ -116,10 +116,10 @@ public class PauseManager : MonoBehaviour
             menuItems.Add(transform.Find("Pause/Window/Base/Pause/ButtonNo").gameObject);
         }
         // The cursor goes back to the first item of the top menu each time the screen opens.
-        p_mainID = PauseManager.PauseMain.PauseMenu;
-        p_menuID = PauseManager.PauseMenu.RESUME;
-        c_menuID = PauseManager.Configration.Speed;
-        t_backID = PauseManager.Titleback.Yes;
+        p_mainID = PauseMain.PauseMenu;
+        p_menuID = PauseMenu.RESUME;
+        c_menuID = Configration.Speed;
+        t_backID = Titleback.Yes;
         SelectNX();
     }
 
@@ -282,14 +282,14 @@ public class PauseManager : MonoBehaviour
                         // The result is the same because these are the only two values.
                         if (t_backID < Titleback.Yes)
                         {
-                            t_backID = PauseManager.Titleback.No;
+                            t_backID = Titleback.No;
                         }
                     }
                     else {
                         t_backID++;
                         if (t_backID > Titleback.No)
                         {
-                            t_backID = PauseManager.Titleback.Yes;
+                            t_backID = Titleback.Yes;
                         }
                     }
 

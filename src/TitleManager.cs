@@ -106,7 +106,7 @@ public class TitleManager : ScreenBase {
 		}
 		// Waits for the splash as well as the loading, so the title appears only when both are
 		// done.
-		while(scenes[(int)SceneId.Splash].GetComponent<Splash>().isEndFlag == false) {
+		while(scenes[SceneId.Splash].GetComponent<Splash>().isEndFlag == false) {
 			yield return null;
 		}
 		SetScene(SceneId.Title);

@@ -280,7 +280,7 @@ namespace Rensaren {
 				//表示形態を変更したとき
 				this.selectMini++;
 				if ((int)this.selectMini > (int)ViewSelectMini.Nothing) {
-					this.selectMini = (ViewSelectMini)(ViewSelectMini.All);
+					this.selectMini = ViewSelectMini.All;
 				}
 
 				if (this.selectMini == ViewSelectMini.All) {
@@ -381,7 +381,7 @@ namespace Rensaren {
 			// 0.5 s: 31 frames in 0.52 s shows 59.6.
 			float time = Time.realtimeSinceStartup - this.prevTime;
 			if (this.FPSLabel != null && time >= 0.5f) {
-				this.FPSLabel.text = ((float)this.frameCount / time).ToString();
+				this.FPSLabel.text = (this.frameCount / time).ToString();
 				this.frameCount = 0;
 				this.prevTime = Time.realtimeSinceStartup;
 			}

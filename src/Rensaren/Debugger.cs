@@ -361,17 +361,17 @@ namespace Rensaren {
 
 			//ログ項目の更新
 			if (this.logLabel != null) {
-				// Rebuilt from scratch every frame, from a copy taken under the queue's lock. flg
+				// Rebuilt from scratch every frame, from a copy taken under the queue's lock. hasLine
 				// puts the newline between entries, so there is none before the first line.
 				this.logLabel.text = "";
 				var enumarator = this.logQueue[(int)this.viewLogType].ToArray().GetEnumerator();
-				bool flg = false;
+				bool hasLine = false;
 				while (enumarator.MoveNext()) {
-					if (flg) {
+					if (hasLine) {
 						this.logLabel.text += "\n";
 					}
 					this.logLabel.text += (string)enumarator.Current;
-					flg = true;
+					hasLine = true;
 				}
 			}
 

@@ -318,9 +318,9 @@ namespace Rensaren {
 		/// </summary>
 		public void DeActiveAll() {
 			foreach (var item in this.allList) {
-				foreach (var item2 in item.list) {
-					if (item2 != null) {
-						item2.SetActive(false);
+				foreach (var member in item.list) {
+					if (member != null) {
+						member.SetActive(false);
 					}
 				}
 			}

@@ -76,7 +76,6 @@ public class SaveData{
 	/// <param name="list">セーブファイルの入ったリスト</param>
 	/// <returns>結果(true:成功 false:失敗)</returns>
 	public static bool readFile(LocalSaveType file, out List<string> list) {
-		list = null;
 		// 結果格納用リスト作成
 		list = new List<string>();
 		bool bResult = false;
@@ -235,7 +234,6 @@ public class SaveData{
 	/// <returns>結果(true:成功 false:失敗)</returns>
 	public static bool convStringToList(out List<string> list, string str) {
 		bool bResult = false;
-		list = null;
 		list = new List<string>();
 
 		if (string.IsNullOrEmpty(str)) {

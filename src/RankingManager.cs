@@ -283,7 +283,7 @@ public class RankingManager : ScreenBase
             // Clamps StartID to the last scene index.
             if (sceneObject.Length <= StartID)
             {
-                StartID = sceneObject.Length - 1; ;
+                StartID = sceneObject.Length - 1;
             }
 
             for (int i = 0;i < sceneObject.Length; i++)

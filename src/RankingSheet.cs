@@ -27,7 +27,7 @@ public class RankingSheet : MonoBehaviour {
             case PlayerInfo.selectIDs.hokum:
                 // The stored value minus one is the icon index, so the first listed case maps to
                 // jiki[0].
-                jiki[(data.jiki - 1)].SetActive(true);
+                jiki[data.jiki - 1].SetActive(true);
             break;
         }
         // A stage above the total stage count shows the all-stages image instead of a digit.

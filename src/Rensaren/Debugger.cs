@@ -280,7 +280,7 @@ namespace Rensaren {
 				//表示形態を変更したとき
 				this.selectMini++;
 				if ((int)this.selectMini > (int)ViewSelectMini.Nothing) {
-					this.selectMini = (ViewSelectMini)(ViewSelectMini.All);
+					this.selectMini = ViewSelectMini.All;
 				}
 
 				if (this.selectMini == ViewSelectMini.All) {
@@ -361,17 +361,17 @@ namespace Rensaren {
 
 			//ログ項目の更新
 			if (this.logLabel != null) {
-				// Rebuilt from scratch every frame, from a copy taken under the queue's lock. flg
+				// Rebuilt from scratch every frame, from a copy taken under the queue's lock. hasLine
 				// puts the newline between entries, so there is none before the first line.
 				this.logLabel.text = "";
 				var enumarator = this.logQueue[(int)this.viewLogType].ToArray().GetEnumerator();
-				bool flg = false;
+				bool hasLine = false;
 				while (enumarator.MoveNext()) {
-					if (flg) {
+					if (hasLine) {
 						this.logLabel.text += "\n";
 					}
 					this.logLabel.text += (string)enumarator.Current;
-					flg = true;
+					hasLine = true;
 				}
 			}
 
@@ -381,7 +381,7 @@ namespace Rensaren {
 			// 0.5 s: 31 frames in 0.52 s shows 59.6.
 			float time = Time.realtimeSinceStartup - this.prevTime;
 			if (this.FPSLabel != null && time >= 0.5f) {
-				this.FPSLabel.text = ((float)this.frameCount / time).ToString();
+				this.FPSLabel.text = (this.frameCount / time).ToString();
 				this.frameCount = 0;
 				this.prevTime = Time.realtimeSinceStartup;
 			}

@@ -172,25 +172,25 @@ public class CameraRect : Singleton<CameraRect>
 		}
 		// The long ray length makes each direction reach the opposite edge from anywhere inside
 		// the rectangle.
-		float num = 10000f;
-		Vector2 zero = Vector2.zero;
-		if (JudgeSegment(posBL, posTL - posBL, fromPos, GetVectorLeft(fromPos) * num, out crossPt))
+		float rayLength = 10000f;
+		Vector2 range = Vector2.zero;
+		if (JudgeSegment(posBL, posTL - posBL, fromPos, GetVectorLeft(fromPos) * rayLength, out crossPt))
 		{
-			zero.x += Vector2.Distance(fromPos, crossPt);
+			range.x += Vector2.Distance(fromPos, crossPt);
 		}
-		if (JudgeSegment(posTL, posTR - posTL, fromPos, GetVectorUp(fromPos) * num, out crossPt))
+		if (JudgeSegment(posTL, posTR - posTL, fromPos, GetVectorUp(fromPos) * rayLength, out crossPt))
 		{
-			zero.y += Vector2.Distance(fromPos, crossPt);
+			range.y += Vector2.Distance(fromPos, crossPt);
 		}
-		if (JudgeSegment(posTR, posBR - posTR, fromPos, GetVectorRight(fromPos) * num, out crossPt))
+		if (JudgeSegment(posTR, posBR - posTR, fromPos, GetVectorRight(fromPos) * rayLength, out crossPt))
 		{
-			zero.x += Vector2.Distance(fromPos, crossPt);
+			range.x += Vector2.Distance(fromPos, crossPt);
 		}
-		if (JudgeSegment(posBR, posBL - posBR, fromPos, GetVectorDown(fromPos) * num, out crossPt))
+		if (JudgeSegment(posBR, posBL - posBR, fromPos, GetVectorDown(fromPos) * rayLength, out crossPt))
 		{
-			zero.y += Vector2.Distance(fromPos, crossPt);
+			range.y += Vector2.Distance(fromPos, crossPt);
 		}
-		return zero;
+		return range;
 	}
 
 	public void PlayShake(float length = 2f, float time = 0.75f, float timeAxisCycle = 0.01f)
@@ -212,23 +212,23 @@ public class CameraRect : Singleton<CameraRect>
 	{
 		transC.position = cam.transform.position;
 		transTL.position = cam.ViewportToWorldPoint(new Vector3(0f, 1f, 1f));
-		Vector3 normalized = (transTL.localPosition - transC.localPosition).normalized;
+		Vector3 direction = (transTL.localPosition - transC.localPosition).normalized;
 		// Dividing by z scales the direction so its z component is 1. This needs a nonzero z,
 		// meaning a ray not parallel to the plane.
-		normalized /= normalized.z;
-		transTL.localPosition = transC.localPosition + normalized * Mathf.Abs(transC.localPosition.z);
+		direction /= direction.z;
+		transTL.localPosition = transC.localPosition + direction * Mathf.Abs(transC.localPosition.z);
 		transBL.position = cam.ViewportToWorldPoint(new Vector3(0f, 0f, 1f));
-		normalized = (transBL.localPosition - transC.localPosition).normalized;
-		normalized /= normalized.z;
-		transBL.localPosition = transC.localPosition + normalized * Mathf.Abs(transC.localPosition.z);
+		direction = (transBL.localPosition - transC.localPosition).normalized;
+		direction /= direction.z;
+		transBL.localPosition = transC.localPosition + direction * Mathf.Abs(transC.localPosition.z);
 		transTR.position = cam.ViewportToWorldPoint(new Vector3(1f, 1f, 1f));
-		normalized = (transTR.localPosition - transC.localPosition).normalized;
-		normalized /= normalized.z;
-		transTR.localPosition = transC.localPosition + normalized * Mathf.Abs(transC.localPosition.z);
+		direction = (transTR.localPosition - transC.localPosition).normalized;
+		direction /= direction.z;
+		transTR.localPosition = transC.localPosition + direction * Mathf.Abs(transC.localPosition.z);
 		transBR.position = cam.ViewportToWorldPoint(new Vector3(1f, 0f, 1f));
-		normalized = (transBR.localPosition - transC.localPosition).normalized;
-		normalized /= normalized.z;
-		transBR.localPosition = transC.localPosition + normalized * Mathf.Abs(transC.localPosition.z);
+		direction = (transBR.localPosition - transC.localPosition).normalized;
+		direction /= direction.z;
+		transBR.localPosition = transC.localPosition + direction * Mathf.Abs(transC.localPosition.z);
 		_posTL = (Vector2)transTL.localPosition;
 		_posBL = (Vector2)transBL.localPosition;
 		_posTR = (Vector2)transTR.localPosition;
@@ -238,22 +238,22 @@ public class CameraRect : Singleton<CameraRect>
 		transC.localPosition = _posC;
 		// Vertices are relative to posC because the collider sits on transC, which is moved to
 		// posC just above.
-		Vector3[] array;
+		Vector3[] vertices;
 		if (meshRect == null)
 		{
 			// Two triangles make the rectangle: BL-TL-BR and BR-TL-TR.
-			array = new Vector3[6];
+			vertices = new Vector3[6];
 		}
 		else
 		{
-			array = meshRect.vertices;
+			vertices = meshRect.vertices;
 		}
-		array[0] = posBL - posC;
-		array[1] = posTL - posC;
-		array[2] = posBR - posC;
-		array[3] = posBR - posC;
-		array[4] = posTL - posC;
-		array[5] = posTR - posC;
+		vertices[0] = posBL - posC;
+		vertices[1] = posTL - posC;
+		vertices[2] = posBR - posC;
+		vertices[3] = posBR - posC;
+		vertices[4] = posTL - posC;
+		vertices[5] = posTR - posC;
 		if (meshRect == null || mcRect == null)
 		{
 			int[] triangles = new int[6]
@@ -266,7 +266,7 @@ public class CameraRect : Singleton<CameraRect>
 				5
 			};
 			meshRect = new Mesh();
-			meshRect.vertices = array;
+			meshRect.vertices = vertices;
 			meshRect.triangles = triangles;
 			meshRect.MarkDynamic();
 			mcRect = transC.gameObject.AddComponent<MeshCollider>();
@@ -274,7 +274,7 @@ public class CameraRect : Singleton<CameraRect>
 		}
 		else
 		{
-			meshRect.vertices = array;
+			meshRect.vertices = vertices;
 			// The mesh is reassigned so the collider picks up the moved vertices.
 			mcRect.sharedMesh = meshRect;
 		}
@@ -286,17 +286,17 @@ public class CameraRect : Singleton<CameraRect>
 	/// </summary>
 	public bool JudgeInScreen(Vector3 posWorld, float border = 1f)
 	{
-		Vector4 vector = posWorld;
-		vector.w = 1f;
-		vector = cam.projectionMatrix * cam.worldToCameraMatrix * vector;
-		if (Mathf.Approximately(vector.w, 0f))
+		Vector4 clipPos = posWorld;
+		clipPos.w = 1f;
+		clipPos = cam.projectionMatrix * cam.worldToCameraMatrix * clipPos;
+		if (Mathf.Approximately(clipPos.w, 0f))
 		{
 			return true;
 		}
-		vector.x /= vector.w;
-		vector.y /= vector.w;
-		vector.z /= vector.w;
-		if (vector.x < 0f - border || vector.x > border || vector.y < 0f - border || vector.y > border || vector.z < 0f - border || vector.z > border)
+		clipPos.x /= clipPos.w;
+		clipPos.y /= clipPos.w;
+		clipPos.z /= clipPos.w;
+		if (clipPos.x < 0f - border || clipPos.x > border || clipPos.y < 0f - border || clipPos.y > border || clipPos.z < 0f - border || clipPos.z > border)
 		{
 			return false;
 		}
@@ -316,59 +316,59 @@ public class CameraRect : Singleton<CameraRect>
 		}
 		// Scaling the corners about the origin widens or shrinks the test area, as with the
 		// ScaleBorder factors.
-		Vector2 vector = posBL * scaleBorder;
-		Vector2 vector2 = posTL * scaleBorder;
-		Vector2 vector3 = posTR * scaleBorder;
-		Vector2 vector4 = posBR * scaleBorder;
-		Vector2 ap = Vector2.Lerp(vector, vector3, 0.5f);
+		Vector2 bl = posBL * scaleBorder;
+		Vector2 tl = posTL * scaleBorder;
+		Vector2 tr = posTR * scaleBorder;
+		Vector2 br = posBR * scaleBorder;
+		Vector2 ap = Vector2.Lerp(bl, tr, 0.5f);
 		Vector2 av = pt - ap;
-		Vector2 vector5 = default(Vector2);
-		bool flag = true;
-		bool flag2 = true;
+		Vector2 hit = default(Vector2);
+		bool isInX = true;
+		bool isInY = true;
 		crossPt = pt;
 		// Edges are doubled in length and tried from both ends, so each line is extended beyond
 		// its corners.
-		if (JudgeSegment(vector, (vector2 - vector) * 2f, ap, av, out vector5))
+		if (JudgeSegment(bl, (tl - bl) * 2f, ap, av, out hit))
 		{
-			flag = false;
+			isInX = false;
 		}
-		else if (JudgeSegment(vector2, (vector - vector2) * 2f, ap, av, out vector5))
+		else if (JudgeSegment(tl, (bl - tl) * 2f, ap, av, out hit))
 		{
-			flag = false;
+			isInX = false;
 		}
-		else if (JudgeSegment(vector3, (vector4 - vector3) * 2f, ap, av, out vector5))
+		else if (JudgeSegment(tr, (br - tr) * 2f, ap, av, out hit))
 		{
-			flag = false;
+			isInX = false;
 		}
-		else if (JudgeSegment(vector4, (vector3 - vector4) * 2f, ap, av, out vector5))
+		else if (JudgeSegment(br, (tr - br) * 2f, ap, av, out hit))
 		{
-			flag = false;
+			isInX = false;
 		}
-		if (!flag)
+		if (!isInX)
 		{
-			crossPt.x = vector5.x;
+			crossPt.x = hit.x;
 		}
-		if (JudgeSegment(vector2, (vector3 - vector2) * 2f, ap, av, out vector5))
+		if (JudgeSegment(tl, (tr - tl) * 2f, ap, av, out hit))
 		{
-			flag2 = false;
+			isInY = false;
 		}
-		else if (JudgeSegment(vector3, (vector2 - vector3) * 2f, ap, av, out vector5))
+		else if (JudgeSegment(tr, (tl - tr) * 2f, ap, av, out hit))
 		{
-			flag2 = false;
+			isInY = false;
 		}
-		else if (JudgeSegment(vector4, (vector - vector4) * 2f, ap, av, out vector5))
+		else if (JudgeSegment(br, (bl - br) * 2f, ap, av, out hit))
 		{
-			flag2 = false;
+			isInY = false;
 		}
-		else if (JudgeSegment(vector, (vector4 - vector) * 2f, ap, av, out vector5))
+		else if (JudgeSegment(bl, (br - bl) * 2f, ap, av, out hit))
 		{
-			flag2 = false;
+			isInY = false;
 		}
-		if (!flag2)
+		if (!isInY)
 		{
-			crossPt.y = vector5.y;
+			crossPt.y = hit.y;
 		}
-		if (flag && flag2)
+		if (isInX && isInY)
 		{
 			crossPt = Vector2.zero;
 			return true;
@@ -383,21 +383,21 @@ public class CameraRect : Singleton<CameraRect>
 	public bool JudgeSegment(Vector2 ap, Vector2 av, Vector2 bp, Vector2 bv, out Vector2 crossPt)
 	{
 		crossPt = Vector2.zero;
-		float num = Cross2D(av, bv);
-		if (Mathf.Abs(num) <= float.Epsilon)
+		float cross = Cross2D(av, bv);
+		if (Mathf.Abs(cross) <= float.Epsilon)
 		{
 			return false;
 		}
 		Vector2 b = bp - ap;
-		float num2 = Cross2D(b, av);
-		float num3 = Cross2D(b, bv);
-		float num4 = num2 / num;
-		float num5 = num3 / num;
-		if (num4 < float.Epsilon || num4 > 1f || num5 < float.Epsilon || num5 > 1f)
+		float crossAv = Cross2D(b, av);
+		float crossBv = Cross2D(b, bv);
+		float s = crossAv / cross;
+		float t = crossBv / cross;
+		if (s < float.Epsilon || s > 1f || t < float.Epsilon || t > 1f)
 		{
 			return false;
 		}
-		crossPt = ap + av * num5;
+		crossPt = ap + av * t;
 		return true;
 	}
 

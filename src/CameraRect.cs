@@ -125,7 +125,7 @@ public class CameraRect : Singleton<CameraRect>
 		shake = GetComponent<CameraShake>();
 		if (shake == null)
 		{
-			shake = base.gameObject.AddComponent<CameraShake>();
+			shake = gameObject.AddComponent<CameraShake>();
 		}
 		// UpdateRect needs cam and the corner transforms, so it runs only after they are created.
 		UpdateRect();
@@ -229,10 +229,10 @@ public class CameraRect : Singleton<CameraRect>
 		direction = (transBR.localPosition - transC.localPosition).normalized;
 		direction /= direction.z;
 		transBR.localPosition = transC.localPosition + direction * Mathf.Abs(transC.localPosition.z);
-		_posTL = (Vector2)transTL.localPosition;
-		_posBL = (Vector2)transBL.localPosition;
-		_posTR = (Vector2)transTR.localPosition;
-		_posBR = (Vector2)transBR.localPosition;
+		_posTL = transTL.localPosition;
+		_posBL = transBL.localPosition;
+		_posTR = transTR.localPosition;
+		_posBR = transBR.localPosition;
 		_posC.x = Mathf.Lerp(posBL.x, posTR.x, 0.5f);
 		_posC.y = Mathf.Lerp(posBL.y, posTR.y, 0.5f);
 		transC.localPosition = _posC;
@@ -296,7 +296,7 @@ public class CameraRect : Singleton<CameraRect>
 		clipPos.x /= clipPos.w;
 		clipPos.y /= clipPos.w;
 		clipPos.z /= clipPos.w;
-		if (clipPos.x < 0f - border || clipPos.x > border || clipPos.y < 0f - border || clipPos.y > border || clipPos.z < 0f - border || clipPos.z > border)
+		if (clipPos.x < -border || clipPos.x > border || clipPos.y < -border || clipPos.y > border || clipPos.z < -border || clipPos.z > border)
 		{
 			return false;
 		}
@@ -309,7 +309,7 @@ public class CameraRect : Singleton<CameraRect>
 	/// </summary>
 	public bool JudgeInScreen(Vector2 pt, out Vector2 crossPt, float scaleBorder = 1f)
 	{
-		if (!base.enabled)
+		if (!enabled)
 		{
 			crossPt = Vector2.zero;
 			return true;

@@ -36,7 +36,7 @@ public class CameraShake : MonoBehaviour
 		this.timeAxisCycle = timeAxisCycle;
 		timer = 0f;
 		limitCycleTimer = 0f;
-		base.enabled = true;
+		enabled = true;
 		for (int i = 0; i < csChild.Length; i++)
 		{
 			csChild[i].enabled = true;
@@ -46,19 +46,19 @@ public class CameraShake : MonoBehaviour
 	protected virtual void Awake()
 	{
 		// Only child cameras get followers; the camera on this object is removed from the list.
-		List<Camera> list = new List<Camera>(GetComponentsInChildren<Camera>());
-		list.Remove(base.gameObject.GetComponent<Camera>());
-		csChild = new CameraShakeChildlen[list.Count];
+		List<Camera> cameras = new List<Camera>(GetComponentsInChildren<Camera>());
+		cameras.Remove(gameObject.GetComponent<Camera>());
+		csChild = new CameraShakeChildlen[cameras.Count];
 		for (int i = 0; i < csChild.Length; i++)
 		{
-			csChild[i] = list[i].GetComponent<CameraShakeChildlen>();
+			csChild[i] = cameras[i].GetComponent<CameraShakeChildlen>();
 			if (csChild[i] == null)
 			{
-				csChild[i] = list[i].gameObject.AddComponent<CameraShakeChildlen>();
+				csChild[i] = cameras[i].gameObject.AddComponent<CameraShakeChildlen>();
 			}
 		}
-		trans = base.transform;
-		base.enabled = false;
+		trans = transform;
+		enabled = false;
 	}
 
 	protected virtual void OnEnable()
@@ -76,11 +76,11 @@ public class CameraShake : MonoBehaviour
 		if (limitCycleTimer <= 0f)
 		{
 			limitCycleTimer = timeAxisCycle;
-			Vector3 vector = axis;
-			vector.x = UnityEngine.Random.Range(0f - vector.x, vector.x);
-			vector.y = UnityEngine.Random.Range(0f - vector.y, vector.y);
-			vector.z = UnityEngine.Random.Range(0f - vector.z, vector.z);
-			dist = vector * length;
+			Vector3 offset = axis;
+			offset.x = UnityEngine.Random.Range(-offset.x, offset.x);
+			offset.y = UnityEngine.Random.Range(-offset.y, offset.y);
+			offset.z = UnityEngine.Random.Range(-offset.z, offset.z);
+			dist = offset * length;
 			for (int i = 0; i < csChild.Length; i++)
 			{
 				csChild[i].SetDist(dist);
@@ -88,7 +88,7 @@ public class CameraShake : MonoBehaviour
 		}
 		if (timer >= time)
 		{
-			base.enabled = false;
+			enabled = false;
 			for (int j = 0; j < csChild.Length; j++)
 			{
 				csChild[j].enabled = false;

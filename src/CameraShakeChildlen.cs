@@ -14,8 +14,8 @@ public class CameraShakeChildlen : CameraShake
 	/// </summary>
 	protected override void Awake()
 	{
-		trans = base.transform;
-		base.enabled = false;
+		trans = transform;
+		enabled = false;
 	}
 
 	protected override void OnEnable()

@@ -128,12 +128,12 @@ public class GameOverUI : MonoBehaviour
             if (RankingManager.isRanking)
             {
                 Time.timeScale = 1;
-                ScreenManager.ChangeScreen(201);
+                ScreenManager.ChangeScreen(ScreenData.Screen.Ranking);
             }
             else
             {
 				Time.timeScale = 1;
-                ScreenManager.ChangeScreen(2);
+                ScreenManager.ChangeScreen(ScreenData.Screen.Main);
             }
         }
     }

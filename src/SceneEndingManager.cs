@@ -382,12 +382,12 @@ public class SceneEndingManager : ScreenBase
         if (RankingManager.isRanking)
         {
             // ランキング演出へ
-            ScreenManager.ChangeScreen((int)ScreenData.Screen.Ranking);
+            ScreenManager.ChangeScreen(ScreenData.Screen.Ranking);
         }
         else
         {
             // タイトルシーンへ
-            ScreenManager.ChangeScreen((int)ScreenData.Screen.Main);
+            ScreenManager.ChangeScreen(ScreenData.Screen.Main);
         }
     }
 

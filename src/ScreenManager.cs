@@ -329,7 +329,7 @@ public class ScreenManager : Rensaren.Singleton<ScreenManager>
     IEnumerator IEStart()
     {
         // スプラッシュはMainシーンに移しました。
-        s_name = 2;
+        s_name = ScreenData.Screen.Main;
 
         isWaitSplash = true;
         if (splash != null)
@@ -570,7 +570,7 @@ public class ScreenManager : Rensaren.Singleton<ScreenManager>
         ScreenData.Screen? scr = null;
 
         // もしメインだったらプレイヤーのデータを見て次はどこか。
-        if (id == 4)
+        if (id == ScreenData.Screen.Stage)
         {
             // プレイヤーのオブジェクトから取ってくる
             string selectStageName = PlayerInfo.SelectStageName();

@@ -1195,7 +1195,7 @@ public class StageManager : ScreenBase
         // treated as finished and goes to screen 101.
         PlayerInfo.stageUnderWay ++;
 
-        if(! ScreenManager.ChangeScreen(4))
+        if(! ScreenManager.ChangeScreen(ScreenData.Screen.Stage))
         {
             ReportEndingAchievement();
             UpdateScore();
@@ -1206,7 +1206,7 @@ public class StageManager : ScreenBase
 
             ScreenManager.CallFadeOut(2f,true,Color.white);
 
-            ScreenManager.ChangeScreen(101);
+            ScreenManager.ChangeScreen(ScreenData.Screen.Ending);
         }
     }
 

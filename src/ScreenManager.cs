@@ -337,7 +337,7 @@ public class ScreenManager : Rensaren.Singleton<ScreenManager>
             yield return new WaitForSeconds(0.2f);
             // The splash plays only when the language id is 0. In that case isWaitSplash is
             // cleared and WaitSplash must set it again.
-            if (NXNativePlugins.GetLanguageID() == 0)
+            if (NXNativePlugins.GetLanguageID() == (int)NXNativePlugins.Language.JAPANESE)
             {
                 isWaitSplash = false;
                 splash.Play();
@@ -371,7 +371,7 @@ public class ScreenManager : Rensaren.Singleton<ScreenManager>
     IEnumerator IELoadMainScene()
     {
         // For language 0 this waits until WaitSplash sets isWaitSplash.
-        if (NXNativePlugins.GetLanguageID() == 0)
+        if (NXNativePlugins.GetLanguageID() == (int)NXNativePlugins.Language.JAPANESE)
         {
             while (isWaitSplash == false)
             {

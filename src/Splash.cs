@@ -54,7 +54,7 @@ public class Splash : MonoBehaviour {
 		// stops before index 4.
 		for(int i = 0; i < splash.Length; ++i) {
 			//言語ID
-			if(OptionSetting.Instance.language != 0 && i == 0){
+			if(OptionSetting.Instance.language != (int)NXNativePlugins.Language.JAPANESE && i == 0){
 				// Skipping by assigning to i means the loop body runs for the next image in the
 				// same pass.
 				i = 1;
@@ -63,13 +63,13 @@ public class Splash : MonoBehaviour {
 				}
 			}
 			//言語ID
-			if(OptionSetting.Instance.language != 0 && i == 3){
+			if(OptionSetting.Instance.language != (int)NXNativePlugins.Language.JAPANESE && i == 3){
 				i = 4;
 				if(i >= splash.Length) {
 					break;
 				}
 			}
-			if(OptionSetting.Instance.language == 0 && i == 4) {
+			if(OptionSetting.Instance.language == (int)NXNativePlugins.Language.JAPANESE && i == 4) {
 				break;
 			}
 			//このSplash画像を表示する

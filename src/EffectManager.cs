@@ -27,10 +27,9 @@ public class EffectManager : Singleton<EffectManager>
         {
             // Shaders with the same name are added once; a later entry with a name already cached
             // is skipped.
-            if (!shaderList.ContainsKey(loadShader[i].name) == true)
+            if (!shaderList.ContainsKey(loadShader[i].name))
             {
-                Shader tempShader = loadShader[i];
-                shaderList.Add(loadShader[i].name, tempShader);
+                shaderList.Add(loadShader[i].name, loadShader[i]);
             }
         }
     }
@@ -71,7 +70,7 @@ public class EffectManager : Singleton<EffectManager>
         // Effects with AutoDeleteParticle come from the pool; the rest are new instances.
         if (go.GetComponent<AutoDeleteParticle>() == null)
         {
-            rtGo = GameObject.Instantiate(go) as GameObject;
+            rtGo = GameObject.Instantiate(go);
         }
         else
         {
@@ -116,7 +115,7 @@ public class EffectManager : Singleton<EffectManager>
 
         if (go.GetComponent<AutoDeleteParticle>() == null)
         {
-            rtGo = GameObject.Instantiate(go) as GameObject;
+            rtGo = GameObject.Instantiate(go);
         }
         else
         {
@@ -147,7 +146,7 @@ public class EffectManager : Singleton<EffectManager>
 
         if (go.GetComponent<AutoDeleteParticle>() == null)
         {
-            rtGo = GameObject.Instantiate(go) as GameObject;
+            rtGo = GameObject.Instantiate(go);
         }
         else
         {
@@ -178,7 +177,7 @@ public class EffectManager : Singleton<EffectManager>
 
         if (go.GetComponent<AutoDeleteParticle>() == null)
         {
-            rtGo = GameObject.Instantiate(go) as GameObject;
+            rtGo = GameObject.Instantiate(go);
         }
         else
         {
@@ -207,8 +206,7 @@ public class EffectManager : Singleton<EffectManager>
         // Names not cached are looked up once and stored, even if the lookup returned null.
         if (!shaderList.ContainsKey(findName) )
         {
-            Shader tempFind = Shader.Find(findName);
-            shaderList.Add(findName, tempFind);
+            shaderList.Add(findName, Shader.Find(findName));
         }
 
         return shaderList[findName];

@@ -23,27 +23,27 @@ public class EffectObjAnimation : MonoBehaviour {
    }
 
    private void Start() {
-      List<GameObject> list = new List<GameObject>();
+      List<GameObject> frames = new List<GameObject>();
       if(this.EffectList == null || this.EffectList.Length == 0) {
-         int num = base.gameObject.transform.childCount;
-         if(num != 0) {
-            for(int i = 0; i < num; i++) {
-               Transform child = base.gameObject.transform.GetChild(i);
-               list.Add(child.gameObject);
+         int childCount = transform.childCount;
+         if(childCount != 0) {
+            for(int i = 0; i < childCount; i++) {
+               Transform child = transform.GetChild(i);
+               frames.Add(child.gameObject);
             }
             // Children are ordered by name so frame order follows naming such as "00", "01" rather
             // than hierarchy order.
-            list.Sort((GameObject a, GameObject b) => {
+            frames.Sort((GameObject a, GameObject b) => {
                return string.Compare(a.name, b.name);
             });
-            this.EffectList = list.ToArray();
+            this.EffectList = frames.ToArray();
          }
       } else {
-         list = new List<GameObject>(this.EffectList);
-         list.Sort((GameObject a, GameObject b) => {
+         frames = new List<GameObject>(this.EffectList);
+         frames.Sort((GameObject a, GameObject b) => {
             return string.Compare(a.name, b.name);
          });
-         this.EffectList = list.ToArray();
+         this.EffectList = frames.ToArray();
       }
       if(this.playOnAwake) {
          this.Play();

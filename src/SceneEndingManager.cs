@@ -187,32 +187,32 @@ public class SceneEndingManager : ScreenBase
         }
         // The prefab is deactivated while it is cloned so the copy never wakes up with its scripts
         // live; its own active state is put back afterwards.
-        bool flag = e.Value.bossPrefab.activeSelf;
+        bool wasActive = e.Value.bossPrefab.activeSelf;
         e.Value.bossPrefab.SetActive(false);
-        Transform _tmp = GameObject.Instantiate(e.Value.bossPrefab).transform;
-        _tmp.SetParent(modelParent);
-        _tmp.localPosition = e.Value.position;
-        _tmp.localEulerAngles = e.Value.rotation;
-        _tmp.localScale = e.Value.scale;
-        _tmp.name = stage;
-        e.Value.bossPrefab.SetActive(flag);
+        Transform model = GameObject.Instantiate(e.Value.bossPrefab).transform;
+        model.SetParent(modelParent);
+        model.localPosition = e.Value.position;
+        model.localEulerAngles = e.Value.rotation;
+        model.localScale = e.Value.scale;
+        model.name = stage;
+        e.Value.bossPrefab.SetActive(wasActive);
 
         // Scripts, animators and colliders are stripped so the copy is only a static display model
         // with no game behaviour or hits.
-        MonoBehaviour[] lsMono = _tmp.GetComponentsInChildren<MonoBehaviour>(true);
+        MonoBehaviour[] lsMono = model.GetComponentsInChildren<MonoBehaviour>(true);
         for (int j = 0; j < lsMono.Length; j++)
         {
             Destroy(lsMono[j]);
             lsMono[j] = null;
         }
-        Animator[] lsAnim = _tmp.GetComponentsInChildren<Animator>(true);
+        Animator[] lsAnim = model.GetComponentsInChildren<Animator>(true);
         for (int j = 0; j < lsAnim.Length; j++)
         {
             Destroy(lsAnim[j]);
             lsAnim[j] = null;
         }
 
-        Collider[] lsCollider = _tmp.GetComponentsInChildren<Collider>(true);
+        Collider[] lsCollider = model.GetComponentsInChildren<Collider>(true);
         for (int j = 0; j < lsCollider.Length; j++)
         {
             Destroy(lsCollider[j]);
@@ -220,7 +220,7 @@ public class SceneEndingManager : ScreenBase
         }
 
         // Models stay hidden until IEPlay shows the one for the current entry.
-        _tmp.gameObject.SetActive(false);
+        model.gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -266,12 +266,12 @@ public class SceneEndingManager : ScreenBase
                 uiTime.SetTime(Mathf.Max(uiP1.isView ? p1_score[i].time : 0, uiP2.isView ? p2_score[i].time : 0), numberSpriteScore);
 
                 // ボスモデルのオブジェクトの表示
-                string s = uiP1.isView ? p1_score[i].stage : uiP2.isView ? p2_score[i].stage : null;
-                var e = GetEndingData(s);
+                string stage = uiP1.isView ? p1_score[i].stage : uiP2.isView ? p2_score[i].stage : null;
+                var e = GetEndingData(stage);
                 Transform model = null;
                 if (e != null)
                 {
-                    model = modelParent.Find(s);
+                    model = modelParent.Find(stage);
                     if (model != null)
                     {
                         model.gameObject.SetActive(true);

@@ -278,23 +278,23 @@ public class GameOverUI : MonoBehaviour
             // オプションがないなら経過
 
             // 画像処理
-            int k = Mathf.FloorToInt(continueLimitTimer);
+            int shownIndex = Mathf.FloorToInt(continueLimitTimer);
             // The timer starts at continueCounter.Length, so floor can equal Length and must be
             // clamped. For example, with 10 images, 10.0 and 9.5 both show image 9, and 0.4 shows
             // image 0.
-            if (k >= continueCounter.Length)
+            if (shownIndex >= continueCounter.Length)
             {
-                k = continueCounter.Length - 1;
+                shownIndex = continueCounter.Length - 1;
             }
 
-            if (k < 0)
+            if (shownIndex < 0)
             {
-                k = 0;
+                shownIndex = 0;
             }
 
             for (int j = 0; j < continueCounter.Length; j++)
             {
-                continueCounter[j].SetActive(j == k);
+                continueCounter[j].SetActive(j == shownIndex);
             }
 
             // The counter is drawn before the first decrement. Waiting one frame is not affected

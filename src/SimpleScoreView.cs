@@ -29,16 +29,16 @@ public class SimpleScoreView : MonoBehaviour {
             }
             return;
         }
-        // Reversed so that text[i] lines up with scoreSprite[i]; 1230 becomes "0321".
-        string text = new string(value.ToString().Reverse().ToArray());
+        // Reversed so that digits[i] lines up with scoreSprite[i]; 1230 becomes "0321".
+        string digits = new string(value.ToString().Reverse().ToArray());
         for(int i = 0; i < scoreSprite.Length; i++) {
-            if(text.Length > i) {
+            if(digits.Length > i) {
                 // Digits beyond scoreSprite.Length are dropped, so 12345 on four images shows
                 // 2345.
-                int num = int.Parse(text[i].ToString());
-                if(num > 0) {
+                int digit = int.Parse(digits[i].ToString());
+                if(digit > 0) {
                     scoreSprite[i].enabled = true;
-                    scoreSprite[i].sprite = numberSprites[num];
+                    scoreSprite[i].sprite = numberSprites[digit];
                 } else {
                     scoreSprite[i].enabled = true;
                     scoreSprite[i].sprite = numberSprites[0];

@@ -350,9 +350,9 @@ public class StageManager : ScreenBase
             GameObject clone = ObjectPoolManager.GetObject((GameObject)Common.Load("Prefab/Enemy/" + enemyData.objectPrefab));
             clone.transform.SetParent(enemyParent);
             
-            EnemyParameter component = clone.GetComponent<EnemyParameter>();
-            if(component == null)
-                component = clone.AddComponent<EnemyParameter>();
+            EnemyParameter enemy = clone.GetComponent<EnemyParameter>();
+            if(enemy == null)
+                enemy = clone.AddComponent<EnemyParameter>();
 
             clone.transform.localPosition = Vector3.zero;
             clone.transform.localRotation = Quaternion.identity;
@@ -361,7 +361,7 @@ public class StageManager : ScreenBase
             clone.SetActive(false);
             // Scale is read from the component before Init, so it uses the value already on the
             // prefab or pooled object.
-            clone.transform.localScale = new Vector3(component.Scale, component.Scale, component.Scale);
+            clone.transform.localScale = new Vector3(enemy.Scale, enemy.Scale, enemy.Scale);
             
             Stage.EnemyAnimationPattern pat = GetEnemyAnimationPattern(enemyData.animationPattern);
             if (pat.moveCurve != null)
@@ -375,17 +375,17 @@ public class StageManager : ScreenBase
                 // its new position.
                 cloneCurve.UpdateDistanceCache();
 
-                component.Init(enemyData, pat,enemyShotData.setData[enemyData.shotID],cloneCurve);
+                enemy.Init(enemyData, pat,enemyShotData.setData[enemyData.shotID],cloneCurve);
             }
             else
             {
-                component.transform.localPosition = enemyData.offset;
-                component.Init(enemyData, pat,enemyShotData.setData[enemyData.shotID]);
+                enemy.transform.localPosition = enemyData.offset;
+                enemy.Init(enemyData, pat,enemyShotData.setData[enemyData.shotID]);
             }
 
             clone.SetActive(true);
 
-            component.Play();
+            enemy.Play();
         }
 
 
@@ -576,10 +576,10 @@ public class StageManager : ScreenBase
 
 		// GetComponentsInChildren includes this object's own transform, so the stage manager
 		// itself is also deactivated.
-		Transform[] list = gameObject.transform.GetComponentsInChildren<Transform>();
-		for (int i=0;i<list.Length;i++) {
-			if (list[i].gameObject.activeSelf)
-				list[i].gameObject.SetActive(false);
+		Transform[] children = gameObject.transform.GetComponentsInChildren<Transform>();
+		for (int i=0;i<children.Length;i++) {
+			if (children[i].gameObject.activeSelf)
+				children[i].gameObject.SetActive(false);
 		}
     }
 
@@ -748,9 +748,8 @@ public class StageManager : ScreenBase
         }
 
         GameObject player = 
-            (GameObject)GameObject.Instantiate((GameObject)Common.Load(playerPath[playerPathID]));
-        Transform tr;
-        tr = player.transform;
+            GameObject.Instantiate((GameObject)Common.Load(playerPath[playerPathID]));
+        Transform tr = player.transform;
         tr.parent = parentPlayer;
         tr.localPosition = initPos;
         tr.localEulerAngles = Vector3.zero;

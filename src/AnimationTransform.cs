@@ -24,7 +24,7 @@ public class AnimationTransform : MonoBehaviour
 	{
 		if (trans == null)
 		{
-			trans = base.transform;
+			trans = transform;
 		}
 		if (enablePosition)
 		{

@@ -27,7 +27,7 @@ public class AnimatorFunction : MonoBehaviour
 
 	public void CallSpeed(float speed)
 	{
-		if (!(anim == null))
+		if (anim != null)
 		{
 			// The speed is stored in StageManager as well as the animator parameter, and neither
 			// is set when no Animator is assigned.

@@ -971,10 +971,9 @@ public class SoundManager : Singleton<SoundManager>
     /// <returns></returns>
     private static AudioClip GetClip(string path, string bundleName, string clipName)
     {
-        AudioClip ret = null;
         //AssetBundleから取得するように変更
         //アセットバンドル内にデータが見つからなかったらResources内普通の場所から読み込む
-        ret = AB_Manager.Instance.LoadClipData(bundleName, clipName);
+        AudioClip ret = AB_Manager.Instance.LoadClipData(bundleName, clipName);
         if (ret == null)
         {
             ret = Resources.Load(path) as AudioClip;

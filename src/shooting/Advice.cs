@@ -15,32 +15,32 @@ namespace shooting {
 				// English is the fallback when OptionSetting.Instance is null or the language is
 				// not matched. CHINESE and CHINESE_SIMPLIFIED share chinese, and
 				// CHINESE_TRADITIONAL and CHINESE_TAIWANESE share taiwanese.
-				string item = this.americanEnglish;
+				string localized = this.americanEnglish;
 				if(OptionSetting.Instance != null) {
 					switch (OptionSetting.Instance.language) {
 						case (int)NXNativePlugins.Language.JAPANESE:
-							item = this.japanese;
+							localized = this.japanese;
 							break;
 						case (int)NXNativePlugins.Language.ENGLISH:
-							item = this.americanEnglish;
+							localized = this.americanEnglish;
 							break;
 						case (int)NXNativePlugins.Language.CHINESE:
 						case (int)NXNativePlugins.Language.CHINESE_SIMPLIFIED:
-							item = this.chinese;
+							localized = this.chinese;
 							break;
 						case (int)NXNativePlugins.Language.KOREAN:
-							item = this.korean;
+							localized = this.korean;
 							break;
 						case (int)NXNativePlugins.Language.CHINESE_TRADITIONAL:
 						case (int)NXNativePlugins.Language.CHINESE_TAIWANESE:
-							item = this.taiwanese;
+							localized = this.taiwanese;
 							break;
 						default:
 							break;
 					}
 				}
 
-				return item;
+				return localized;
 			}
 		}
 	}

@@ -322,7 +322,7 @@ public class CameraRect : Singleton<CameraRect>
 		Vector2 br = posBR * scaleBorder;
 		Vector2 ap = Vector2.Lerp(bl, tr, 0.5f);
 		Vector2 av = pt - ap;
-		Vector2 hit = default(Vector2);
+		Vector2 hit;
 		bool isInX = true;
 		bool isInY = true;
 		crossPt = pt;

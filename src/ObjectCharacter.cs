@@ -101,10 +101,10 @@ public class ObjectCharacter : ObjectBase {
             if(!(this.transItemGenerator[i] == null)) {
                // Items still parked on the generators are removed with the character, so they do
                // not outlive it in the pool.
-               ObjectItem[] componentsInChildren = this.transItemGenerator[i].GetComponentsInChildren<ObjectItem>();
-               for(int j = 0; j < componentsInChildren.Length; j++) {
-                  if(!(componentsInChildren[j] == null)) {
-                     componentsInChildren[j].Delete();
+               ObjectItem[] items = this.transItemGenerator[i].GetComponentsInChildren<ObjectItem>();
+               for(int j = 0; j < items.Length; j++) {
+                  if(!(items[j] == null)) {
+                     items[j].Delete();
                   }
                }
             }
@@ -159,13 +159,13 @@ public class ObjectCharacter : ObjectBase {
       // Without an ObjectDamageMaster child, damage counts only when the damage point (a pointer
       // child if present) maps inside the game area, so off-screen enemies take no damage.
       if(base.GetComponentInChildren<ObjectDamageMaster>(true) == null) {
-         Vector3 vector = this.trans.position;
-         ObjectDamagePointer componentInChildren = base.GetComponentInChildren<ObjectDamagePointer>(true);
-         if(componentInChildren != null) {
-            vector = componentInChildren.transform.position;
+         Vector3 damagePoint = this.trans.position;
+         ObjectDamagePointer pointer = base.GetComponentInChildren<ObjectDamagePointer>(true);
+         if(pointer != null) {
+            damagePoint = pointer.transform.position;
          }
          Vector3 position;
-         if(Rensaren.Singleton<CameraRect>.Instance.WarldToGamePosition(vector, out position)) {
+         if(Rensaren.Singleton<CameraRect>.Instance.WarldToGamePosition(damagePoint, out position)) {
             this.life -= power;
          }
       } else {
@@ -224,20 +224,20 @@ public class ObjectCharacter : ObjectBase {
       if(this.transItemGenerator != null) {
          for(int i = 0; i < this.transItemGenerator.Length; i++) {
             if(!(this.transItemGenerator[i] == null)) {
-               ObjectItem[] componentsInChildren = this.transItemGenerator[i].GetComponentsInChildren<ObjectItem>();
-               for(int j = 0; j < componentsInChildren.Length; j++) {
-                  if(!(componentsInChildren[j] == null)) {
-                     componentsInChildren[j].SetDrawTerget(null);
+               ObjectItem[] items = this.transItemGenerator[i].GetComponentsInChildren<ObjectItem>();
+               for(int j = 0; j < items.Length; j++) {
+                  if(!(items[j] == null)) {
+                     items[j].SetDrawTerget(null);
                      // Parked items are released into the play field at the explosion point and
                      // aimed toward player 1; if drops are disabled they are removed instead.
-                     componentsInChildren[j].transform.SetParent(Rensaren.Singleton<PlayField>.Instance.transform);
-                     componentsInChildren[j].transform.localEulerAngles = Vector3.zero;
-                     Vector3 pos = componentsInChildren[j].pos;
+                     items[j].transform.SetParent(Rensaren.Singleton<PlayField>.Instance.transform);
+                     items[j].transform.localEulerAngles = Vector3.zero;
+                     Vector3 pos = items[j].pos;
                      pos.z = 0f;
-                     componentsInChildren[j].transform.position = target.position;
-                     componentsInChildren[j].axis = ObjectPlayer<Player1>.instance.pos - componentsInChildren[j].pos;
+                     items[j].transform.position = target.position;
+                     items[j].axis = ObjectPlayer<Player1>.instance.pos - items[j].pos;
                      if(!this.enableItemDrop) {
-                        componentsInChildren[j].Delete();
+                        items[j].Delete();
                      }
                   }
                }
@@ -245,9 +245,9 @@ public class ObjectCharacter : ObjectBase {
          }
       }
       if(this.enableItemDrop) {
-         ObjectItemDrop component = base.GetComponent<ObjectItemDrop>();
-         if(component != null) {
-            component.ItemDrop(this);
+         ObjectItemDrop itemDrop = base.GetComponent<ObjectItemDrop>();
+         if(itemDrop != null) {
+            itemDrop.ItemDrop(this);
          }
       }
       // Set before the delayed delete so further hits are ignored during the explosion delay.
@@ -347,26 +347,26 @@ public class ObjectCharacter : ObjectBase {
       this.listRenderer.RemoveAll((Renderer a) => {
          return a.GetComponentInParent<ObjectCharacter>() != this;
       });
-      Dictionary<Material, Material> dictionary = new Dictionary<Material, Material>();
+      Dictionary<Material, Material> materialCopies = new Dictionary<Material, Material>();
       for(int i = 0; i < this.listRenderer.Count; i++) {
          for(int j = 0; j < this.listRenderer[i].sharedMaterials.Length; j++) {
             if(!(this.listRenderer[i].sharedMaterials[j] == null)) {
                // Only "Action Character" shader materials are copied, once per shared material, so
                // colour changes stay on this instance; the copies are destroyed in
                // ReleaseMaterial.
-               if(!dictionary.ContainsKey(this.listRenderer[i].sharedMaterials[j]) && this.listRenderer[i].sharedMaterials[j].shader.name.Contains("Action Character")) {
+               if(!materialCopies.ContainsKey(this.listRenderer[i].sharedMaterials[j]) && this.listRenderer[i].sharedMaterials[j].shader.name.Contains("Action Character")) {
                   this.listMaterial.Add(new Material(this.listRenderer[i].sharedMaterials[j]));
-                  dictionary.Add(this.listRenderer[i].sharedMaterials[j], this.listMaterial[this.listMaterial.Count - 1]);
+                  materialCopies.Add(this.listRenderer[i].sharedMaterials[j], this.listMaterial[this.listMaterial.Count - 1]);
                }
-               if(dictionary.ContainsKey(this.listRenderer[i].sharedMaterials[j])) {
+               if(materialCopies.ContainsKey(this.listRenderer[i].sharedMaterials[j])) {
                   Material[] sharedMaterials = this.listRenderer[i].sharedMaterials;
-                  sharedMaterials[j] = dictionary[sharedMaterials[j]];
+                  sharedMaterials[j] = materialCopies[sharedMaterials[j]];
                   this.listRenderer[i].sharedMaterials = sharedMaterials;
                }
             }
          }
       }
-      dictionary.Clear();
+      materialCopies.Clear();
       this.SetMaterialColor(ObjectCharacter.meshColorDefault);
    }
 

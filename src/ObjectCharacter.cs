@@ -82,10 +82,10 @@ public class ObjectCharacter : ObjectBase {
          ObjectCharacter.listEnableChara.Add(this);
       }
       // Pooled objects are reused, so life is reset on every enable, not only once.
-      this.oldLife = (this.life = this.lifeMax);
+      this.oldLife = this.life = this.lifeMax;
       this.enableItemDrop = true;
       if(this.transItemGenerator != null && this.transItemGenerator.Length != 0) {
-         base.StartCoroutine(this.IEItemGenerate());
+         StartCoroutine(this.IEItemGenerate());
       }
    }
 
@@ -95,15 +95,15 @@ public class ObjectCharacter : ObjectBase {
          return a == this || a == null;
       });
       this.isPlayEffCrisis = false;
-      base.StopAllCoroutines();
+      StopAllCoroutines();
       if(this.transItemGenerator != null) {
          for(int i = 0; i < this.transItemGenerator.Length; i++) {
-            if(!(this.transItemGenerator[i] == null)) {
+            if(this.transItemGenerator[i] != null) {
                // Items still parked on the generators are removed with the character, so they do
                // not outlive it in the pool.
                ObjectItem[] items = this.transItemGenerator[i].GetComponentsInChildren<ObjectItem>();
                for(int j = 0; j < items.Length; j++) {
-                  if(!(items[j] == null)) {
+                  if(items[j] != null) {
                      items[j].Delete();
                   }
                }
@@ -116,7 +116,7 @@ public class ObjectCharacter : ObjectBase {
       ObjectCharacter.listEnableChara.RemoveAll((ObjectCharacter a) => {
          return a == this || a == null;
       });
-      base.StopAllCoroutines();
+      StopAllCoroutines();
       this.ReleaseMaterial();
    }
 
@@ -139,7 +139,6 @@ public class ObjectCharacter : ObjectBase {
             item.SetDrawTerget(this);
          }
       }
-      yield break;
    }
 
    public virtual void Resurrection() {
@@ -158,9 +157,9 @@ public class ObjectCharacter : ObjectBase {
       }
       // Without an ObjectDamageMaster child, damage counts only when the damage point (a pointer
       // child if present) maps inside the game area, so off-screen enemies take no damage.
-      if(base.GetComponentInChildren<ObjectDamageMaster>(true) == null) {
+      if(GetComponentInChildren<ObjectDamageMaster>(true) == null) {
          Vector3 damagePoint = this.trans.position;
-         ObjectDamagePointer pointer = base.GetComponentInChildren<ObjectDamagePointer>(true);
+         ObjectDamagePointer pointer = GetComponentInChildren<ObjectDamagePointer>(true);
          if(pointer != null) {
             damagePoint = pointer.transform.position;
          }
@@ -212,7 +211,7 @@ public class ObjectCharacter : ObjectBase {
 
    public virtual void Explosion(Transform target) {
       // Guards against exploding twice or while already pooled.
-      if(!base.gameObject.activeSelf) {
+      if(!gameObject.activeSelf) {
          return;
       }
       // A bonus is paid only on an actual kill (life below 0.1), not when Explosion is called on a
@@ -223,10 +222,10 @@ public class ObjectCharacter : ObjectBase {
       EffectManager.Call(this.explosionEffId, target, false, ObjectShot.Parent.Enemy);
       if(this.transItemGenerator != null) {
          for(int i = 0; i < this.transItemGenerator.Length; i++) {
-            if(!(this.transItemGenerator[i] == null)) {
+            if(this.transItemGenerator[i] != null) {
                ObjectItem[] items = this.transItemGenerator[i].GetComponentsInChildren<ObjectItem>();
                for(int j = 0; j < items.Length; j++) {
-                  if(!(items[j] == null)) {
+                  if(items[j] != null) {
                      items[j].SetDrawTerget(null);
                      // Parked items are released into the play field at the explosion point and
                      // aimed toward player 1; if drops are disabled they are removed instead.
@@ -245,7 +244,7 @@ public class ObjectCharacter : ObjectBase {
          }
       }
       if(this.enableItemDrop) {
-         ObjectItemDrop itemDrop = base.GetComponent<ObjectItemDrop>();
+         ObjectItemDrop itemDrop = GetComponent<ObjectItemDrop>();
          if(itemDrop != null) {
             itemDrop.ItemDrop(this);
          }
@@ -260,7 +259,7 @@ public class ObjectCharacter : ObjectBase {
       if(delayTime <= 1E-45f) {
          this.DeleteEx();
       } else {
-         base.Invoke("DeleteEx", delayTime);
+         Invoke("DeleteEx", delayTime);
       }
    }
 
@@ -272,13 +271,13 @@ public class ObjectCharacter : ObjectBase {
    /// are destroyed.
    /// </summary>
    public void DeleteEx() {
-      if(ObjectPoolManager.isCheck(base.gameObject)) {
+      if(ObjectPoolManager.isCheck(gameObject)) {
          this.DeleteOther();
-         ObjectPoolManager.DeActive(base.gameObject);
-      } else if(base.GetComponent<ObjectAntiDelete>() == null) {
-         UnityEngine.Object.Destroy(base.gameObject);
+         ObjectPoolManager.DeActive(gameObject);
+      } else if(GetComponent<ObjectAntiDelete>() == null) {
+         UnityEngine.Object.Destroy(gameObject);
       } else {
-         base.gameObject.SetActive(false);
+         gameObject.SetActive(false);
       }
    }
 
@@ -341,7 +340,7 @@ public class ObjectCharacter : ObjectBase {
    }
 
    protected void InitMaterial() {
-      this.listRenderer = new List<Renderer>(base.GetComponentsInChildren<Renderer>(true));
+      this.listRenderer = new List<Renderer>(GetComponentsInChildren<Renderer>(true));
       this.listMaterial = new List<Material>();
       // Renderers belonging to nested ObjectCharacters are left for those characters to handle.
       this.listRenderer.RemoveAll((Renderer a) => {
@@ -350,7 +349,7 @@ public class ObjectCharacter : ObjectBase {
       Dictionary<Material, Material> materialCopies = new Dictionary<Material, Material>();
       for(int i = 0; i < this.listRenderer.Count; i++) {
          for(int j = 0; j < this.listRenderer[i].sharedMaterials.Length; j++) {
-            if(!(this.listRenderer[i].sharedMaterials[j] == null)) {
+            if(this.listRenderer[i].sharedMaterials[j] != null) {
                // Only "Action Character" shader materials are copied, once per shared material, so
                // colour changes stay on this instance; the copies are destroyed in
                // ReleaseMaterial.

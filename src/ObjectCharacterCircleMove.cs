@@ -25,7 +25,7 @@ public class ObjectCharacterCircleMove : ObjectCharacter {
       // enableTime is zero only on the first Update after enable, so the start point is taken
       // then.
       if(this.enableTime <= 1E-45f) {
-         this.startPos = base.pos;
+         this.startPos = pos;
          this.startPos.z = 0f;
          this.radius = 0f;
          this.angle = Vector3.forward * this.startAngle;
@@ -33,7 +33,7 @@ public class ObjectCharacterCircleMove : ObjectCharacter {
       this.angle += Vector3.forward * this.rotateSpeed * Time.deltaTime;
       this.radius += this.radiusSpeed * Time.deltaTime;
       // E.g. after 1 s with defaults: 90 degrees turn, radius 10 from startPos.
-      base.pos = this.startPos + ObjectBase.RotateVector(Vector2.up, this.angle.z) * this.radius;
+      pos = this.startPos + ObjectBase.RotateVector(Vector2.up, this.angle.z) * this.radius;
       this.enableTime += Time.deltaTime;
       if(this.enableTime >= this.autoDeleteTime) {
          this.DeleteEx();
@@ -45,7 +45,7 @@ public class ObjectCharacterCircleMove : ObjectCharacter {
       // removal.
       if(this.dropItems != null && this.dropItems.Length != 0) {
          Vector3 dropItemAxis = ObjectItem.GetDropItemAxis(this);
-         ObjectItem.CreateItemObject(this.dropItems, base.trans.position, dropItemAxis);
+         ObjectItem.CreateItemObject(this.dropItems, trans.position, dropItemAxis);
       }
       base.Explosion();
    }

@@ -23,7 +23,7 @@ public class ObjectGenerator : MonoBehaviour {
       this.enableTime = 0f;
       this.enableCount = 0;
       if(this.trans == null) {
-         this.trans = base.transform;
+         this.trans = transform;
       }
    }
 
@@ -37,7 +37,7 @@ public class ObjectGenerator : MonoBehaviour {
       }
       this.enableTime += Time.deltaTime;
       if(this.enableCount >= this.createCount) {
-         base.enabled = false;
+         enabled = false;
       }
    }
 

@@ -6,8 +6,8 @@ public class ObjectHomingPointer : ObjectBase {
    /// parent.
    /// </summary>
    private void Update() {
-      if(!base.gameObject.activeInHierarchy) {
-         base.gameObject.SetActive(false);
+      if(!gameObject.activeInHierarchy) {
+         gameObject.SetActive(false);
       }
    }
 }

@@ -256,7 +256,7 @@ public class ObjectCharacter : ObjectBase {
 
    public virtual void Delete(float delayTime) {
       // A delay at or below the smallest positive float counts as zero and deletes at once.
-      if(delayTime <= 1E-45f) {
+      if(delayTime <= float.Epsilon) {
          this.DeleteEx();
       } else {
          Invoke("DeleteEx", delayTime);
@@ -353,7 +353,7 @@ public class ObjectCharacter : ObjectBase {
                // Only "Action Character" shader materials are copied, once per shared material, so
                // colour changes stay on this instance; the copies are destroyed in
                // ReleaseMaterial.
-               if(!materialCopies.ContainsKey(this.listRenderer[i].sharedMaterials[j]) && this.listRenderer[i].sharedMaterials[j].shader.name.Contains("Action Character")) {
+               if(!materialCopies.ContainsKey(this.listRenderer[i].sharedMaterials[j]) && this.listRenderer[i].sharedMaterials[j].shader.name.Contains(Mat.ShaderName)) {
                   this.listMaterial.Add(new Material(this.listRenderer[i].sharedMaterials[j]));
                   materialCopies.Add(this.listRenderer[i].sharedMaterials[j], this.listMaterial[this.listMaterial.Count - 1]);
                }
@@ -408,12 +408,12 @@ public class ObjectCharacter : ObjectBase {
          return;
       }
       this.effDamageTimer += Time.deltaTime;
-      if(this.effDamageTimer >= 0.05f) {
+      if(this.effDamageTimer >= EffDamageTime) {
          this.SetMaterialColor(ObjectCharacter.meshColorDefault);
          this.isPlayEffDamage = false;
       } else {
          // A white flash fades to default over 0.05 s.
-         this.SetMaterialColor(Color.Lerp(ObjectCharacter.meshColorDamage, ObjectCharacter.meshColorDefault, this.effDamageTimer / 0.05f));
+         this.SetMaterialColor(Color.Lerp(ObjectCharacter.meshColorDamage, ObjectCharacter.meshColorDefault, this.effDamageTimer / EffDamageTime));
       }
    }
 

@@ -24,7 +24,7 @@ public class ObjectCharacterCircleMove : ObjectCharacter {
    private void Update() {
       // enableTime is zero only on the first Update after enable, so the start point is taken
       // then.
-      if(this.enableTime <= 1E-45f) {
+      if(this.enableTime <= float.Epsilon) {
          this.startPos = pos;
          this.startPos.z = 0f;
          this.radius = 0f;

@@ -250,7 +250,7 @@ public class ObjectItem : ObjectBase
         pos += axis * (totalSpeed * Time.deltaTime);
 
         //画面外判定処理
-        if (!Rensaren.Singleton<CameraRect>.Instance.JudgeInScreen(pos, out dummy, 1.20f))
+        if (!Rensaren.Singleton<CameraRect>.Instance.JudgeInScreen(pos, out dummy, CameraRect.ScaleBorder.Item))
         {
             // The 1.20 margin lets items leave slightly past the screen edge before being removed.
             Delete();

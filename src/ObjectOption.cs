@@ -153,7 +153,7 @@ public class ObjectOption : ObjectBase {
 
 		// Move happens before the border check, so this frame's move is clamped to the border.
 		OnUpdateMove();
-		BorderCheck(0.95f);
+		BorderCheck(CameraRect.ScaleBorder.Player);
 		OnUpdateAutoShot();
         OnUpdateLimit();
     }

@@ -301,7 +301,7 @@ public class ObjectPlayer<T> : ObjectCharacter where T : ObjectCharacter, IObjec
 
         OnUpdateInput();
         OnUpdateMove();
-        BorderCheck(0.95f);
+        BorderCheck(CameraRect.ScaleBorder.Player);
         OnUpdatePointCash();
         OnUpdateOptionAttack();
         OnUpdateShot();

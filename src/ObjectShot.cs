@@ -146,7 +146,7 @@ public class ObjectShot : ObjectBase
 		timer += Time.deltaTime;
 
 		// 画面外に出たら削除
-		if( !Rensaren.Singleton<CameraRect>.Instance.JudgeInScreen( pos, out dummy, 1.5f ) )
+		if( !Rensaren.Singleton<CameraRect>.Instance.JudgeInScreen( pos, out dummy, CameraRect.ScaleBorder.Shot ) )
 		{
 			Delete( false );
 		}

@@ -46,13 +46,13 @@ public class ObjectGenerator : MonoBehaviour {
       if(Rensaren.Singleton<PlayField>.Instance.isShotSeared) {
          return;
       }
-      GameObject @object = ObjectPoolManager.GetObject(this.prefab);
-      @object.transform.SetParent(this.parent, false);
-      @object.transform.position = this.trans.position;
-      @object.transform.localEulerAngles = Vector3.zero;
+      GameObject obj = ObjectPoolManager.GetObject(this.prefab);
+      obj.transform.SetParent(this.parent, false);
+      obj.transform.position = this.trans.position;
+      obj.transform.localEulerAngles = Vector3.zero;
       if(this.msg != null) {
-         this.msg.OnCreateObject(@object, this.enableCount);
+         this.msg.OnCreateObject(obj, this.enableCount);
       }
-      @object.SetActive(true);
+      obj.SetActive(true);
    }
 }

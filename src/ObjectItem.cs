@@ -101,24 +101,24 @@ public class ObjectItem : ObjectBase
     /// <returns>生成したアイテムオブジェクト</returns>
     public static ObjectItem CreateItemObject(Transform parent, Vector3 worldPos, ItemType type, Vector3 axis, float distLength = 0, float delay = 0)
     {
-        GameObject gameObject = null;
+        GameObject obj = null;
 
         if (ItemManager.Instance != null)
         {
             // The pool is used only while an ItemManager exists; otherwise, or when the pool gives
             // nothing, a fresh prefab is loaded.
-            gameObject = ObjectPoolManager.GetObject(ItemManager.itemData.prefab);
+            obj = ObjectPoolManager.GetObject(ItemManager.itemData.prefab);
         }
-        if (gameObject == null)
+        if (obj == null)
         {
-            gameObject = Instantiate((GameObject)Common.Load("Prefab/ItemBase"));
+            obj = Instantiate((GameObject)Common.Load("Prefab/ItemBase"));
         }
         // worldPositionStays false, then position is set, so the item lands on worldPos whatever
         // the parent's transform is.
-        gameObject.transform.SetParent(parent, false);
-        gameObject.transform.position = worldPos;
-        gameObject.transform.localEulerAngles = Vector3.zero;
-        gameObject.transform.localScale = Vector3.one;
+        obj.transform.SetParent(parent, false);
+        obj.transform.position = worldPos;
+        obj.transform.localEulerAngles = Vector3.zero;
+        obj.transform.localScale = Vector3.one;
 
         // FloorToInt truncates toward minus infinity, so offsets in [0,1) are skipped but small
         // negatives such as -0.5 floor to -1 and still apply.
@@ -126,10 +126,10 @@ public class ObjectItem : ObjectBase
         {
             // A negative distLength flips the random direction, which is still a random angle.
             Vector3 offset = RotateVector(UnityEngine.Vector3.up, UnityEngine.Random.Range(0f, 360f)) * distLength;
-            gameObject.transform.localPosition += offset;
+            obj.transform.localPosition += offset;
         }
 
-        ObjectItem item = gameObject.GetComponent<ObjectItem>();
+        ObjectItem item = obj.GetComponent<ObjectItem>();
         // Init must come before axis and delay so a pooled object starts from fresh parameters.
         item.Init(type);
         item.axis = axis;
@@ -170,15 +170,15 @@ public class ObjectItem : ObjectBase
         else
         {
             // Bit flags: 1 means player 1 can draw items, 2 means player 2 can, 3 means both.
-            int flag = 0;
+            int drawFlags = 0;
             float distPlayer1 = 0;
             float distPlayer2 = 0;
-            Vector3 axis = Vector3.zero;
+            Vector3 toPlayer = Vector3.zero;
             if(ObjectPlayer<Player1>.instance != null)
             {
                 if(ObjectPlayer<Player1>.instance.isItemDraw && PlayerUI.Instance.isPlay(false))
                 {
-                    flag++;
+                    drawFlags++;
                     distPlayer1 = Vector3.Distance(ObjectPlayer<Player1>.instance.pos, pos);
                 }
             }
@@ -186,20 +186,20 @@ public class ObjectItem : ObjectBase
             {
                 if (ObjectPlayer<Player2>.instance.isItemDraw && PlayerUI.Instance.isPlay(true))
                 {
-                    flag += 2;
+                    drawFlags += 2;
                     distPlayer2 = Vector3.Distance(ObjectPlayer<Player2>.instance.pos, pos);
                 }
             }
-            switch (flag)//0：両方死亡或いは死亡待機中
+            switch (drawFlags)//0：両方死亡或いは死亡待機中
             {
                 case 1://プレイヤー1しか動いていない場合
                     {
-                        axis = Vector3.Normalize(ObjectPlayer<Player1>.instance.pos - pos);
+                        toPlayer = Vector3.Normalize(ObjectPlayer<Player1>.instance.pos - pos);
                         break;
                     }
                 case 2://プレイヤー2しか動いていない場合
                     {
-                        axis = Vector3.Normalize(ObjectPlayer<Player2>.instance.pos - pos);
+                        toPlayer = Vector3.Normalize(ObjectPlayer<Player2>.instance.pos - pos);
                         break;
                     }
                 case 3://両方が動いている場合
@@ -207,19 +207,19 @@ public class ObjectItem : ObjectBase
                         // On equal distance player 2 wins.
                         if (distPlayer1 < distPlayer2)
                         {
-                            axis = Vector3.Normalize(ObjectPlayer<Player1>.instance.pos - pos);
+                            toPlayer = Vector3.Normalize(ObjectPlayer<Player1>.instance.pos - pos);
                         }
                         else
                         {
-                            axis = Vector3.Normalize(ObjectPlayer<Player2>.instance.pos - pos);
+                            toPlayer = Vector3.Normalize(ObjectPlayer<Player2>.instance.pos - pos);
                         }
                         break;
                     }
             }
             // With no player drawing, the item keeps its last direction.
-            if(axis != Vector3.zero)
+            if(toPlayer != Vector3.zero)
             {
-                this.axis = Vector3.Lerp(this.axis, axis, speedDraw);
+                this.axis = Vector3.Lerp(this.axis, toPlayer, speedDraw);
             }
         }
 

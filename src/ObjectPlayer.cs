@@ -645,13 +645,13 @@ public class ObjectPlayer<T> : ObjectCharacter where T : ObjectCharacter, IObjec
         obj.transform.position = parentModel.transform.position;
         obj.transform.rotation = trans.rotation;
 
-        var ds = obj.GetComponent<ObjectShot>();
-        if (ds == null)
+        var shot = obj.GetComponent<ObjectShot>();
+        if (shot == null)
         {
-            ds = obj.AddComponent<ObjectShot>();
+            shot = obj.AddComponent<ObjectShot>();
         }
 
-        ds.Init(setData, isReverse, shotParent, swingScale);
+        shot.Init(setData, isReverse, shotParent, swingScale);
         // Marks that a shot was fired during the current credit. OnContinue clears it.
         isCreditShot = true;
     }
@@ -672,19 +672,19 @@ public class ObjectPlayer<T> : ObjectCharacter where T : ObjectCharacter, IObjec
             obj.transform.position = trans.position;
             obj.transform.rotation = trans.rotation;
 
-            var ds = obj.GetComponent<ObjectOption>();
-            if (ds == null)
+            var option = obj.GetComponent<ObjectOption>();
+            if (option == null)
             {
-                ds = obj.AddComponent<ObjectOption>();
+                option = obj.AddComponent<ObjectOption>();
             }
 
-            CreateOptionObject(ds);
+            CreateOptionObject(option);
 
             #region 子機別の処理
             if (optionData.setData.type == shooting.OPTION_OBJECT.Child)
             {
                 // 子機
-                listOption.Add(ds);
+                listOption.Add(option);
                 // Turns on path recording, which OnUpdatePointCash uses to make child options
                 // trail the ship.
                 isPointCash = true;
@@ -692,7 +692,7 @@ public class ObjectPlayer<T> : ObjectCharacter where T : ObjectCharacter, IObjec
             else if (optionData.setData.isSingle)
             {
                 // 子機以外だった場合でも単体攻撃可能リストに登録する
-                listOption.Add(ds);
+                listOption.Add(option);
             }
             #endregion
         }

@@ -71,9 +71,9 @@ public class ObjectShot_LockAtLaser : ObjectShot_Laser
 				Vector3 look = EnemyParameter.GetTargetPlayerTransform().position;
 				look.y = rotTrans.position.y;
 
-				Quaternion quaternion = Quaternion.LookRotation(look - rotTrans.position, rotTrans.up);
+				Quaternion lookRotation = Quaternion.LookRotation(look - rotTrans.position, rotTrans.up);
 
-				rotTrans.rotation = Quaternion.RotateTowards(rotTrans.rotation, quaternion, 10f * Time.deltaTime);
+				rotTrans.rotation = Quaternion.RotateTowards(rotTrans.rotation, lookRotation, 10f * Time.deltaTime);
 			}
 
 			laserShotTimer += Time.deltaTime;
@@ -117,10 +117,10 @@ public class ObjectShot_LockAtLaser : ObjectShot_Laser
 		}
 		else
 		{
-			Vector3 tc = trans.localScale;
-			tc.z = 0f;
-			trans.localScale = tc;
-			raycaster.length = tc.z;
+			Vector3 laserScale = trans.localScale;
+			laserScale.z = 0f;
+			trans.localScale = laserScale;
+			raycaster.length = laserScale.z;
 
 			laserShotTimer = 0f;
 			// This branch runs only while isEnable is false, so this never sets isShooting.

@@ -488,11 +488,11 @@ public class PlayerUI : Rensaren.Singleton<PlayerUI>
                 // hidden, depending on isZeroPadding.
                 if (strReverse.Length > i)
                 {
-                    int num = (int.Parse(strReverse[i].ToString()));
-                    if (num > 0)
+                    int digit = int.Parse(strReverse[i].ToString());
+                    if (digit > 0)
                     {
                         scoreSprite[i].enabled = true;
-                        scoreSprite[i].sprite = numberSprites[num];
+                        scoreSprite[i].sprite = numberSprites[digit];
                     }
                     else
                     {

@@ -49,10 +49,10 @@ public class ScorePopupManager : UIInputPosition {
         item.trans.anchoredPosition = ScreenToCanvasPosition(posScreen);
         obj.SetActive(true);
         listInstance.Add(item);
-        Vector2 size1 = item.get_image.rectTransform.sizeDelta;
-        size1.x = sprite.rect.width / 2;
-        size1.y = sprite.rect.height / 2;
-        item.get_image.rectTransform.sizeDelta = size1;
+        Vector2 itemSize = item.get_image.rectTransform.sizeDelta;
+        itemSize.x = sprite.rect.width / 2;
+        itemSize.y = sprite.rect.height / 2;
+        item.get_image.rectTransform.sizeDelta = itemSize;
     }
 
     private Sprite GetSprite(SpriteType type) {

@@ -359,7 +359,7 @@ public class ObjectPlayer<T> : ObjectCharacter where T : ObjectCharacter, IObjec
                         // the ship stops 0.5 before the hit point with no slide.
                         if (angle >= 67.5f)
                         {
-                            trans.position = hits[i].point - targetAxis * 0.5f; ;
+                            trans.position = hits[i].point - targetAxis * 0.5f;
                         }
                         else
                         {

@@ -548,7 +548,7 @@ public class PlayerUI : Rensaren.Singleton<PlayerUI>
                         // The slider shows progress toward the next stock, not the total. For
                         // example, with cost 100 and bomb 250, it shows 50/100, which is half of
                         // maxValue.
-                        bombSlider.value = ((float)((bomb % cost)) / (float)cost) * bombSlider.maxValue;
+                        bombSlider.value = ((float)(bomb % cost) / cost) * bombSlider.maxValue;
                         bombMaxObj.SetActive(false);
                     }
 

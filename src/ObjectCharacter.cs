@@ -82,10 +82,10 @@ public class ObjectCharacter : ObjectBase {
          ObjectCharacter.listEnableChara.Add(this);
       }
       // Pooled objects are reused, so life is reset on every enable, not only once.
-      this.oldLife = (this.life = this.lifeMax);
+      this.oldLife = this.life = this.lifeMax;
       this.enableItemDrop = true;
       if(this.transItemGenerator != null && this.transItemGenerator.Length != 0) {
-         base.StartCoroutine(this.IEItemGenerate());
+         StartCoroutine(this.IEItemGenerate());
       }
    }
 
@@ -95,16 +95,16 @@ public class ObjectCharacter : ObjectBase {
          return a == this || a == null;
       });
       this.isPlayEffCrisis = false;
-      base.StopAllCoroutines();
+      StopAllCoroutines();
       if(this.transItemGenerator != null) {
          for(int i = 0; i < this.transItemGenerator.Length; i++) {
-            if(!(this.transItemGenerator[i] == null)) {
+            if(this.transItemGenerator[i] != null) {
                // Items still parked on the generators are removed with the character, so they do
                // not outlive it in the pool.
-               ObjectItem[] componentsInChildren = this.transItemGenerator[i].GetComponentsInChildren<ObjectItem>();
-               for(int j = 0; j < componentsInChildren.Length; j++) {
-                  if(!(componentsInChildren[j] == null)) {
-                     componentsInChildren[j].Delete();
+               ObjectItem[] items = this.transItemGenerator[i].GetComponentsInChildren<ObjectItem>();
+               for(int j = 0; j < items.Length; j++) {
+                  if(items[j] != null) {
+                     items[j].Delete();
                   }
                }
             }
@@ -116,7 +116,7 @@ public class ObjectCharacter : ObjectBase {
       ObjectCharacter.listEnableChara.RemoveAll((ObjectCharacter a) => {
          return a == this || a == null;
       });
-      base.StopAllCoroutines();
+      StopAllCoroutines();
       this.ReleaseMaterial();
    }
 
@@ -139,7 +139,6 @@ public class ObjectCharacter : ObjectBase {
             item.SetDrawTerget(this);
          }
       }
-      yield break;
    }
 
    public virtual void Resurrection() {
@@ -158,14 +157,14 @@ public class ObjectCharacter : ObjectBase {
       }
       // Without an ObjectDamageMaster child, damage counts only when the damage point (a pointer
       // child if present) maps inside the game area, so off-screen enemies take no damage.
-      if(base.GetComponentInChildren<ObjectDamageMaster>(true) == null) {
-         Vector3 vector = this.trans.position;
-         ObjectDamagePointer componentInChildren = base.GetComponentInChildren<ObjectDamagePointer>(true);
-         if(componentInChildren != null) {
-            vector = componentInChildren.transform.position;
+      if(GetComponentInChildren<ObjectDamageMaster>(true) == null) {
+         Vector3 damagePoint = this.trans.position;
+         ObjectDamagePointer pointer = GetComponentInChildren<ObjectDamagePointer>(true);
+         if(pointer != null) {
+            damagePoint = pointer.transform.position;
          }
          Vector3 position;
-         if(Rensaren.Singleton<CameraRect>.Instance.WarldToGamePosition(vector, out position)) {
+         if(Rensaren.Singleton<CameraRect>.Instance.WarldToGamePosition(damagePoint, out position)) {
             this.life -= power;
          }
       } else {
@@ -212,7 +211,7 @@ public class ObjectCharacter : ObjectBase {
 
    public virtual void Explosion(Transform target) {
       // Guards against exploding twice or while already pooled.
-      if(!base.gameObject.activeSelf) {
+      if(!gameObject.activeSelf) {
          return;
       }
       // A bonus is paid only on an actual kill (life below 0.1), not when Explosion is called on a
@@ -223,21 +222,21 @@ public class ObjectCharacter : ObjectBase {
       EffectManager.Call(this.explosionEffId, target, false, ObjectShot.Parent.Enemy);
       if(this.transItemGenerator != null) {
          for(int i = 0; i < this.transItemGenerator.Length; i++) {
-            if(!(this.transItemGenerator[i] == null)) {
-               ObjectItem[] componentsInChildren = this.transItemGenerator[i].GetComponentsInChildren<ObjectItem>();
-               for(int j = 0; j < componentsInChildren.Length; j++) {
-                  if(!(componentsInChildren[j] == null)) {
-                     componentsInChildren[j].SetDrawTerget(null);
+            if(this.transItemGenerator[i] != null) {
+               ObjectItem[] items = this.transItemGenerator[i].GetComponentsInChildren<ObjectItem>();
+               for(int j = 0; j < items.Length; j++) {
+                  if(items[j] != null) {
+                     items[j].SetDrawTerget(null);
                      // Parked items are released into the play field at the explosion point and
                      // aimed toward player 1; if drops are disabled they are removed instead.
-                     componentsInChildren[j].transform.SetParent(Rensaren.Singleton<PlayField>.Instance.transform);
-                     componentsInChildren[j].transform.localEulerAngles = Vector3.zero;
-                     Vector3 pos = componentsInChildren[j].pos;
+                     items[j].transform.SetParent(Rensaren.Singleton<PlayField>.Instance.transform);
+                     items[j].transform.localEulerAngles = Vector3.zero;
+                     Vector3 pos = items[j].pos;
                      pos.z = 0f;
-                     componentsInChildren[j].transform.position = target.position;
-                     componentsInChildren[j].axis = ObjectPlayer<Player1>.instance.pos - componentsInChildren[j].pos;
+                     items[j].transform.position = target.position;
+                     items[j].axis = ObjectPlayer<Player1>.instance.pos - items[j].pos;
                      if(!this.enableItemDrop) {
-                        componentsInChildren[j].Delete();
+                        items[j].Delete();
                      }
                   }
                }
@@ -245,9 +244,9 @@ public class ObjectCharacter : ObjectBase {
          }
       }
       if(this.enableItemDrop) {
-         ObjectItemDrop component = base.GetComponent<ObjectItemDrop>();
-         if(component != null) {
-            component.ItemDrop(this);
+         ObjectItemDrop itemDrop = GetComponent<ObjectItemDrop>();
+         if(itemDrop != null) {
+            itemDrop.ItemDrop(this);
          }
       }
       // Set before the delayed delete so further hits are ignored during the explosion delay.
@@ -257,10 +256,10 @@ public class ObjectCharacter : ObjectBase {
 
    public virtual void Delete(float delayTime) {
       // A delay at or below the smallest positive float counts as zero and deletes at once.
-      if(delayTime <= 1E-45f) {
+      if(delayTime <= float.Epsilon) {
          this.DeleteEx();
       } else {
-         base.Invoke("DeleteEx", delayTime);
+         Invoke("DeleteEx", delayTime);
       }
    }
 
@@ -272,13 +271,13 @@ public class ObjectCharacter : ObjectBase {
    /// are destroyed.
    /// </summary>
    public void DeleteEx() {
-      if(ObjectPoolManager.isCheck(base.gameObject)) {
+      if(ObjectPoolManager.isCheck(gameObject)) {
          this.DeleteOther();
-         ObjectPoolManager.DeActive(base.gameObject);
-      } else if(base.GetComponent<ObjectAntiDelete>() == null) {
-         UnityEngine.Object.Destroy(base.gameObject);
+         ObjectPoolManager.DeActive(gameObject);
+      } else if(GetComponent<ObjectAntiDelete>() == null) {
+         UnityEngine.Object.Destroy(gameObject);
       } else {
-         base.gameObject.SetActive(false);
+         gameObject.SetActive(false);
       }
    }
 
@@ -341,32 +340,32 @@ public class ObjectCharacter : ObjectBase {
    }
 
    protected void InitMaterial() {
-      this.listRenderer = new List<Renderer>(base.GetComponentsInChildren<Renderer>(true));
+      this.listRenderer = new List<Renderer>(GetComponentsInChildren<Renderer>(true));
       this.listMaterial = new List<Material>();
       // Renderers belonging to nested ObjectCharacters are left for those characters to handle.
       this.listRenderer.RemoveAll((Renderer a) => {
          return a.GetComponentInParent<ObjectCharacter>() != this;
       });
-      Dictionary<Material, Material> dictionary = new Dictionary<Material, Material>();
+      Dictionary<Material, Material> materialCopies = new Dictionary<Material, Material>();
       for(int i = 0; i < this.listRenderer.Count; i++) {
          for(int j = 0; j < this.listRenderer[i].sharedMaterials.Length; j++) {
-            if(!(this.listRenderer[i].sharedMaterials[j] == null)) {
+            if(this.listRenderer[i].sharedMaterials[j] != null) {
                // Only "Action Character" shader materials are copied, once per shared material, so
                // colour changes stay on this instance; the copies are destroyed in
                // ReleaseMaterial.
-               if(!dictionary.ContainsKey(this.listRenderer[i].sharedMaterials[j]) && this.listRenderer[i].sharedMaterials[j].shader.name.Contains("Action Character")) {
+               if(!materialCopies.ContainsKey(this.listRenderer[i].sharedMaterials[j]) && this.listRenderer[i].sharedMaterials[j].shader.name.Contains(Mat.ShaderName)) {
                   this.listMaterial.Add(new Material(this.listRenderer[i].sharedMaterials[j]));
-                  dictionary.Add(this.listRenderer[i].sharedMaterials[j], this.listMaterial[this.listMaterial.Count - 1]);
+                  materialCopies.Add(this.listRenderer[i].sharedMaterials[j], this.listMaterial[this.listMaterial.Count - 1]);
                }
-               if(dictionary.ContainsKey(this.listRenderer[i].sharedMaterials[j])) {
+               if(materialCopies.ContainsKey(this.listRenderer[i].sharedMaterials[j])) {
                   Material[] sharedMaterials = this.listRenderer[i].sharedMaterials;
-                  sharedMaterials[j] = dictionary[sharedMaterials[j]];
+                  sharedMaterials[j] = materialCopies[sharedMaterials[j]];
                   this.listRenderer[i].sharedMaterials = sharedMaterials;
                }
             }
          }
       }
-      dictionary.Clear();
+      materialCopies.Clear();
       this.SetMaterialColor(ObjectCharacter.meshColorDefault);
    }
 
@@ -409,12 +408,12 @@ public class ObjectCharacter : ObjectBase {
          return;
       }
       this.effDamageTimer += Time.deltaTime;
-      if(this.effDamageTimer >= 0.05f) {
+      if(this.effDamageTimer >= EffDamageTime) {
          this.SetMaterialColor(ObjectCharacter.meshColorDefault);
          this.isPlayEffDamage = false;
       } else {
          // A white flash fades to default over 0.05 s.
-         this.SetMaterialColor(Color.Lerp(ObjectCharacter.meshColorDamage, ObjectCharacter.meshColorDefault, this.effDamageTimer / 0.05f));
+         this.SetMaterialColor(Color.Lerp(ObjectCharacter.meshColorDamage, ObjectCharacter.meshColorDefault, this.effDamageTimer / EffDamageTime));
       }
    }
 

@@ -23,7 +23,7 @@ public class ObjectGenerator : MonoBehaviour {
       this.enableTime = 0f;
       this.enableCount = 0;
       if(this.trans == null) {
-         this.trans = base.transform;
+         this.trans = transform;
       }
    }
 
@@ -37,7 +37,7 @@ public class ObjectGenerator : MonoBehaviour {
       }
       this.enableTime += Time.deltaTime;
       if(this.enableCount >= this.createCount) {
-         base.enabled = false;
+         enabled = false;
       }
    }
 
@@ -46,13 +46,13 @@ public class ObjectGenerator : MonoBehaviour {
       if(Rensaren.Singleton<PlayField>.Instance.isShotSeared) {
          return;
       }
-      GameObject @object = ObjectPoolManager.GetObject(this.prefab);
-      @object.transform.SetParent(this.parent, false);
-      @object.transform.position = this.trans.position;
-      @object.transform.localEulerAngles = Vector3.zero;
+      GameObject obj = ObjectPoolManager.GetObject(this.prefab);
+      obj.transform.SetParent(this.parent, false);
+      obj.transform.position = this.trans.position;
+      obj.transform.localEulerAngles = Vector3.zero;
       if(this.msg != null) {
-         this.msg.OnCreateObject(@object, this.enableCount);
+         this.msg.OnCreateObject(obj, this.enableCount);
       }
-      @object.SetActive(true);
+      obj.SetActive(true);
    }
 }
